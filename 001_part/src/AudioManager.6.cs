@@ -174,7 +174,7 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual IEnumerator LoadStripFromWebKey(string inputURL)
     {
-        return new LoadStripFromWebKeyGenerator(inputURL, this).GetEnumerator();
+        return LoadStripFromURL(inputURL);
     }
 
     public virtual IEnumerator LoadStripFromWeb(string inputKey)
@@ -1252,6 +1252,79 @@ public partial class AudioManager : MonoBehaviour
         public override IEnumerator<object> GetEnumerator()
         {
             return new Enumerator(filename, self_);
+        }
+
+        /// <summary>
+        /// Steps SavePNG, the same job written as a C# iterator.
+        /// </summary>
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+        {
+            internal IEnumerator savePNG;
+
+            public Enumerator(string filename, AudioManager self_)
+            {
+                savePNG = self_.SavePNG(filename);
+            }
+
+            public override bool MoveNext()
+            {
+                return savePNG.MoveNext() && Yield(2, savePNG.Current);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Downloads the strip stored under the key, loads its lines into slot 0 and marks it as
+    /// loaded from the web; editing is allowed when the strip was published with editing allowed.
+    /// </summary>
+    [Serializable]
+    internal sealed class LoadStripFromWebGenerator : Boo.Lang.GenericGenerator<Coroutine>
+    {
+        internal string key;
+
+        internal AudioManager self_;
+
+        public LoadStripFromWebGenerator(string key, AudioManager self_)
+        {
+            this.key = key;
+            this.self_ = self_;
+        }
+
+        public override IEnumerator<Coroutine> GetEnumerator()
+        {
+            return new Enumerator(key, self_);
+        }
+
+        [Serializable]
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+        {
+            internal string key;
+
+            internal AudioManager self_;
+
+            public Enumerator(string key, AudioManager self_)
+            {
+                this.key = key;
+                this.self_ = self_;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 1:
+                        return false;
+                    case 2:
+                        self_.LoadStripFromStringArray(self_.databaseAccess.returnValue.Split(new char[1] { '\n' }));
+                        AudioManager.WasLoadedFromWeb = true;
+                        self_.allowWebEditing = self_.currentStrips[0].allowEditingPublish == 1;
+                        AudioManager.stripLength = self_.getEndTimeRangeClamped();
+                        AudioManager.waitingForStripLoad = false;
+                        YieldDefault(1);
+                        return false;
+                }
+                return Yield(2, self_.StartCoroutine_Auto(self_.databaseAccess.downloadStrip(key)));
+            }
         }
     }
 }

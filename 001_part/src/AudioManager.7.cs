@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 
-[System.Serializable]
 public partial class AudioManager : MonoBehaviour
 {
     

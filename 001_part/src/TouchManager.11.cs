@@ -26,15 +26,6 @@ public partial class TouchManager : MonoBehaviour
 		UIClearSelectButton.UpdateColor(baseButtonColor, Color.green);
 	}
 
-	private IEnumerator flashEraseAll()
-	{
-		UIClearButton.isActive = true;
-		UIClearButton.UpdateColor(baseButtonColor, Color.red);
-		yield return new WaitForSeconds(0.4f);
-		UIClearButton.isActive = false;
-		UIClearButton.UpdateColor(baseButtonColor, Color.red);
-	}
-
 	/// <summary>
 	/// Asks for confirmation only when the strip has notes; an empty strip is reset at once with no
 	/// prompt.

@@ -10,8 +10,43 @@ public partial class TouchManager : MonoBehaviour
 {
 	internal sealed partial class ey : GenericGenerator<object>
 	{
+		internal Note movedNote;
+
+		internal TouchManager owner;
+
+		public ey(Note movedNote, TouchManager self_)
+		{
+			this.movedNote = movedNote;
+			owner = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator()
+		{
+			return new ez(movedNote, owner);
+		}
+
 		internal sealed partial class ez : GenericGeneratorEnumerator<object>, IEnumerator
 		{
+			internal float zt;
+
+			internal float zu;
+
+			internal Vector3 zv;
+
+			internal float zw;
+
+			internal Vector3 zx;
+
+			internal Note zy;
+
+			internal TouchManager zz;
+
+			public ez(Note movedNote, TouchManager self_)
+			{
+				zy = movedNote;
+				zz = self_;
+			}
+
 			public override bool MoveNext()
 			{
 				switch (this._state)

@@ -4,11 +4,9 @@ using Boo.Lang;
 using UnityEngine;
 
 public partial class TouchManager : MonoBehaviour {
-	[Serializable]
-	internal sealed partial class gr: Boo.Lang.GenericGenerator<object>
+	internal sealed partial class CustomAlertGenerator: Boo.Lang.GenericGenerator<object>
 	{
-		[Serializable]
-		internal sealed partial class gs: GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed partial class CustomAlertEnumerator: GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			/// <summary>
 			/// Resumes each frame until alertResult is filled; state 1 means finished, state 2
@@ -26,28 +24,28 @@ public partial class TouchManager : MonoBehaviour {
 					// Cleared before showing so a choice left over from an earlier alert cannot
 					// end this one at once.
 					alertResult = string.Empty;
-					this.afs.alertCamera.enabled = true;
-					afs.isAlerting = true;
+					this.owner.alertCamera.enabled = true;
+					owner.isAlerting = true;
 
-					this.afs.alertManager.init();
-					this.afs.alertManager.titleText.text = this.afl;
-					this.afs.alertManager.bodyText0.text = this.afm;
-					this.afs.alertManager.bodyText1.text = this.afn;
+					this.owner.alertManager.init();
+					this.owner.alertManager.titleText.text = this.title;
+					this.owner.alertManager.bodyText0.text = this.body0;
+					this.owner.alertManager.bodyText1.text = this.body1;
 
-					this.afs.alertManager.button0go.SetActive(this.afo);
-					this.afs.alertManager.button0.buttonName = this.afq;
-					this.afs.alertManager.button0txt.text = this.afq;
-					this.afs.alertManager.button0_border.enabled=afo;
+					this.owner.alertManager.button0go.SetActive(this.dobutton0);
+					this.owner.alertManager.button0.buttonName = this.button1text;
+					this.owner.alertManager.button0txt.text = this.button1text;
+					this.owner.alertManager.button0_border.enabled=dobutton0;
 
-					this.afs.alertManager.button1go.SetActive(this.afp);
-					this.afs.alertManager.button1_border.enabled=afp;
+					this.owner.alertManager.button1go.SetActive(this.dobutton1);
+					this.owner.alertManager.button1_border.enabled=dobutton1;
 
 
-					this.afs.alertManager.button2.buttonName = this.afr;
-					this.afs.alertManager.button2txt.text = this.afr;
+					this.owner.alertManager.button2.buttonName = this.button2text;
+					this.owner.alertManager.button2txt.text = this.button2text;
 					// The third button is always shown, so every alert has at least one way to
 					// close.
-					afs.alertManager.button2_border.enabled=true;
+					owner.alertManager.button2_border.enabled=true;
 					break;
 				}
 
@@ -60,7 +58,7 @@ public partial class TouchManager : MonoBehaviour {
 					return a;
 				}
 				// The alert is hidden only once a result exists; the enumerator then reports done.
-				this.afs.hideWarning();
+				this.owner.hideWarning();
 				YieldDefault(1);
 				a = false;
 				return a;

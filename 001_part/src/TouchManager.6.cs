@@ -857,4 +857,19 @@ public partial class TouchManager : MonoBehaviour
 		}
 		mesh.colors = newColors;
 	}
+
+	/// <summary>
+	/// Cleans a strip name for use as a file name: drops the characters that file systems refuse
+	/// (path separators, wildcards, quotes, control characters).
+	/// </summary>
+	public virtual string StripIllegalCharacters( string inputName )
+	{
+		System.Text.StringBuilder cleaned = new System.Text.StringBuilder();
+		foreach ( char c in inputName )
+		{
+			if ( c >= ' ' && "\\/:*?\"<>|".IndexOf( c ) < 0 )
+				cleaned.Append( c );
+		}
+		return cleaned.ToString();
+	}
 }

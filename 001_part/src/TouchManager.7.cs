@@ -516,6 +516,8 @@ public partial class TouchManager : MonoBehaviour {
 		float maxV = (stripCamScript.right/52.7789f) * (Screen.height/(float)Screen.width) * 1.2f;
 		
 		foreach(Note n in audioManager.currentStrip.noteArray){
+			// A strip just read from prefs or a file has no indicators until its nodes are built.
+			if(n.noteIndicator == null) continue;
 			foreach(Transform t in n.noteIndicator){
 					float newValue = 1 * maxV;
 					Vector3 vw = t.localScale;

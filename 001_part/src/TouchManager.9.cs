@@ -84,68 +84,17 @@ public partial class TouchManager : MonoBehaviour {
 			}
 		}
 	}
-	public virtual IEnumerator checkScreenRes(){
-		yield return null;
-
-	}
 	/// <summary>
-	/// Switches between the two screen layouts. isInLayout stays true until everything, including
-	/// any strip resize still in progress, has settled.
+	/// The resolution watch and the layout switch return coroutines for StartCoroutine. The work
+	/// happens in their generator classes.
 	/// </summary>
+	public virtual IEnumerator checkScreenRes(){
+		return new ScreenResolutionWatchGenerator(this).GetEnumerator();
+	}
+	
 	public virtual IEnumerator setLayout( int whichLayout  )
 	{
-		isInLayout = true;
-		currentStripSize = prefsman.currentStripSize;
-		audioManager.StartTimelineMove = false;
-		// The timeline position is saved before the layout changes the cameras.
-		storedTimeline = timeLineTarget.localPosition;
-		changedLayout = whichLayout;
-		switch (whichLayout){
-		case 0:
-			// enableBaseCameras reads useSmalScreenLayout before it is changed below, so the zoom
-			// camera is toggled according to the layout being left.
-			if(useSmalScreenLayout == 0){
-				enableBaseCameras(false);
-			} else {
-				enableBaseCameras(true);
-			}
-			useSmalScreenLayout = 1;
-			// One frame passes before the panel is moved and the notes are redrawn.
-			yield return null;
-			mainPanel.transform.localPosition = new Vector3( 0,0,mainPanel.transform.localPosition.z);
-			audioManager.UpdateNoteDisplay();
-			break;
-		case 1:
-			if(useSmalScreenLayout == 1) {
-				enableBaseCameras(false);
-			} else {
-				enableBaseCameras(true);
-			}
-			useSmalScreenLayout = 0;
-			yield return null;
-			mainPanel.transform.localPosition = new Vector3( -1.310956f,0,mainPanel.transform.localPosition.z);
-			audioManager.UpdateNoteDisplay();
-			break;
-		}
-		zoomCameraScript.preLayoutResetOffset();
-		// seccondLength * 6 * 1.34 / 2 works out to seccondLength * 4.02, so a seccondLength of 1
-		// gives a width of 4.02.
-		myCameraController.wpWidth = (AudioManager.seccondLength * 6 * 1.34f)/2;
-
-		yield return null;
-		// The mover positions are stored only after the extra frame, so they capture where the new
-		// layout has placed the cameras.
-		mainCamMover.myLastLocalPosition = mainCamMover.gameObject.transform.localPosition;
-		doMagnifyingCode();
-		magMover.myLastLocalPosition = magMover.gameObject.transform.localPosition;
-		GameObject.Find("Main_Strip_container").SendMessage("Awake");
-		adjustWidthOfExtendShrink();
-		resetCameraPosition();
-		// resetBarsData has to wait until setStripSizeInProgress is cleared, which is polled every
-		// 0.1 s.
-		while(setStripSizeInProgress == true){yield return  new WaitForSeconds(.1f);}
-		resetBarsData();
-		isInLayout = false;
+		return new SetLayoutGenerator(whichLayout, this).GetEnumerator();
 	}
 	
 	public virtual void updateVectors(){
@@ -231,19 +180,7 @@ public partial class TouchManager : MonoBehaviour {
 	
 	public virtual IEnumerator showOptions(  )
 	{
-		yield return null;
-		isOptioning = true;
-		optionsCamera.enabled = true;
-		OptionsManager uses = (OptionsManager) optionsCamera.GetComponent(typeof(OptionsManager));
-		uses.SendMessage("setLastStripData");
-		while (isOptioning)
-		{
-			yield return null;
-		}
-		// The reverb is only applied after the options dialog closes, because only then is
-		// isOptioning cleared.
-		DafReverb dfrb = (DafReverb) GameObject.Find("First Person Player").GetComponent(typeof(DafReverb));
-		dfrb.enabled = isUsingMIDIReverb;
+		return new OptionsGenerator(this).GetEnumerator();
 	}
 	public virtual void redoHingeVisibility(){
 		// Only strip size 30 has old and new letter sets; with any other size, nothing changes.
@@ -919,6 +856,22 @@ public partial class TouchManager : MonoBehaviour {
 				owner = self_;
 			}
 			
+			/// <summary>
+			/// Waits one second (state 2), then finishes (state 1).
+			/// </summary>
+			public override  bool MoveNext(){
+				switch (_state)
+				{
+				default:
+					return Yield(2, new WaitForSeconds(1f));
+				case 2:
+					YieldDefault(1);
+					break;
+				case 1:
+					break;
+				}
+				return false;
+			}
 		}
 	}
 }
