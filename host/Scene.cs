@@ -46,13 +46,15 @@ public static class Scene
 		{ "PlayerCameraScript.loadCamera", "playerCamera" }, { "WelcomeManager.CameraThatIsMe", "welcomeCamera" },
 		{ "PianoManager.whichCamera", "pianoCamera" }, { "StripCameraManager.cam", "stripCamera" },
 	};
+	// References a scene points at the TouchManager's object of the named field: one playhead.
+	static readonly Dictionary<string, string> SharedObjects = new Dictionary<string, string> { { "AudioManager.timeLine", "timeLineTarget" } };
 	static readonly Dictionary<string, string> ObjectNamesOfCameras = new Dictionary<string, string> { { "helpCamera", "HelpCamera" } };
 
-	// Indexed data: the size the code indexes.
+	// Indexed data: the size the code indexes (rows and clips by pitch: 0-25, 0-34, 0-29 per strip size).
 	static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>
 	{
-		{ "pitchNodesArray15", 15 }, { "pitchNodesArray20", 20 }, { "pitchNodesArray30", 30 },
-		{ "aclips15", 15 }, { "aclips20", 20 }, { "aclips30", 30 },
+		{ "pitchNodesArray15", 26 }, { "pitchNodesArray20", 35 }, { "pitchNodesArray30", 30 },
+		{ "aclips15", 26 }, { "aclips20", 35 }, { "aclips30", 30 },
 		{ "flyOuts", 3 }, { "flyOuts_phone", 3 }, { "stripLoadButtons", 7 }, { "stripPreviewButtons", 7 },
 		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 },
 	};
@@ -161,6 +163,9 @@ public static class Scene
 	static UnityEngine.Object Blank(Component owner, string field, Type type)
 	{
 		if (Managers.Contains(type)) return Manager(type);
+		string shared;
+		if (SharedObjects.TryGetValue(owner.GetType().Name + "." + field, out shared))
+			return (UnityEngine.Object)typeof(TouchManager).GetField(shared).GetValue(Manager(typeof(TouchManager)));
 		if (type == typeof(Camera))
 		{
 			string key;
