@@ -219,11 +219,11 @@ public partial class TouchManager : MonoBehaviour {
                 audioManager.MoveNotesByIncrement(movedNotes, 0, -1);
             }
 
-            audioManager.storeRedo(ActiveUndoObject, 4);
             // Positions are turned back into note data first, then times are baked, then the
             // display is redrawn.
             audioManager.UpdateNotesByPosition(audioManager.currentStrip);
             audioManager.BakeNoteTimes();
+            audioManager.storeRedo(ActiveUndoObject, 4);
             audioManager.UpdateNoteDisplay();
             notemoverepeatdelaytimer = 0;
         }
