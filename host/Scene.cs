@@ -46,6 +46,8 @@ public static class Scene
 		{ "PlayerCameraScript.loadCamera", "playerCamera" }, { "WelcomeManager.CameraThatIsMe", "welcomeCamera" },
 		{ "PianoManager.whichCamera", "pianoCamera" }, { "StripCameraManager.cam", "stripCamera" },
 	};
+	// Transform fields that hold a manager's own object (the code asks it for that manager).
+	static readonly Dictionary<string, Type> ManagerObjects = new Dictionary<string, Type> { { "TouchManager.saveaud", typeof(SaveAudio) } };
 	static readonly Dictionary<string, string> ObjectNamesOfCameras = new Dictionary<string, string> { { "helpCamera", "HelpCamera" } };
 
 	// Indexed data: the size the code indexes.
@@ -55,6 +57,7 @@ public static class Scene
 		{ "aclips15", 15 }, { "aclips20", 20 }, { "aclips30", 30 },
 		{ "flyOuts", 3 }, { "flyOuts_phone", 3 }, { "stripLoadButtons", 7 }, { "stripPreviewButtons", 7 },
 		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 },
+		{ "circleTex", 12 }, { "circleTexHole", 12 },   // the hole image the strip export stamps centred on a note (offset 6)
 	};
 	// Prefabs are assets, not scene objects; these carry the components their copies are asked for.
 	static readonly Dictionary<string, Type[]> PrefabParts = new Dictionary<string, Type[]>
@@ -161,6 +164,8 @@ public static class Scene
 	static UnityEngine.Object Blank(Component owner, string field, Type type)
 	{
 		if (Managers.Contains(type)) return Manager(type);
+		Type m;
+		if (ManagerObjects.TryGetValue(owner.GetType().Name + "." + field, out m)) return Manager(m).transform;
 		if (type == typeof(Camera))
 		{
 			string key;
@@ -171,7 +176,7 @@ public static class Scene
 		if (type == typeof(Mesh)) return Mesh.Quad();
 		if (type == typeof(Font)) return new Font { name = field };
 		if (type == typeof(TextAsset)) return new TextAsset("") { name = field };
-		if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(64, 64) { name = field };
+		if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(Sizes.GetValueOrDefault(field, 64), Sizes.GetValueOrDefault(field, 64)) { name = field };
 		if (type == typeof(AudioClip)) return AudioClip.Create(field, 4410, 1, 44100, false, false);
 		if (type == typeof(Shader)) return Shader.Find(field);
 		GameObject holder = new GameObject(owner.GetType().Name + "." + field);
