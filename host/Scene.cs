@@ -48,6 +48,8 @@ public static class Scene
 	};
 	// References a scene points at the TouchManager's object of the named field: one playhead.
 	static readonly Dictionary<string, string> SharedObjects = new Dictionary<string, string> { { "AudioManager.timeLine", "timeLineTarget" } };
+	// Transform fields that hold a manager's own object (the code asks it for that manager).
+	static readonly Dictionary<string, Type> ManagerObjects = new Dictionary<string, Type> { { "TouchManager.saveaud", typeof(SaveAudio) } };
 	static readonly Dictionary<string, string> ObjectNamesOfCameras = new Dictionary<string, string> { { "helpCamera", "HelpCamera" } };
 
 	// Indexed data: the size the code indexes (rows and clips by pitch: 0-25, 0-34, 0-29 per strip size).
@@ -57,6 +59,7 @@ public static class Scene
 		{ "aclips15", 26 }, { "aclips20", 35 }, { "aclips30", 30 },
 		{ "flyOuts", 3 }, { "flyOuts_phone", 3 }, { "stripLoadButtons", 7 }, { "stripPreviewButtons", 7 },
 		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 },
+		{ "circleTex", 12 }, { "circleTexHole", 12 },   // the hole image the strip export stamps centred on a note (offset 6)
 	};
 	// Prefabs are assets, not scene objects; these carry the components their copies are asked for.
 	static readonly Dictionary<string, Type[]> PrefabParts = new Dictionary<string, Type[]>
@@ -166,6 +169,8 @@ public static class Scene
 		string shared;
 		if (SharedObjects.TryGetValue(owner.GetType().Name + "." + field, out shared))
 			return (UnityEngine.Object)typeof(TouchManager).GetField(shared).GetValue(Manager(typeof(TouchManager)));
+		Type m;
+		if (ManagerObjects.TryGetValue(owner.GetType().Name + "." + field, out m)) return Manager(m).transform;
 		if (type == typeof(Camera))
 		{
 			string key;
@@ -176,7 +181,7 @@ public static class Scene
 		if (type == typeof(Mesh)) return Mesh.Quad();
 		if (type == typeof(Font)) return new Font { name = field };
 		if (type == typeof(TextAsset)) return new TextAsset("") { name = field };
-		if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(64, 64) { name = field };
+		if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(Sizes.GetValueOrDefault(field, 64), Sizes.GetValueOrDefault(field, 64)) { name = field };
 		if (type == typeof(AudioClip)) return AudioClip.Create(field, 4410, 1, 44100, false, false);
 		if (type == typeof(Shader)) return Shader.Find(field);
 		GameObject holder = new GameObject(owner.GetType().Name + "." + field);
