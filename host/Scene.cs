@@ -55,6 +55,9 @@ public static class Scene
 		{ "aclips15", 15 }, { "aclips20", 20 }, { "aclips30", 30 },
 		{ "flyOuts", 3 }, { "flyOuts_phone", 3 }, { "stripLoadButtons", 7 }, { "stripPreviewButtons", 7 },
 		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 },
+		{ "stripRotatorList", 7 }, { "stripBlankList", 7 }, { "stripNoteHoldersList", 7 }, { "stripPositionTestList", 7 },
+		{ "stripTitleList", 7 }, { "stripDateList", 7 }, { "stripGrid15", 7 }, { "stripGrid20", 7 }, { "stripGrid30", 7 },
+		{ "loadedFilenameList", 7 }, { "stripFilenameIndices", 7 }, { "loadScripts", 7 }, { "deleteScripts", 7 }, { "previewScripts", 7 },
 	};
 	// Prefabs are assets, not scene objects; these carry the components their copies are asked for.
 	static readonly Dictionary<string, Type[]> PrefabParts = new Dictionary<string, Type[]>
@@ -131,7 +134,7 @@ public static class Scene
 				if (f.IsStatic || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 				Type ft = f.FieldType;
 				int size;
-				if (ft.IsArray && ft.GetElementType().IsValueType && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
+				if (ft.IsArray && (ft.GetElementType().IsValueType || ft == typeof(string[])) && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
 					f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), size));
 				else if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
 				{

@@ -488,8 +488,7 @@ public partial class AudioManager : MonoBehaviour
 				}
 			}
 		}
-		// Reads this class's notesNeedCleanup, while the move methods set the one on currentStrip.
-		if (notesNeedCleanup)
+		if (currentStrip.notesNeedCleanup)
 		{
 			currentStrip.removeDuplicateNotes((int)stripBlockCount);
 		}

@@ -416,30 +416,9 @@ public partial class AudioManager : MonoBehaviour
 
         }
 
-        // Notes at or after the paste point are shifted before the copies are inserted; otherwise
-        // the new copies would be pushed along with them.
-        foreach (Note pushSelect  in pushNotes) {
-
-			// Both the time and the indicator x are clamped at zero, so a push can never move a
-			// note before the start of the strip.
-			pushSelect.time += pushAmount;
-			pushSelect.time = Mathf.Clamp(pushSelect.time, 0, 1000000);
-            // The indicator is placed at the snapped time while note.time keeps the unsnapped
-            // value. BakeNoteTimes below runs after this.
-            float tempLocalX = Snap(pushSelect.time) * xoffsetval;
-
-            Vector3 newpos = pushSelect.noteIndicator.localPosition;
-            newpos.x = tempLocalX;
-            pushSelect.noteIndicator.localPosition = newpos;
-
-			pushSelect.noteIndicator.localPosition = new Vector3( Mathf.Clamp(pushSelect.noteIndicator.localPosition.x,0,1000000000), pushSelect.noteIndicator.localPosition.y , pushSelect.noteIndicator.localPosition.z);
-		}
-
         foreach (Note pushSelect  in pushNotes) {
             selectedNotes.Add(pushSelect);
         }
-		
-		//we need to first push then build the clone
 		
 		//we need to insert the tempcopy array into the current strip
 		//and we must offset by user desired position
@@ -471,6 +450,25 @@ public partial class AudioManager : MonoBehaviour
         // The undo covers both the pushed notes and the pasted copies, so one undo reverts the
         // push and the paste together.
         touchManager.ActiveUndoObject = createUndo(selectedNotes);
+
+        // pushNotes was gathered before the copies were inserted, so only the notes at or after
+        // the paste point are shifted, and only after the undo has recorded where they were.
+        foreach (Note pushSelect  in pushNotes) {
+
+			// Both the time and the indicator x are clamped at zero, so a push can never move a
+			// note before the start of the strip.
+			pushSelect.time += pushAmount;
+			pushSelect.time = Mathf.Clamp(pushSelect.time, 0, 1000000);
+            // The indicator is placed at the snapped time while note.time keeps the unsnapped
+            // value. BakeNoteTimes below runs after this.
+            float tempLocalX = Snap(pushSelect.time) * xoffsetval;
+
+            Vector3 newpos = pushSelect.noteIndicator.localPosition;
+            newpos.x = tempLocalX;
+            pushSelect.noteIndicator.localPosition = newpos;
+
+			pushSelect.noteIndicator.localPosition = new Vector3( Mathf.Clamp(pushSelect.noteIndicator.localPosition.x,0,1000000000), pushSelect.noteIndicator.localPosition.y , pushSelect.noteIndicator.localPosition.z);
+		}
 
         foreach (Note selected  in pasteNotes) {
             selected.isDeleted = false;

@@ -25,7 +25,7 @@ public partial class AudioManager : MonoBehaviour {
 		float time = 0;
 		int tempo = 120;
 		
-		string trackName = "filename";
+		string trackName = filename;
 		MyMIDI.addTrackName(track, time, trackName);
 		MyMIDI.addTempo(track, time, tempo);
 
@@ -77,7 +77,7 @@ public partial class AudioManager : MonoBehaviour {
 		
 		outStream = null;
 
-		System.Diagnostics.Process.Start(filePath);
+		System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(filePath) { UseShellExecute = true });
 
 
 		return true;

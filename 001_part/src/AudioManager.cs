@@ -389,9 +389,9 @@ public partial class AudioManager:MonoBehaviour{
                 }
                 foreach(Transform indicatorHolder in n.noteIndicator){
                     n.noteIndicatorTopStrip=indicatorHolder;
-                    if(whichStrip==15){
+                    if(TouchManager.currentStripSize==15){
                         // The marker width follows the camera's right extent and the screen aspect
-                        // ratio, so markers keep the same apparent width on any display. Strip 15
+                        // ratio, so markers keep the same apparent width on any display. The 15 size
                         // is also shrunk to three quarters.
                         float lx=(touchManager.stripCamScript.right/52.7789f*(Screen.height*1.0f/Screen.width))*1.2f;
                         Vector3 vt=indicatorHolder.localScale;

@@ -462,10 +462,10 @@ public class FileLoadCameraScript : MonoBehaviour
 	}
 	
 	public void turnOffLoaderButtons() {
-		// Assumes exactly 7 visible strip slots in both button arrays.
+		// Assumes exactly 7 visible strip slots.
 		for( var j=0; j<7; j++) {
 			manageLoaderStrips.stripLoadButtons[ j ].setColor = new Color(1,1,1);
-			manageLoaderStrips.stripPreviewButtons[ j ].doColor = true;
+			manageLoaderStrips.stripLoadButtons[ j ].doColor = true;
 		}
 	}
 	

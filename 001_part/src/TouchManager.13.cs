@@ -417,10 +417,10 @@ public partial class TouchManager : MonoBehaviour
 						YieldDefault(1);
 						return false;
 					}
-					// Longer entries are cut to their first 81 characters.
+					// Longer entries are cut to their first 80 characters.
 					if (owner.keyboardOutput.Length > 80)
 					{
-						owner.keyboardOutput = owner.keyboardOutput.Substring(0, 81);
+						owner.keyboardOutput = owner.keyboardOutput.Substring(0, 80);
 					}
 					fileName = owner.keyboardOutput;
 					owner.audioManager.currentStrip.name = fileName;

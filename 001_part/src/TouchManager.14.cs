@@ -689,6 +689,7 @@ public partial class TouchManager : MonoBehaviour
 				vertexColor = null;
 				TouchManager.sortByDate = false;
 				owner.manageLoaderStrips.fileNameList.Clear();
+				owner.manageLoaderStrips.fileDateList.Clear();
 				index = 0;
 				fileArray = files;
 				fileArrayLength = fileArray.Length;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public partial class TouchManager : MonoBehaviour {
 
     /// <summary>
-    /// Ctrl or Shift toggles the tapped note's selection; a plain tap only ever sets it. A null
+    /// Ctrl or Shift toggles the tapped note's selection; a plain tap selects it alone. A null
     /// note clears didGrabNote so later drag handling knows nothing was grabbed.
     /// </summary>
     public virtual void doDefaultTouchOperation(Note movedNote)
@@ -24,12 +24,7 @@ public partial class TouchManager : MonoBehaviour {
             }
             else
             {
-                // movedNote is non-null inside this branch, so this test never passes and the
-                // existing selection is kept.
-                if (movedNote is null)
-                {
-                    audioManager.clearSelection(10);
-                }
+                audioManager.clearSelection(10);
                 movedNote.isSelected = true;
             }
             audioManager.addNoteToPlayByPitch(movedNote.pitch);

@@ -776,10 +776,9 @@ public partial class TouchManager : MonoBehaviour
 			}
 			if ( keyboardOutput.Length != 0 )
 			{
-				// Names longer than 80 characters go through Substring(0, 81), which keeps the
-				// first 81 characters.
+				// Names longer than 80 characters keep their first 80.
 				if ( keyboardOutput.Length > 80 )
-					keyboardOutput = keyboardOutput.Substring( 0, 81 );
+					keyboardOutput = keyboardOutput.Substring( 0, 80 );
 				inputName = keyboardOutput;
 				// The strip keeps the name exactly as typed, while the file uses the cleaned
 				// version.

@@ -36,7 +36,7 @@ public partial class TouchManager : MonoBehaviour
                     temp.y = mainHeight;
                 child.localScale = temp;
             }
-            foreach(Transform child in extraVerticals30_main)
+            foreach(Transform child in extraVerticals15_main)
             {
                 float thewidth3 = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
@@ -47,7 +47,7 @@ public partial class TouchManager : MonoBehaviour
                     temp.y = mainHeight;
                 child.localScale = temp;
             }
-            foreach(Transform child in extraVerticals30_zoom)
+            foreach(Transform child in extraVerticals15_zoom)
             {
                 float thewidth3 = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;

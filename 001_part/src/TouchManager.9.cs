@@ -432,6 +432,7 @@ public partial class TouchManager : MonoBehaviour {
 		else
 		{
 			manageLoaderStrips.fileNameList.Clear();
+			manageLoaderStrips.fileDateList.Clear();
 			foreach (FileInfo file in fileInfo)
 			{
 				// Only .mbc files are listed; their names are shown without the extension,
