@@ -54,7 +54,7 @@ public static class Scene
 		{ "pitchNodesArray15", 15 }, { "pitchNodesArray20", 20 }, { "pitchNodesArray30", 30 },
 		{ "aclips15", 15 }, { "aclips20", 20 }, { "aclips30", 30 },
 		{ "flyOuts", 3 }, { "flyOuts_phone", 3 }, { "stripLoadButtons", 7 }, { "stripPreviewButtons", 7 },
-		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 },
+		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 }, { "colorEdges", 5 },
 		{ "stripRotatorList", 7 }, { "stripBlankList", 7 }, { "stripNoteHoldersList", 7 }, { "stripPositionTestList", 7 },
 		{ "stripTitleList", 7 }, { "stripDateList", 7 }, { "stripGrid15", 7 }, { "stripGrid20", 7 }, { "stripGrid30", 7 },
 		{ "loadedFilenameList", 7 }, { "stripFilenameIndices", 7 }, { "loadScripts", 7 }, { "deleteScripts", 7 }, { "previewScripts", 7 },
@@ -82,6 +82,7 @@ public static class Scene
 		toFill = new List<Component>();
 		Engine.BeginLoad();
 		Component root = Manager(typeof(TouchManager));
+		foreach (Type dialog in CameraOf.Keys) Manager(dialog); // reached only through their cameras
 		for (int i = 0; i < toFill.Count; i++) Fill(toFill[i]);
 		((DatabaseAccess)Manager(typeof(DatabaseAccess))).serverURL = stripServerUrl;
 		Engine.EndLoad();
@@ -122,6 +123,7 @@ public static class Scene
 		GameObject go = new GameObject(ObjectNamesOfCameras.TryGetValue(key, out name) ? name : key);
 		c = go.AddComponent<Camera>();
 		go.transform.position = new Vector3(0, 0, -10);
+		if (key == "myCamera") go.tag = "MainCamera"; // the editor's view is the scene's main camera
 		cameras[key] = c;
 		return c;
 	}

@@ -169,8 +169,8 @@ public partial class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Both web loaders return coroutines for StartCoroutine. The work happens in their generator
-    /// classes.
+    /// Both web loaders return coroutines for StartCoroutine: a link is loaded by LoadStripFromURL,
+    /// a bare key by LoadStripFromWebGenerator.
     /// </summary>
     public virtual IEnumerator LoadStripFromWebKey(string inputURL)
     {
