@@ -58,8 +58,11 @@ public static class Scene
 		{ "pitchNodesArray15", 26 }, { "pitchNodesArray20", 35 }, { "pitchNodesArray30", 30 },
 		{ "aclips15", 26 }, { "aclips20", 35 }, { "aclips30", 30 },
 		{ "flyOuts", 3 }, { "flyOuts_phone", 3 }, { "stripLoadButtons", 7 }, { "stripPreviewButtons", 7 },
-		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 },
+		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 }, { "colorEdges", 5 },
 		{ "circleTex", 12 }, { "circleTexHole", 12 },   // the hole image the strip export stamps centred on a note (offset 6)
+		{ "stripRotatorList", 7 }, { "stripBlankList", 7 }, { "stripNoteHoldersList", 7 }, { "stripPositionTestList", 7 },
+		{ "stripTitleList", 7 }, { "stripDateList", 7 }, { "stripGrid15", 7 }, { "stripGrid20", 7 }, { "stripGrid30", 7 },
+		{ "loadedFilenameList", 7 }, { "stripFilenameIndices", 7 }, { "loadScripts", 7 }, { "deleteScripts", 7 }, { "previewScripts", 7 },
 	};
 	// Prefabs are assets, not scene objects; these carry the components their copies are asked for.
 	static readonly Dictionary<string, Type[]> PrefabParts = new Dictionary<string, Type[]>
@@ -84,6 +87,7 @@ public static class Scene
 		toFill = new List<Component>();
 		Engine.BeginLoad();
 		Component root = Manager(typeof(TouchManager));
+		foreach (Type dialog in CameraOf.Keys) Manager(dialog); // reached only through their cameras
 		for (int i = 0; i < toFill.Count; i++) Fill(toFill[i]);
 		((DatabaseAccess)Manager(typeof(DatabaseAccess))).serverURL = stripServerUrl;
 		Engine.EndLoad();
@@ -124,6 +128,7 @@ public static class Scene
 		GameObject go = new GameObject(ObjectNamesOfCameras.TryGetValue(key, out name) ? name : key);
 		c = go.AddComponent<Camera>();
 		go.transform.position = new Vector3(0, 0, -10);
+		if (key == "myCamera") go.tag = "MainCamera"; // the editor's view is the scene's main camera
 		cameras[key] = c;
 		return c;
 	}
@@ -136,7 +141,7 @@ public static class Scene
 				if (f.IsStatic || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 				Type ft = f.FieldType;
 				int size;
-				if (ft.IsArray && ft.GetElementType().IsValueType && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
+				if (ft.IsArray && (ft.GetElementType().IsValueType || ft == typeof(string[])) && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
 					f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), size));
 				else if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
 				{
