@@ -1,7 +1,8 @@
 // The host's part (what the engine does when it loads the main scene), since no scene file is
-// written: one GameObject per manager component the program reaches through its fields, every
-// reference a scene would fill given a blank object of the field's type (or that one manager),
-// and the indexed data sized as the code indexes it. Then Awake/OnEnable run, as on a load.
+// written: one GameObject per manager component (each one the scene holds, whether the program
+// reaches it through its fields or through its camera), every reference a scene would fill given a
+// blank object of the field's type (or that one manager), and the indexed data sized as the code
+// indexes it. Then Awake/OnEnable run, as on a load.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,6 +56,10 @@ public static class Scene
 		{ "aclips15", 15 }, { "aclips20", 20 }, { "aclips30", 30 },
 		{ "flyOuts", 3 }, { "flyOuts_phone", 3 }, { "stripLoadButtons", 7 }, { "stripPreviewButtons", 7 },
 		{ "bgColor", 5 }, { "stripColor", 5 }, { "timeLines", 4 },
+		{ "stripRotatorList", 7 }, { "stripBlankList", 7 }, { "stripNoteHoldersList", 7 }, { "stripPositionTestList", 7 },
+		{ "stripTitleList", 7 }, { "stripDateList", 7 }, { "stripGrid15", 7 }, { "stripGrid20", 7 }, { "stripGrid30", 7 },
+		{ "loadedFilenameList", 7 }, { "stripFilenameIndices", 7 }, { "loadScripts", 7 }, { "deleteScripts", 7 }, { "previewScripts", 7 },
+		{ "tutorialSteps", 14 }, { "tutorialStepsSmall", 14 }, { "shadowMain", 4 }, { "tines", 26 }, { "colorEdges", 5 },
 	};
 	// Prefabs are assets, not scene objects; these carry the components their copies are asked for.
 	static readonly Dictionary<string, Type[]> PrefabParts = new Dictionary<string, Type[]>
@@ -79,8 +84,10 @@ public static class Scene
 		toFill = new List<Component>();
 		Engine.BeginLoad();
 		Component root = Manager(typeof(TouchManager));
+		foreach (Type t in Managers) Manager(t);
 		for (int i = 0; i < toFill.Count; i++) Fill(toFill[i]);
 		((DatabaseAccess)Manager(typeof(DatabaseAccess))).serverURL = stripServerUrl;
+		((TouchManager)root).myCamera.tag = "MainCamera"; // the main view's camera is the scene's main camera
 		Engine.EndLoad();
 		return (TouchManager)root;
 	}
@@ -133,6 +140,8 @@ public static class Scene
 				int size;
 				if (ft.IsArray && ft.GetElementType().IsValueType && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
 					f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), size));
+				else if (ft == typeof(string[]) && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
+					f.SetValue(owner, Enumerable.Repeat("", size).ToArray());
 				else if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
 				{
 					Array a = (Array)f.GetValue(owner);

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+/// The strip server stand-in on a free loopback port for the tests of a class; killed after them.
+public sealed class StripServer : IDisposable
+{
+	public readonly string Url;
+	readonly Process process;
+	public readonly HttpClient Client = new HttpClient();
+
+	public StripServer()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		string dll = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/StripServer/bin/Debug/net10.0/StripServer.dll");
+		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port) { RedirectStandardOutput = true, UseShellExecute = false });
+		process.StandardOutput.ReadLine(); // "listening on ..."
+		Url = "http://127.0.0.1:" + port + "/";
+	}
+
+	public string Get(string path) { return Client.GetStringAsync(Url + path).Result; }
+
+	/// Stores a strip text as an upload would; returns its key.
+	public string Upload(string strip)
+	{
+		FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "stripFile", strip } });
+		return Client.PostAsync(Url + "upload", form).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	public void Dispose()
+	{
+		process.Kill();
+		process.WaitForExit();
+	}
+}
+
+public class SharingTests : IClassFixture<StripServer>
+{
+	readonly StripServer server;
+	public SharingTests(StripServer server) { this.server = server; }
+
+	[Fact]
+	public void ShareUploadsTheStripWithItsTitleAndFlagsAndShowsTheKeyAsTheLink()
+	{
+		TouchManager tm = Harness.Start(server.Url);
+		AudioManager am = tm.audioManager;
+		FileTests.AddNote(am, 3, 0);
+		am.currentStrip.name = "Shared";
+		am.currentStrip.autoPlayPublish = 1;
+		SocialManager social = (SocialManager)tm.sharingCamera.GetComponent(typeof(SocialManager));
+		tm.StartCoroutine(tm.showSharing());
+		Harness.Frames(2);
+		Assert.True(tm.isSharing);
+
+		User.Click(SocialButton("SetTitle"), tm.sharingCamera, 19);
+		User.Type(" Song");
+		User.Click(SocialButton("autoPlay"), tm.sharingCamera, 19);
+		User.Click(SocialButton("Upload_Strip"), tm.sharingCamera, 19);
+		Assert.True(Harness.Until(() => social.returnStringEdit != ""));
+		string[] link = social.returnStringEdit.Split('?');
+		Assert.Equal("www.musicbox.example/mbc/mbp.php", link[0]);
+		string strip = server.Get("download?key=" + link[1]);
+		Assert.Contains("StripName=Shared Song\n", strip);
+		Assert.Contains("AutoPlayPublish=0\n", strip);
+		Assert.Contains("p=", strip);
+		Assert.Equal("Shared", am.currentStrip.name);
+
+		User.Click(SocialButton("Done"), tm.sharingCamera, 19);
+		Harness.Frames(2);
+		Assert.False(tm.isSharing);
+		Assert.False(tm.sharingCamera.enabled);
+		Harness.NoExceptions();
+	}
+
+	static SocialButtonScript SocialButton(string name)
+	{
+		SocialButtonScript button = new GameObject(name).AddComponent<SocialButtonScript>();
+		button.buttonName = name;
+		return button;
+	}
+
+	[Fact]
+	public void ALinkWithAKeyOpensThePlayerOnThatStripWhichAutoplays()
+	{
+		string key = server.Upload("FileVersion=1.0\nStripName=Linked\nAllowEditingPublish=1\nAutoPlayPublish=1\np=3\nt=0.5000\na=1\np=5\nt=1.0000\na=1\n");
+		TouchManager tm = Harness.Start(server.Url);
+		AudioManager am = tm.audioManager;
+		FileTests.AddNote(am, 7, 0);
+		am.currentStrip.name = "Mine";
+		DialogTests.ColourPlayerButtons(tm.playerCameraScript);
+
+		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php?" + key);
+		Assert.True(Harness.Until(() => am.currentStrip.name == "Linked" && tm.doTimelinePlay));
+		Assert.True(tm.isPlaying);
+		Assert.Equal(2, am.currentStrip.getValidNoteCount());
+		Assert.True(AudioManager.WasLoadedFromWeb);
+		Assert.True(tm.playerCameraScript.editButton.transform.parent.gameObject.activeSelf); // editing allowed
+		Harness.Frames(60);
+		Assert.Equal(2, tm.playerCameraScript.pinsArray.length);
+
+		Harness.Keys(KeyCode.Escape); // the player closes and the editor's strip comes back
+		Assert.True(Harness.Until(() => !tm.isPlaying));
+		Assert.Equal("Mine", am.currentStrip.name);
+
+		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php?" + server.Upload("FileVersion=1.0\nStripName=Quiet\nAutoPlayPublish=0\np=3\nt=0.5000\n"));
+		Assert.True(Harness.Until(() => am.currentStrip.name == "Quiet"));
+		Harness.Frames(60);
+		Assert.False(tm.doTimelinePlay);
+		Harness.Keys(KeyCode.Escape);
+		Assert.True(Harness.Until(() => !tm.isPlaying));
+
+		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php");
+		Assert.True(Harness.Until(() => tm.statusText.text == "URL doesn't seem to be valid"));
+		Assert.False(tm.isPlaying);
+		Harness.NoExceptions();
+	}
+}
