@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -65,7 +66,7 @@ public class SharingTests : IClassFixture<StripServer>
 		User.Type(" Song");
 		User.Click(SocialButton("autoPlay"), tm.sharingCamera, 19);
 		User.Click(SocialButton("Upload_Strip"), tm.sharingCamera, 19);
-		Assert.True(Harness.Until(() => social.returnStringEdit != ""));
+		Assert.True(Served(() => social.returnStringEdit != ""));
 		string[] link = social.returnStringEdit.Split('?');
 		Assert.Equal("www.musicbox.example/mbc/mbp.php", link[0]);
 		string strip = server.Get("download?key=" + link[1]);
@@ -79,6 +80,33 @@ public class SharingTests : IClassFixture<StripServer>
 		Assert.False(tm.isSharing);
 		Assert.False(tm.sharingCamera.enabled);
 		Harness.NoExceptions();
+	}
+
+	[Fact]
+	public void UploadWithNoServerAnsweringFailsAndShowsNoLink()
+	{
+		TouchManager tm = Harness.Start(); // nothing listens at its server address
+		FileTests.AddNote(tm.audioManager, 3, 0);
+		SocialManager social = (SocialManager)tm.sharingCamera.GetComponent(typeof(SocialManager));
+		tm.StartCoroutine(tm.showSharing());
+		Harness.Frames(2);
+		User.Click(SocialButton("Upload_Strip"), tm.sharingCamera, 19);
+		Assert.True(Served(() => tm.statusText.text == "Upload Failed."));
+		Assert.Equal("", social.returnStringEdit);
+		Assert.False(File.Exists(Harness.Documents("UploadTempFile.bytes")));
+		Harness.NoExceptions();
+	}
+
+	// Frames until the condition holds, giving the server real time to answer (10 s at most).
+	static bool Served(Func<bool> condition)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!condition() && clock.Elapsed.TotalSeconds < 10)
+		{
+			Engine.Frame();
+			Thread.Sleep(1);
+		}
+		return condition();
 	}
 
 	static SocialButtonScript SocialButton(string name)
@@ -99,7 +127,7 @@ public class SharingTests : IClassFixture<StripServer>
 		DialogTests.ColourPlayerButtons(tm.playerCameraScript);
 
 		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php?" + key);
-		Assert.True(Harness.Until(() => am.currentStrip.name == "Linked" && tm.doTimelinePlay));
+		Assert.True(Served(() => am.currentStrip.name == "Linked" && tm.doTimelinePlay));
 		Assert.True(tm.isPlaying);
 		Assert.Equal(2, am.currentStrip.getValidNoteCount());
 		Assert.True(AudioManager.WasLoadedFromWeb);
@@ -112,7 +140,7 @@ public class SharingTests : IClassFixture<StripServer>
 		Assert.Equal("Mine", am.currentStrip.name);
 
 		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php?" + server.Upload("FileVersion=1.0\nStripName=Quiet\nAutoPlayPublish=0\np=3\nt=0.5000\n"));
-		Assert.True(Harness.Until(() => am.currentStrip.name == "Quiet"));
+		Assert.True(Served(() => am.currentStrip.name == "Quiet"));
 		Harness.Frames(60);
 		Assert.False(tm.doTimelinePlay);
 		Harness.Keys(KeyCode.Escape);
