@@ -1,7 +1,8 @@
 // The host's part (what the engine does when it loads the main scene), since no scene file is
-// written: one GameObject per manager component the program reaches through its fields, every
-// reference a scene would fill given a blank object of the field's type (or that one manager),
-// and the indexed data sized as the code indexes it. Then Awake/OnEnable run, as on a load.
+// written: one GameObject per manager component (each one the scene holds, whether the program
+// reaches it through its fields or through its camera), every reference a scene would fill given a
+// blank object of the field's type (or that one manager), and the indexed data sized as the code
+// indexes it. Then Awake/OnEnable run, as on a load.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +64,7 @@ public static class Scene
 		{ "stripRotatorList", 7 }, { "stripBlankList", 7 }, { "stripNoteHoldersList", 7 }, { "stripPositionTestList", 7 },
 		{ "stripTitleList", 7 }, { "stripDateList", 7 }, { "stripGrid15", 7 }, { "stripGrid20", 7 }, { "stripGrid30", 7 },
 		{ "loadedFilenameList", 7 }, { "stripFilenameIndices", 7 }, { "loadScripts", 7 }, { "deleteScripts", 7 }, { "previewScripts", 7 },
+		{ "tutorialSteps", 14 }, { "tutorialStepsSmall", 14 }, { "shadowMain", 4 }, { "tines", 26 },
 	};
 	// Prefabs are assets, not scene objects; these carry the components their copies are asked for.
 	static readonly Dictionary<string, Type[]> PrefabParts = new Dictionary<string, Type[]>
@@ -87,7 +89,7 @@ public static class Scene
 		toFill = new List<Component>();
 		Engine.BeginLoad();
 		Component root = Manager(typeof(TouchManager));
-		foreach (Type dialog in CameraOf.Keys) Manager(dialog); // reached only through their cameras
+		foreach (Type t in Managers) Manager(t);
 		for (int i = 0; i < toFill.Count; i++) Fill(toFill[i]);
 		((DatabaseAccess)Manager(typeof(DatabaseAccess))).serverURL = stripServerUrl;
 		Engine.EndLoad();
@@ -141,8 +143,10 @@ public static class Scene
 				if (f.IsStatic || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 				Type ft = f.FieldType;
 				int size;
-				if (ft.IsArray && (ft.GetElementType().IsValueType || ft == typeof(string[])) && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
+				if (ft.IsArray && ft.GetElementType().IsValueType && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
 					f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), size));
+				else if (ft == typeof(string[]) && Sizes.TryGetValue(f.Name, out size) && ((Array)f.GetValue(owner)).Length == 0)
+					f.SetValue(owner, Enumerable.Repeat("", size).ToArray());
 				else if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
 				{
 					Array a = (Array)f.GetValue(owner);
