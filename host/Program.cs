@@ -17,7 +17,7 @@ public static class Program
 		{
 			Engine.Frame();
 			string now = touchManager.statusText.text;
-			if (now != status) Console.WriteLine("status: " + now);
+			if (now != status && now.Length > 0) Console.WriteLine("status: " + now);
 			status = now;
 		}
 		Engine.Quit();

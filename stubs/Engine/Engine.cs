@@ -297,8 +297,6 @@ namespace UnityEngine
 			if (r != null && r.material_ != null) r.material_ = new Material(r.material_);
 			MeshFilter mf = c as MeshFilter;
 			if (mf != null && mf.mesh_ != null) mf.mesh_ = mf.mesh_.Copy();
-			TextMesh tm = c as TextMesh;
-			if (tm != null) { }
 		}
 		static void Remap(Object o, Dictionary<Object, Object> map)
 		{
