@@ -1,55 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-/// What a user does to a dialog through Input.
-public static class User
-{
-	/// A click on a dialog button: a box on the dialog's layer in front of its camera, under the
-	/// button's object (the dialogs read the button script from the hit collider's parent), then a
-	/// press and a release of the mouse, a frame each.
-	public static void Click(Component button, Camera cam, int layer, string name = "button")
-	{
-		GameObject box = new GameObject(name);
-		box.layer = layer;
-		box.AddComponent<MeshFilter>().mesh = Mesh.Quad();
-		box.AddComponent<SetVColor>();
-		box.AddComponent<BoxCollider>();
-		box.transform.SetParent(button.transform, false);
-		box.transform.position = cam.transform.position + cam.transform.forward * 5;
-		Input.mousePosition = cam.WorldToScreenPoint(box.transform.position);
-		Input.PressMouse(0);
-		Input.PressButton("MouseClick");
-		Engine.Frame();
-		Input.ReleaseMouse(0);
-		Engine.Frame();
-		Object.Destroy(box);
-	}
-
-	/// Characters typed in one frame ('\r' is Return).
-	public static void Type(string text)
-	{
-		Input.inputString = text;
-		Engine.Frame();
-	}
-
-	/// The loader's and the player's buttons carry a FileLoadScript naming what they do.
-	public static FileLoadScript FileButton(string name)
-	{
-		FileLoadScript button = new GameObject(name).AddComponent<FileLoadScript>();
-		button.filename = name;
-		return button;
-	}
-
-	/// A press and a release anywhere.
-	public static void Tap()
-	{
-		Input.PressMouse(0);
-		Engine.Frame();
-		Input.ReleaseMouse(0);
-		Engine.Frame();
-	}
-}
-
 public class DialogTests
 {
 	[Fact]
@@ -123,9 +74,9 @@ public class DialogTests
 	{
 		TouchManager tm = Harness.Start();
 		AudioManager am = tm.audioManager;
-		FileTests.AddNote(am, 3, 0);
-		FileTests.AddNote(am, 5, 8);
-		FileTests.AddNote(am, 7, 16).isDeleted = true;
+		Harness.AddNote(am, 3, 0);
+		Harness.AddNote(am, 5, 8);
+		Harness.AddNote(am, 7, 16).isDeleted = true;
 		PlayerCameraScript player = tm.playerCameraScript;
 		ColourPlayerButtons(player);
 		tm.StartCoroutine(tm.showPlayer(false));

@@ -2,11 +2,8 @@
 // stand-in, and the registration check in front of the toolbar exports.
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -32,8 +29,6 @@ public class ExportTests
 	}
 	static IEnumerator Then(IEnumerator job, Action end) { yield return job; end(); }
 
-	static string Export(string name) { return Path.Combine(Harness.Home, "Documents", "MusicBoxComposer", name); }
-
 	[Fact]
 	public void MidiHasOneNoteOnPerLiveNoteAtTheTablePitch()
 	{
@@ -41,10 +36,9 @@ public class ExportTests
 		Add(am, 0, 1); Add(am, 4, 2); Add(am, 7, 3);
 		Add(am, 2, 4).isDeleted = true;
 		Add(am, 5, 5).isActive = false;
-		// Opening the folder afterwards throws on this runtime (issue 6); the file is written before.
-		Record.Exception(() => am.SaveMIDI("Tune"));
+		am.SaveMIDI("Tune");
 
-		byte[] d = File.ReadAllBytes(Export("Tune.mid"));
+		byte[] d = File.ReadAllBytes(Harness.Documents("Tune.mid"));
 		Assert.Equal("MThd", Encoding.ASCII.GetString(d, 0, 4));
 		Assert.Equal(new byte[] { 0, 0, 0, 6, 0, 1, 0, 1, 0x03, 0xC0 }, d.Skip(4).Take(10));   // format 1, one track, 960 ticks
 		Assert.Equal("MTrk", Encoding.ASCII.GetString(d, 14, 4));
@@ -75,7 +69,7 @@ public class ExportTests
 		Harness.Frames(2);
 		Harness.NoExceptions();
 
-		byte[] d = File.ReadAllBytes(Export("Rec.wav"));
+		byte[] d = File.ReadAllBytes(Harness.Documents("Rec.wav"));
 		Assert.Equal("RIFF", Encoding.ASCII.GetString(d, 0, 4));
 		Assert.Equal(d.Length - 8, BitConverter.ToInt32(d, 4));
 		Assert.Equal("WAVEfmt ", Encoding.ASCII.GetString(d, 8, 8));
@@ -97,11 +91,11 @@ public class ExportTests
 		Harness.Until(() => Application.OpenedURLs.Count > 0);
 		Harness.NoExceptions();
 
-		byte[] jpeg = File.ReadAllBytes(Export("Tune.jpg"));
+		byte[] jpeg = File.ReadAllBytes(Harness.Documents("Tune.jpg"));
 		using (SkiaSharp.SKBitmap image = SkiaSharp.SKBitmap.Decode(jpeg))
 			Assert.Equal((4762, 2 * 423), (image.Width, image.Height));
-		Assert.Equal(new[] { Export("Tune.pdf") }, Application.OpenedURLs);
-		string pdf = Encoding.Latin1.GetString(File.ReadAllBytes(Export("Tune.pdf")));
+		Assert.Equal(new[] { Harness.Documents("Tune.pdf") }, Application.OpenedURLs);
+		string pdf = Encoding.Latin1.GetString(File.ReadAllBytes(Harness.Documents("Tune.pdf")));
 		Assert.StartsWith("%PDF-", pdf);
 		Assert.Contains("/Width 4762 /Height 846", pdf);
 		Assert.Contains(Encoding.Latin1.GetString(jpeg), pdf);
@@ -113,10 +107,8 @@ public class ExportTests
 	{
 		TouchManager tm = Harness.Start();
 		KeyboardEntryManagerTest entry = tm.keyboardentrymanagertest;
-		Camera cam = entry.alertCamera;
-		// The dialog's buttons as the scene lays them out: a plane on layer 13 under each button.
-		Vector3 enter = Button(entry.button2, entry.button2v, "Enter", new Vector3(-2, 0, 0), cam);
-		Vector3 cancel = Button(entry.button0, entry.button0v, "Cancel", new Vector3(2, 0, 0), cam);
+		entry.button2.buttonName = "Enter"; // the code entry's buttons
+		entry.button0.buttonName = "Cancel";
 		Add(tm.audioManager, 0, 1);
 
 		tm.StartCoroutine(tm.SaveMidiNow());
@@ -125,65 +117,25 @@ public class ExportTests
 		Input.inputString = "ABCD-1234";
 		Harness.Frames(1);
 		Assert.Equal("ABCD-1234", entry.stringToEdit);
-		Click(enter);
+		User.Click(entry.button2, entry.alertCamera, 13);
 		Assert.True(entry.invalidCode.activeSelf);
 		Assert.True(entry.isKeyboardEntering);
 		Assert.False(tm.isenabled.islic);
 
-		Click(cancel);
+		User.Click(entry.button0, entry.alertCamera, 13);
 		Harness.Frames(3);
 		Assert.False(entry.isKeyboardEntering);
 		Assert.Contains("requires valid registration", tm.statusText.text);
 		Assert.False(tm.isSavingMidi);
-		Assert.False(Directory.Exists(Export("")) && Directory.GetFiles(Export(""), "*.mid").Any());
+		Assert.False(Directory.Exists(Harness.Documents("")) && Directory.GetFiles(Harness.Documents(""), "*.mid").Any());
 		Harness.NoExceptions();
 	}
-
-	static Vector3 Button(AlertButtonScript button, SetVColor plane, string name, Vector3 at, Camera cam)
-	{
-		button.buttonName = name;
-		button.transform.position = at;
-		plane.transform.SetParent(button.transform, false);
-		plane.gameObject.AddComponent<BoxCollider>();
-		plane.gameObject.layer = 13;
-		return cam.WorldToScreenPoint(at);
-	}
-
-	static void Click(Vector3 at)
-	{
-		Input.mousePosition = at;
-		Input.PressMouse(0);
-		Harness.Frames(1);
-		Input.ReleaseMouse(0);
-		Harness.Frames(1);
-	}
 }
 
-// The strip server stand-in on a free port for the upload test.
-public sealed class StripServerFixture : IDisposable
+public class UploadTests : IClassFixture<StripServer>
 {
-	public readonly string Url;
-	readonly Process server;
-
-	public StripServerFixture()
-	{
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		string dll = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/StripServer/bin/Debug/net10.0/StripServer.dll");
-		server = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port) { RedirectStandardOutput = true });
-		server.StandardOutput.ReadLine();   // "listening on ..."
-		Url = "http://127.0.0.1:" + port + "/";
-	}
-
-	public void Dispose() { server.Kill(); server.Dispose(); }
-}
-
-public class UploadTests : IClassFixture<StripServerFixture>
-{
-	readonly StripServerFixture server;
-	public UploadTests(StripServerFixture server) { this.server = server; }
+	readonly StripServer server;
+	public UploadTests(StripServer server) { this.server = server; }
 
 	[Fact]
 	public void UploadedStripComesBackByKey()

@@ -6,18 +6,13 @@ using Xunit;
 
 public class FileTests
 {
-	public static Note AddNote(AudioManager am, int pitchNode, float x)
-	{
-		return am.AddNoteByPosition(am.pitchNodesArray[pitchNode].position + Vector3.right * x, false, 0);
-	}
-
 	[Fact]
 	public void SaveStripToFileThenLoadStripFromFileGiveBackEveryFieldAndLiveNote()
 	{
 		TouchManager tm = Harness.Start();
 		AudioManager am = tm.audioManager;
-		Note a = AddNote(am, 3, 0), b = AddNote(am, 5, 8);
-		AddNote(am, 7, 16).isDeleted = true;
+		Note a = Harness.AddNote(am, 3, 0), b = Harness.AddNote(am, 5, 8);
+		Harness.AddNote(am, 7, 16).isDeleted = true;
 		a.volume = 0.5f;
 		b.isActive = false;
 		b.isIllegal = true;
@@ -60,14 +55,9 @@ public class FileTests
 	{
 		TouchManager tm = Harness.Start();
 		AudioManager am = tm.audioManager;
-		AddNote(am, 3, 0);
-		am.currentStrip.name = "One";
-		am.SaveStripToFile("One.mbc", false);
-		AddNote(am, 5, 8);
-		am.currentStrip.name = "Two";
-		am.SaveStripToFile("Two.mbc", false);
+		SaveOneAndTwo(am);
 		File.WriteAllText(Harness.Documents("notes.txt"), "not a strip");
-		AddNote(am, 7, 16);
+		Harness.AddNote(am, 7, 16);
 		am.currentStrip.name = "Current";
 
 		OpenLoader(tm);
@@ -101,12 +91,7 @@ public class FileTests
 	{
 		TouchManager tm = Harness.Start();
 		AudioManager am = tm.audioManager;
-		AddNote(am, 3, 0);
-		am.currentStrip.name = "One";
-		am.SaveStripToFile("One.mbc", false);
-		AddNote(am, 5, 8);
-		am.currentStrip.name = "Two";
-		am.SaveStripToFile("Two.mbc", false);
+		SaveOneAndTwo(am);
 
 		OpenLoader(tm);
 		User.Click(LoaderButton(tm, "PreviewNow", "One"), tm.loadingCamera, 12);
@@ -124,6 +109,17 @@ public class FileTests
 		Assert.True(File.Exists(Harness.Documents("One.mbc")));
 		Assert.Equal(new[] { "One", "", "", "", "", "", "" }, tm.manageLoaderStrips.fileNameList);
 		Harness.NoExceptions();
+	}
+
+	// One.mbc holding a note, then Two.mbc holding that note and a second.
+	static void SaveOneAndTwo(AudioManager am)
+	{
+		Harness.AddNote(am, 3, 0);
+		am.currentStrip.name = "One";
+		am.SaveStripToFile("One.mbc", false);
+		Harness.AddNote(am, 5, 8);
+		am.currentStrip.name = "Two";
+		am.SaveStripToFile("Two.mbc", false);
 	}
 
 	// Cmd+O, then the frames before the loader takes input.
@@ -184,7 +180,7 @@ public class FileTests
 	{
 		TouchManager tm = Harness.Start();
 		AudioManager am = tm.audioManager;
-		AddNote(am, 3, 0);
+		Harness.AddNote(am, 3, 0);
 		am.currentStrip.name = "Song";
 		KeyboardEntryManagerTest entry = tm.keyboardentrymanagertest;
 		entry.button0.buttonName = "Cancel"; // the code entry's buttons

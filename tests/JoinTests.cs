@@ -5,27 +5,6 @@ using Xunit;
 
 public class JoinTests
 {
-	/// A button the dialog's raycast finds in front of its camera: a collider on the given layer
-	/// under the object holding the button script.
-	static void Plane(Component button, int layer)
-	{
-		GameObject go = new GameObject("plane");
-		go.AddComponent<MeshFilter>().mesh = Mesh.Quad();
-		go.AddComponent<SetVColor>();
-		go.AddComponent<BoxCollider>();
-		go.layer = layer;
-		go.transform.SetParent(button.transform, false);
-	}
-
-	static void Click()
-	{
-		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-		Input.PressMouse(0);
-		Engine.Frame();
-		Input.ReleaseMouse(0);
-		Engine.Frame();
-	}
-
 	/// Opens Options as the toolbar's Mode_Options does, taps the small-screen and snap options,
 	/// then answers with the given button.
 	static TouchManager Options(string answer)
@@ -35,11 +14,10 @@ public class JoinTests
 		Harness.Frames(1);
 		Assert.True(tm.isOptioning && tm.optionsCamera.enabled);
 		OptionsButtonScript button = new GameObject("option").AddComponent<OptionsButtonScript>();
-		Plane(button, 14);
 		foreach (string name in new[] { "useSmallScreen", "snapvalue", answer })
 		{
 			button.buttonName = name;
-			Click();
+			User.Click(button, tm.optionsCamera, 14);
 		}
 		Harness.Frames(2);
 		Assert.False(tm.isOptioning || tm.optionsCamera.enabled);
@@ -93,8 +71,7 @@ public class JoinTests
 		Harness.Frames(1);
 		Assert.True(tm.isAlerting && tm.alertCamera.enabled);
 		Assert.Equal("Title", tm.alertManager.titleText.text);
-		Plane(tm.alertManager.button2, 13);
-		Click();
+		User.Click(tm.alertManager.button2, tm.alertCamera, 13);
 		Harness.Frames(1);
 		Assert.Equal("Drop", TouchManager.alertResult);
 		Assert.False(tm.isAlerting || tm.alertCamera.enabled);

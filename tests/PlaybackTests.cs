@@ -23,10 +23,8 @@ public class PlaybackTests
 		if (button.GetComponent<BoxCollider>() == null) button.gameObject.AddComponent<BoxCollider>();
 		button.position = tm.myCamera.ScreenToWorldPoint(new Vector3(512, 0, 5));
 		Input.mousePosition = new Vector3(512, 0, 0);
-		Input.PressMouse(0);
-		Engine.Frame();
-		Input.ReleaseMouse(0);
-		Harness.Frames(2);
+		User.Tap();
+		Harness.Frames(1);
 	}
 
 	[Fact]

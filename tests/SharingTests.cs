@@ -1,48 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
-
-/// The strip server stand-in on a free loopback port for the tests of a class; killed after them.
-public sealed class StripServer : IDisposable
-{
-	public readonly string Url;
-	readonly Process process;
-	public readonly HttpClient Client = new HttpClient();
-
-	public StripServer()
-	{
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		string dll = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/StripServer/bin/Debug/net10.0/StripServer.dll");
-		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port) { RedirectStandardOutput = true, UseShellExecute = false });
-		process.StandardOutput.ReadLine(); // "listening on ..."
-		Url = "http://127.0.0.1:" + port + "/";
-	}
-
-	public string Get(string path) { return Client.GetStringAsync(Url + path).Result; }
-
-	/// Stores a strip text as an upload would; returns its key.
-	public string Upload(string strip)
-	{
-		FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "stripFile", strip } });
-		return Client.PostAsync(Url + "upload", form).Result.Content.ReadAsStringAsync().Result;
-	}
-
-	public void Dispose()
-	{
-		process.Kill();
-		process.WaitForExit();
-	}
-}
 
 public class SharingTests : IClassFixture<StripServer>
 {
@@ -54,7 +15,7 @@ public class SharingTests : IClassFixture<StripServer>
 	{
 		TouchManager tm = Harness.Start(server.Url);
 		AudioManager am = tm.audioManager;
-		FileTests.AddNote(am, 3, 0);
+		Harness.AddNote(am, 3, 0);
 		am.currentStrip.name = "Shared";
 		am.currentStrip.autoPlayPublish = 1;
 		SocialManager social = (SocialManager)tm.sharingCamera.GetComponent(typeof(SocialManager));
@@ -86,7 +47,7 @@ public class SharingTests : IClassFixture<StripServer>
 	public void UploadWithNoServerAnsweringFailsAndShowsNoLink()
 	{
 		TouchManager tm = Harness.Start(); // nothing listens at its server address
-		FileTests.AddNote(tm.audioManager, 3, 0);
+		Harness.AddNote(tm.audioManager, 3, 0);
 		SocialManager social = (SocialManager)tm.sharingCamera.GetComponent(typeof(SocialManager));
 		tm.StartCoroutine(tm.showSharing());
 		Harness.Frames(2);
@@ -122,7 +83,7 @@ public class SharingTests : IClassFixture<StripServer>
 		string key = server.Upload("FileVersion=1.0\nStripName=Linked\nAllowEditingPublish=1\nAutoPlayPublish=1\np=3\nt=0.5000\na=1\np=5\nt=1.0000\na=1\n");
 		TouchManager tm = Harness.Start(server.Url);
 		AudioManager am = tm.audioManager;
-		FileTests.AddNote(am, 7, 0);
+		Harness.AddNote(am, 7, 0);
 		am.currentStrip.name = "Mine";
 		DialogTests.ColourPlayerButtons(tm.playerCameraScript);
 

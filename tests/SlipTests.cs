@@ -11,7 +11,7 @@ public class EditSlipTests
 {
 	static Vector3 At(AudioManager am, float time) { return am.NoteIndicatorHolder.position + new Vector3(time * am.xoffsetval, 0, 0); }
 
-	static Note Add(AudioManager am, float time) { return am.AddNoteByPosition(At(am, time), false, 0); }
+	internal static Note Add(AudioManager am, float time) { return am.AddNoteByPosition(At(am, time), false, 0); }
 
 	[Fact]
 	public void MovingANoteOntoAnotherRemovesTheDuplicateWhenBaked()
@@ -90,7 +90,7 @@ public class MidiExportTests
 	public void TwoExportsInARowEachWriteAFileNamedTrack()
 	{
 		AudioManager am = Harness.Start().audioManager;
-		am.AddNoteByPosition(am.NoteIndicatorHolder.position, false, 0);
+		EditSlipTests.Add(am, 0);
 		Assert.True(am.SaveMIDI("FirstTune"));
 		Assert.True(am.SaveMIDI("SecondTune"));
 		Assert.Contains("FirstTune", Encoding.ASCII.GetString(File.ReadAllBytes(Harness.Documents("FirstTune.mid"))));

@@ -11,7 +11,7 @@ public class StartTests
 		Harness.Frames(60);
 		Harness.NoExceptions();
 		AudioManager am = tm.audioManager;
-		am.AddNoteByPosition(am.pitchNodesArray[3].position, false, 0);
+		Harness.AddNote(am, 3, 0);
 		am.currentStrip.name = "Autosaved";
 		Engine.Quit();
 
