@@ -110,7 +110,7 @@ public class DialogTests
 	}
 
 	// The player's play and loop buttons are coloured (SetVColor), as in the scene.
-	public static void ColourPlayerButtons(PlayerCameraScript player)
+	internal static void ColourPlayerButtons(PlayerCameraScript player)
 	{
 		player.previewButton.AddComponent<SetVColor>();
 		player.loopButton.AddComponent<SetVColor>();

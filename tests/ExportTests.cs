@@ -101,35 +101,6 @@ public class ExportTests
 		Assert.Contains(Encoding.Latin1.GetString(jpeg), pdf);
 		Assert.EndsWith("%%EOF\n", pdf);
 	}
-
-	[Fact]
-	public void RegistrationRefusesATypedCodeAndMidiExportStopsAtIt()
-	{
-		TouchManager tm = Harness.Start();
-		KeyboardEntryManagerTest entry = tm.keyboardentrymanagertest;
-		entry.button2.buttonName = "Enter"; // the code entry's buttons
-		entry.button0.buttonName = "Cancel";
-		Add(tm.audioManager, 0, 1);
-
-		tm.StartCoroutine(tm.SaveMidiNow());
-		Harness.Frames(1);
-		Assert.True(entry.isKeyboardEntering);
-		Input.inputString = "ABCD-1234";
-		Harness.Frames(1);
-		Assert.Equal("ABCD-1234", entry.stringToEdit);
-		User.Click(entry.button2, entry.alertCamera, 13);
-		Assert.True(entry.invalidCode.activeSelf);
-		Assert.True(entry.isKeyboardEntering);
-		Assert.False(tm.isenabled.islic);
-
-		User.Click(entry.button0, entry.alertCamera, 13);
-		Harness.Frames(3);
-		Assert.False(entry.isKeyboardEntering);
-		Assert.Contains("requires valid registration", tm.statusText.text);
-		Assert.False(tm.isSavingMidi);
-		Assert.False(Directory.Exists(Harness.Documents("")) && Directory.GetFiles(Harness.Documents(""), "*.mid").Any());
-		Harness.NoExceptions();
-	}
 }
 
 public class UploadTests : IClassFixture<StripServer>

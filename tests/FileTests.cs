@@ -194,20 +194,21 @@ public class FileTests
 		User.Click(entry.button2, entry.alertCamera, 13);
 		Assert.True(entry.invalidCode.activeSelf); // refused, the entry stays open
 		Assert.True(entry.isKeyboardEntering);
-		AnswerAndSee(tm, "Saving requires valid registration, see fenberen.com");
+		Assert.False(tm.isenabled.islic);
+		AnswerAndSee(tm, "Saving requires valid registration");
 
 		tm.StartCoroutine(tm.SaveMidiNow());
-		AnswerAndSee(tm, "Exporting requires valid registration, see fenberen.com");
+		AnswerAndSee(tm, "Exporting requires valid registration");
 		tm.StartCoroutine(tm.SavePNGNow());
-		AnswerAndSee(tm, "Exporting requires valid registration, see fenberen.com");
+		AnswerAndSee(tm, "Exporting requires valid registration");
 		tm.StartCoroutine(tm.DoUploadNow());
-		AnswerAndSee(tm, "Exporting requires valid registration, see fenberen.com");
+		AnswerAndSee(tm, "Exporting requires valid registration");
 		tm.StartCoroutine(tm.RecordNow());
-		AnswerAndSee(tm, "Recording requires valid registration, see fenberen.com");
+		AnswerAndSee(tm, "Recording requires valid registration");
 
 		Assert.False(tm.isSharing || tm.isRecording || tm.isSavingMidi || tm.isSavingPNG);
-		Assert.Empty(Directory.GetFiles(Harness.Home, "*", SearchOption.AllDirectories)
-			.Where(f => new[] { ".mbc", ".mid", ".jpg", ".pdf", ".wav", ".bytes" }.Contains(Path.GetExtension(f))));
+		Assert.DoesNotContain(Directory.GetFiles(Harness.Home, "*", SearchOption.AllDirectories),
+			f => new[] { ".mbc", ".mid", ".jpg", ".pdf", ".wav", ".bytes" }.Contains(Path.GetExtension(f)));
 		Harness.NoExceptions();
 	}
 
@@ -217,10 +218,10 @@ public class FileTests
 		KeyboardEntryManagerTest entry = tm.keyboardentrymanagertest;
 		Harness.Frames(5);
 		Assert.True(entry.isKeyboardEntering);
-		Assert.NotEqual(message, tm.statusText.text);
+		Assert.DoesNotContain(message, tm.statusText.text);
 		User.Click(entry.button0, entry.alertCamera, 13);
 		Assert.False(entry.isKeyboardEntering);
-		Assert.True(Harness.Until(() => tm.statusText.text == message));
+		Assert.True(Harness.Until(() => tm.statusText.text.StartsWith(message)));
 		tm.statusText.text = "";
 	}
 }

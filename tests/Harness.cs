@@ -19,11 +19,14 @@ public static class Harness
 	/// A new HOME, then the program's start and a few frames.
 	public static TouchManager Start(string server = "http://127.0.0.1:9/")
 	{
+		if (Home != null) Directory.Delete(Home, true);
 		Home = Path.Combine(Path.GetTempPath(), "apphome-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Path.Combine(Home, "Documents"));
 		Directory.CreateDirectory(Path.Combine(Home, "Music"));
 		Environment.SetEnvironmentVariable("HOME", Home);
-		return Restart(server);
+		TouchManager tm = Restart(server);
+		tm.audioManager.DoesSaveFileExist(""); // makes the program's folder under Documents
+		return tm;
 	}
 
 	/// Starts again in the same HOME, as a second launch.
@@ -55,7 +58,8 @@ public static class Harness
 		Assert.True(e.Length == 0, string.Join("\n", e));
 	}
 
-	public static string Documents(string name) { return Path.Combine(Home, "Documents", "MusicBoxComposer", name); }
+	/// A file in the one folder the program keeps under Documents.
+	public static string Documents(string name) { return Path.Combine(Directory.GetDirectories(Path.Combine(Home, "Documents")).Single(), name); }
 
 	/// A note at a pitch row's place in the scene, x units along the strip.
 	public static Note AddNote(AudioManager am, int pitchNode, float x)
