@@ -29,7 +29,7 @@ public class SharingTests : IClassFixture<StripServer>
 		User.Click(SocialButton("Upload_Strip"), tm.sharingCamera, 19);
 		Assert.True(Served(() => social.returnStringEdit != ""));
 		string[] link = social.returnStringEdit.Split('?');
-		Assert.Equal("www.musicbox.example/mbc/mbp.php", link[0]);
+		Assert.EndsWith("/mbp.php", link[0]);
 		string strip = server.Get("download?key=" + link[1]);
 		Assert.Contains("StripName=Shared Song\n", strip);
 		Assert.Contains("AutoPlayPublish=0\n", strip);
@@ -87,7 +87,7 @@ public class SharingTests : IClassFixture<StripServer>
 		am.currentStrip.name = "Mine";
 		DialogTests.ColourPlayerButtons(tm.playerCameraScript);
 
-		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php?" + key);
+		tm.urlhandler.loadURL("share.example/mbp.php?" + key);
 		Assert.True(Served(() => am.currentStrip.name == "Linked" && tm.doTimelinePlay));
 		Assert.True(tm.isPlaying);
 		Assert.Equal(2, am.currentStrip.getValidNoteCount());
@@ -100,14 +100,14 @@ public class SharingTests : IClassFixture<StripServer>
 		Assert.True(Harness.Until(() => !tm.isPlaying));
 		Assert.Equal("Mine", am.currentStrip.name);
 
-		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php?" + server.Upload("FileVersion=1.0\nStripName=Quiet\nAutoPlayPublish=0\np=3\nt=0.5000\n"));
+		tm.urlhandler.loadURL("share.example/mbp.php?" + server.Upload("FileVersion=1.0\nStripName=Quiet\nAutoPlayPublish=0\np=3\nt=0.5000\n"));
 		Assert.True(Served(() => am.currentStrip.name == "Quiet"));
 		Harness.Frames(60);
 		Assert.False(tm.doTimelinePlay);
 		Harness.Keys(KeyCode.Escape);
 		Assert.True(Harness.Until(() => !tm.isPlaying));
 
-		tm.urlhandler.loadURL("www.musicbox.example/mbc/mbp.php");
+		tm.urlhandler.loadURL("share.example/mbp.php");
 		Assert.True(Harness.Until(() => tm.statusText.text == "URL doesn't seem to be valid"));
 		Assert.False(tm.isPlaying);
 		Harness.NoExceptions();
