@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
@@ -16,10 +14,7 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor;
-		public CameraClearFlags clearFlags;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public Matrix4x4 projectionMatrix = Matrix4x4.identity;
 
@@ -39,10 +34,7 @@ namespace UnityEngine
 		public Rect pixelRect
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
 		}
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { Rect p = pixelRect; return p.height == 0 ? 1f : p.width / p.height; } }
 
 		// Half extents of the view at distance z in front of the camera.
@@ -82,7 +74,6 @@ namespace UnityEngine
 			return new Ray(transform.position, far - transform.position);
 		}
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-		public void Render() { }
 		public void ResetProjectionMatrix() { projectionMatrix = Matrix4x4.identity; }
 	}
 
@@ -90,16 +81,12 @@ namespace UnityEngine
 	{
 		internal Material material_;
 		public bool enabled = true;
-		public int sortingOrder;
 		public Material material
 		{
 			get { if (material_ == null) material_ = new Material((Shader)null); return material_; }
 			set { material_ = value; }
 		}
-		public Material sharedMaterial { get { return material; } set { material_ = value; } }
-		public Material[] materials { get { return new[] { material }; } set { material_ = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public Material sharedMaterial { get { return material; } }
 		/// World-space box: a text mesh's measured text, else the mesh's box, else a unit quad.
 		public Bounds bounds
 		{
@@ -141,7 +128,6 @@ namespace UnityEngine
 			name = source.name;
 		}
 		public void SetColor(string prop, Color c) { color = c; }
-		public Color GetColor(string prop) { return color; }
 		public void SetFloat(string prop, float v) { }
 		public void SetTexture(string prop, Texture t) { mainTexture = t; }
 		public void SetTextureOffset(string prop, Vector2 o) { mainTextureOffset = o; }
@@ -168,7 +154,6 @@ namespace UnityEngine
 			}
 		}
 		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
 		internal Mesh Copy()
 		{
@@ -195,14 +180,11 @@ namespace UnityEngine
 	{
 		internal Mesh mesh_;
 		public Mesh mesh { get { return mesh_; } set { mesh_ = value; } }
-		public Mesh sharedMesh { get { return mesh_; } set { mesh_ = value; } }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 
 	public class BoxCollider : Collider
@@ -236,8 +218,6 @@ namespace UnityEngine
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public class Font : Object
 	{
@@ -251,10 +231,6 @@ namespace UnityEngine
 		public float characterSize = 1f;
 		public int fontSize;
 		public float lineSpacing = 1f;
-		public float offsetZ;
-		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public FontStyle fontStyle;
 		public Color color = Color.white;
 		public bool richText = true;
 		// No glyphs are drawn: each character is taken as half the line height wide.
@@ -269,23 +245,15 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text = "";
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
 	}
-
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
 	{
 		public int width;
 		public int height;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
 		public float mipMapBias;
-		public int anisoLevel;
 	}
 
 	/// Pixels held for real, row 0 at the bottom as in the engine.
@@ -293,7 +261,6 @@ namespace UnityEngine
 	{
 		Color[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public Color GetPixel(int x, int y)
 		{
 			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
@@ -301,19 +268,6 @@ namespace UnityEngine
 		}
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public Color[] GetPixels(int x, int y, int w, int h)
-		{
-			Color[] r = new Color[w * h];
-			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
-			return r;
-		}
-		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-		public void SetPixels(int x, int y, int w, int h, Color[] colors)
-		{
-			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]);
-		}
-		public void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
-		public void Apply() { }
 		public void Apply(bool mips) { }
 	}
 
@@ -325,7 +279,6 @@ namespace UnityEngine
 		public int samples { get { return data.Length / channels_; } }
 		public int channels { get { return channels_; } }
 		public int frequency { get { return frequency_; } }
-		public float length { get { return (float)samples / frequency_; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool is3D, bool stream)
 		{
 			return new AudioClip { name = name, data = new float[lengthSamples * channels], channels_ = channels, frequency_ = frequency };
@@ -346,17 +299,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool loop;
-		public bool mute;
-		public float time;
-		bool playing;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = clip != null; }
-		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public class AudioListener : Behaviour
@@ -368,6 +312,6 @@ namespace UnityEngine
 
 	public class AudioReverbFilter : Behaviour
 	{
-		public float dryLevel, room, roomHF, roomLF, decayTime = 1f, decayHFRatio = 0.5f, reflectionsLevel, reflectionsDelay, reverbLevel, reverbDelay, diffusion = 100f, density = 100f, hfReference = 5000f, lfReference = 250f;
+		public float decayTime = 1f, decayHFRatio = 0.5f, diffusion = 100f, density = 100f, hfReference = 5000f, lfReference = 250f;
 	}
 }

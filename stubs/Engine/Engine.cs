@@ -156,15 +156,6 @@ namespace UnityEngine
 			if (!co.done) coroutines.Add(co);
 			return co;
 		}
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (Coroutine co in coroutines) if (co.owner == owner) co.done = true;
-		}
-		internal static IEnumerator InvokeLater(MonoBehaviour owner, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(owner, method);
-		}
 
 		static bool Waiting(Coroutine co)
 		{
@@ -317,8 +308,4 @@ namespace UnityEngine
 	public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 }

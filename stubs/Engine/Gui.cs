@@ -7,7 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum TextClipping { Overflow, Clip }
-	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
 
 	public class RectOffset
 	{
@@ -18,19 +17,14 @@ namespace UnityEngine
 
 	public class GUIStyleState
 	{
-		public Color textColor;
-		public Texture2D background;
 	}
 
 	[Serializable]
 	public class GUIStyle
 	{
-		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
 		public TextClipping clipping;
-		public bool wordWrap;
 		public RectOffset padding = new RectOffset();
 		public RectOffset margin = new RectOffset();
 		public RectOffset border = new RectOffset();
@@ -38,10 +32,7 @@ namespace UnityEngine
 		public GUIStyleState focused = new GUIStyleState();
 		public GUIStyleState active = new GUIStyleState();
 		public GUIStyleState hover = new GUIStyleState();
-		public float fixedWidth, fixedHeight;
-		public bool stretchWidth, stretchHeight;
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { font = other.font; fontSize = other.fontSize; alignment = other.alignment; clipping = other.clipping; }
 	}
 
 	public class GUISettings
@@ -55,15 +46,12 @@ namespace UnityEngine
 		public GUIStyle textField = new GUIStyle();
 		public GUIStyle label = new GUIStyle();
 		public GUIStyle button = new GUIStyle();
-		public Font font;
 	}
 
 	public class TextEditor
 	{
 		public int pos;
 		public int selectPos;
-		public int cursorIndex { get { return pos; } set { pos = value; } }
-		public int selectIndex { get { return selectPos; } set { selectPos = value; } }
 		public string text = "";
 	}
 
@@ -88,12 +76,10 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		public static Color backgroundColor = Color.white;
 		public static Color contentColor = Color.white;
-		public static int depth;
 		public static bool enabled = true;
 
 		public static void SetNextControlName(string name) { nextName = name; }
 		public static void FocusControl(string name) { focusedName = name; }
-		public static string GetNameOfFocusedControl() { return focusedName ?? ""; }
 		public static string TextField(Rect position, string text) { return TextField(position, text, skin.textField); }
 		public static string TextField(Rect position, string text, GUIStyle style)
 		{
@@ -110,15 +96,5 @@ namespace UnityEngine
 			}
 			return text;
 		}
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
-		{
-			string t = TextField(position, text, style);
-			return t.Length > maxLength ? t.Substring(0, maxLength) : t;
-		}
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static void Box(Rect position, string text) { }
-		public static void DrawTexture(Rect position, Texture image) { }
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		string objectName = "";
 		internal bool destroyed;
 		public virtual string name { get { return objectName; } set { objectName = value ?? ""; } }
-		public HideFlags hideFlags;
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b)
@@ -28,7 +27,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : (o == null && IsNull(this)); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
@@ -41,10 +39,7 @@ namespace UnityEngine
 			if (go != null) { foreach (Component comp in go.components) comp.destroyed = true; Engine.Remove(go); }
 			obj.destroyed = true;
 		}
-		public static void DestroyImmediate(Object obj) { Destroy(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			Object copy = Engine.Clone(original);
@@ -52,7 +47,6 @@ namespace UnityEngine
 			if (t != null) { t.position = position; t.rotation = rotation; }
 			return copy;
 		}
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		public static Object FindObjectOfType(Type type)
 		{
@@ -61,22 +55,9 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> all = new List<Object>();
-			foreach (GameObject go in Engine.Objects)
-				foreach (Component c in go.components)
-					if (type.IsInstanceOfType(c)) all.Add(c);
-			return all.ToArray();
-		}
 	}
 
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, HideAndDontSave = 7 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-	public enum Space { World, Self }
 
 	public sealed class GameObject : Object
 	{
@@ -95,10 +76,6 @@ namespace UnityEngine
 			components.Add(t);
 			Engine.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type c in components) AddComponent(c);
-		}
 		public Transform transform { get { return t; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return activeSelf_; } }
@@ -106,18 +83,13 @@ namespace UnityEngine
 		{
 			get { return activeSelf_ && (t.parent == null || t.parent.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { set { SetActive(value); } }
 		public void SetActive(bool value)
 		{
 			if (activeSelf_ == value) return;
 			bool was = activeInHierarchy;
 			activeSelf_ = value;
 			if (!was && activeInHierarchy) Engine.Activated(this);
-		}
-		public void SetActiveRecursively(bool value)
-		{
-			SetActive(value);
-			foreach (Transform c in t.Children) c.gameObject.SetActiveRecursively(value);
 		}
 
 		public Component AddComponent(Type type)
@@ -145,31 +117,12 @@ namespace UnityEngine
 			foreach (Component c in components) if (c.GetType().Name == type) return c;
 			return null;
 		}
-		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c)).ToArray(); }
-		public Component GetComponentInChildren(Type type)
-		{
-			Component c = activeInHierarchy ? GetComponent(type) : null;
-			if (c != null) return c;
-			foreach (Transform ch in t.Children) { c = ch.gameObject.GetComponentInChildren(type); if (c != null) return c; }
-			return null;
-		}
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			List<Component> all = new List<Component>(GetComponents(type));
-			foreach (Transform ch in t.Children) all.AddRange(ch.gameObject.GetComponentsInChildren(type));
-			return all.ToArray();
-		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren(typeof(T)).Cast<T>().ToArray(); }
 
 		public Renderer renderer { get { return (Renderer)GetComponent(typeof(Renderer)); } }
 		public Camera camera { get { return (Camera)GetComponent(typeof(Camera)); } }
-		public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
-		public AudioSource audio { get { return (AudioSource)GetComponent(typeof(AudioSource)); } }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		// Reaches public and non-public methods of every component, as the engine does.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -209,14 +162,6 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.Objects) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>().mesh = Mesh.Quad();
-			go.AddComponent<MeshRenderer>();
-			go.AddComponent<BoxCollider>();
-			return go;
-		}
 	}
 
 	public class Component : Object
@@ -225,23 +170,13 @@ namespace UnityEngine
 		public GameObject gameObject { get { return gameObject_; } }
 		public Transform transform { get { return gameObject_ == null ? null : gameObject_.transform; } }
 		public override string name { get { return gameObject_ == null ? base.name : gameObject_.name; } set { if (gameObject_ != null) gameObject_.name = value; else base.name = value; } }
-		public string tag { get { return gameObject_.tag; } set { gameObject_.tag = value; } }
 		public Component GetComponent(Type type) { return gameObject_.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
 		public Component GetComponent(string type) { return gameObject_.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return gameObject_.GetComponents(type); }
-		public Component GetComponentInChildren(Type type) { return gameObject_.GetComponentInChildren(type); }
-		public T GetComponentInChildren<T>() { return gameObject_.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type) { return gameObject_.GetComponentsInChildren(type); }
-		public T[] GetComponentsInChildren<T>() { return gameObject_.GetComponentsInChildren<T>(); }
 		public Renderer renderer { get { return gameObject_.renderer; } }
 		public Camera camera { get { return gameObject_.camera; } }
-		public Collider collider { get { return gameObject_.collider; } }
-		public AudioSource audio { get { return gameObject_.audio; } }
 		public void SendMessage(string methodName) { gameObject_.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject_.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject_.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject_.BroadcastMessage(methodName, options); }
 	}
 
 	public class Behaviour : Component
@@ -252,7 +187,6 @@ namespace UnityEngine
 			get { return enabled_; }
 			set { if (enabled_ == value) return; enabled_ = value; if (value) Engine.Enabled(this); }
 		}
-		public bool isActiveAndEnabled { get { return enabled_ && gameObject != null && gameObject.activeInHierarchy; } }
 	}
 
 	public class YieldInstruction { }
@@ -261,7 +195,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -276,18 +209,6 @@ namespace UnityEngine
 		public bool useGUILayout = true;
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
-			object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
-			return StartCoroutine((IEnumerator)m.Invoke(this, args));
-		}
-		public void StopCoroutine(string methodName) { }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-		public void Invoke(string methodName, float time) { StartCoroutine(Engine.InvokeLater(this, methodName, time)); }
-		public void CancelInvoke() { }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -332,11 +253,7 @@ namespace UnityEngine
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public Transform parent { get { return parent_; } set { SetParent(value, true); } }
 		public void SetParent(Transform p) { SetParent(p, true); }
@@ -354,11 +271,7 @@ namespace UnityEngine
 			}
 		}
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
-		public Transform root { get { return parent_ == null ? this : parent_.root; } }
-		public int childCount { get { return Children.Count; } }
-		public Transform GetChild(int index) { return Children[index]; }
 		public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
-		public void DetachChildren() { foreach (Transform c in Children.ToArray()) c.parent = null; }
 		public Transform Find(string path)
 		{
 			Transform cur = this;
@@ -371,26 +284,6 @@ namespace UnityEngine
 				cur = next;
 			}
 			return cur;
-		}
-		public Transform FindChild(string name) { return Find(name); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parent_) if (t == p) return true; return false; }
-		public void Translate(Vector3 d) { Translate(d, Space.Self); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(Vector3 d, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(d) : d; }
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 euler, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(euler);
-			if (relativeTo == Space.Self) localRotation_ = localRotation_ * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(Vector3 axis, float angle) { localRotation_ = localRotation_ * Quaternion.AngleAxis(angle, axis); }
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }

@@ -14,23 +14,17 @@ namespace UnityEngine
 		public static float time;
 		public static float deltaTime = 1f / 60f;
 		public static float timeScale = 1f;
-		public static float realtimeSinceStartup { get { return time; } }
 		public static int frameCount { get { return Engine.FrameCount; } }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
-		public int tapCount;
-		public TouchPhase phase;
 	}
 
 	/// Input as the host sets it: keys and buttons pressed or released this frame, the mouse,
-	/// touches, axes and the characters typed this frame. Down/up flags last one frame.
+	/// touches and the characters typed this frame. Down/up flags last one frame.
 	public static class Input
 	{
 		static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -40,13 +34,11 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static string inputString = "";
 		public static Touch[] touches = new Touch[0];
-		public static bool multiTouchEnabled;
 
 		public static void PressKey(KeyCode k) { if (held.Add(k)) down.Add(k); }
 		public static void ReleaseKey(KeyCode k) { if (held.Remove(k)) up.Add(k); }
 		public static void PressMouse(int button) { if (!mouseHeld[button]) mouseDown[button] = true; mouseHeld[button] = true; }
 		public static void ReleaseMouse(int button) { if (mouseHeld[button]) mouseUp[button] = true; mouseHeld[button] = false; }
-		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void PressButton(string name) { buttonsDown.Add(name); }
 		internal static void EndFrame()
 		{
@@ -69,17 +61,13 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
 		public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
 		public static bool anyKey { get { return held.Count > 0 || mouseHeld.Any(m => m); } }
-		public static bool anyKeyDown { get { return down.Count > 0 || mouseDown.Any(m => m); } }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
-		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int i) { return touches[i]; }
 	}
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Screen
@@ -89,7 +77,6 @@ namespace UnityEngine
 		public static bool fullScreen;
 		public static int sleepTimeout;
 		public static float dpi = 96f;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -101,7 +88,6 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		public static bool isEditor;
 		public static List<string> OpenedURLs = new List<string>();
 		public static string persistentDataPath
 		{
@@ -113,10 +99,8 @@ namespace UnityEngine
 				return p;
 			}
 		}
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		// The engine hands the address to the desktop; the stand-in logs it.
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit() { Engine.Quit(); }
 	}
 
 	public static class Debug
@@ -129,12 +113,9 @@ namespace UnityEngine
 			Lines.Add(s);
 			if (Echo) Console.WriteLine(s);
 		}
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Log("Error: " + message); }
 		public static void LogException(Exception e) { Log("Exception: " + e); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	/// Saved in a file under persistentDataPath, so a later start reads what an earlier one saved.
@@ -169,21 +150,17 @@ namespace UnityEngine
 			int r;
 			return Values.TryGetValue(key, out v) && v[0] == 'i' && int.TryParse(v.Substring(1), NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : def;
 		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float def)
 		{
 			string v;
 			float r;
 			return Values.TryGetValue(key, out v) && v[0] == 'f' && float.TryParse(v.Substring(1), NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : def;
 		}
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string def)
 		{
 			string v;
 			return Values.TryGetValue(key, out v) && v[0] == 's' ? v.Substring(1) : def;
 		}
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
@@ -194,7 +171,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~4;
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
 		{
@@ -202,17 +178,6 @@ namespace UnityEngine
 			hit = all.Length > 0 ? all[0] : new RaycastHit();
 			return all.Length > 0;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
-		{
-			return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-		{
-			RaycastHit hit;
-			return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers);
-		}
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
 		/// Ray test against the boxes of enabled BoxColliders on active objects, nearest first.
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{

@@ -7,7 +7,6 @@ namespace UnityScript.Lang
 	{
 		ArrayList items = new ArrayList();
 		public Array() { }
-		public Array(params object[] values) { items.AddRange(values); }
 		public int length
 		{
 			get { return items.Count; }
@@ -17,14 +16,9 @@ namespace UnityScript.Lang
 				while (items.Count < value) items.Add(null);
 			}
 		}
-		public int Count { get { return items.Count; } }
 		public object this[int index] { get { return items[index]; } set { items[index] = value; } }
 		public void Add(object value) { items.Add(value); }
-		public void Push(object value) { items.Add(value); }
 		public void Clear() { items.Clear(); }
-		public void RemoveAt(int index) { items.RemoveAt(index); }
-		public void Remove(object value) { items.Remove(value); }
-		public object[] ToBuiltin(System.Type type) { return items.ToArray(); }
 		public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
 	}
 }

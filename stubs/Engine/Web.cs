@@ -13,9 +13,7 @@ namespace UnityEngine
 		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		internal List<Tuple<string, byte[], string>> files = new List<Tuple<string, byte[], string>>();
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { files.Add(Tuple.Create(fieldName, contents, fileName)); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, fieldName + ".dat"); }
 		internal HttpContent Content()
 		{
 			if (files.Count == 0) return new FormUrlEncodedContent(fields);
@@ -51,7 +49,6 @@ namespace UnityEngine
 			catch (Exception e) { err = e.Message; }
 		}
 		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? err : null; } }
 		public byte[] bytes { get { return isDone ? body : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
