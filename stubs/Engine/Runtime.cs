@@ -24,7 +24,7 @@ namespace UnityEngine
 	}
 
 	/// Input as the host sets it: keys and buttons pressed or released this frame, the mouse,
-	/// touches and the characters typed this frame. Down/up flags last one frame.
+	/// touches, axes and the characters typed this frame. Down/up flags and axes last one frame.
 	public static class Input
 	{
 		static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -40,6 +40,7 @@ namespace UnityEngine
 		public static void PressMouse(int button) { if (!mouseHeld[button]) mouseDown[button] = true; mouseHeld[button] = true; }
 		public static void ReleaseMouse(int button) { if (mouseHeld[button]) mouseUp[button] = true; mouseHeld[button] = false; }
 		public static void PressButton(string name) { buttonsDown.Add(name); }
+		public static void SetAxis(string name, float value) { axes[name] = value; }
 		internal static void EndFrame()
 		{
 			down.Clear(); up.Clear(); buttonsDown.Clear();
