@@ -19,7 +19,7 @@ public class hb : MonoBehaviour{
     get { return registered; }
   }
 
-  /// <summary>Reads the registration state before it is shown or used.</summary>
+  /// <summary>Clears a wait left from an earlier check before the state is read.</summary>
   public virtual void initaliseView(){
     waitFor = false;
   }
