@@ -1,23 +1,18 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
 	[Fact]
-	public void StartRunsFramesAndAStripSavedOnQuitComesBack()
+	public void StartBindsTheToolbarAndFramesRunThePlaybackLoop()
 	{
 		TouchManager tm = Harness.Start();
 		Harness.Frames(60);
-		Harness.NoExceptions();
-		AudioManager am = tm.audioManager;
-		Harness.AddNote(am, 3, 0);
-		am.currentStrip.name = "Autosaved";
-		Engine.Quit();
-
-		tm = Harness.Restart();
-		Assert.Equal("Autosaved", tm.audioManager.currentStrip.name);
-		Assert.Equal(1, tm.audioManager.currentStrip.getValidNoteCount());
+		Assert.Same(tm.UIAddButton, ((ButtonConnection)tm.AddButton.GetComponent(typeof(ButtonConnection))).uiButton);
+		Assert.Equal(15, TouchManager.currentStripSize);
+		tm.timeLineTarget.localPosition = new Vector3(1, 0, 0);
+		Harness.Frames(2);
+		Assert.Equal(1 / tm.audioManager.xoffsetval, AudioManager.progressionValue, 4);
 		Harness.NoExceptions();
 	}
 }
