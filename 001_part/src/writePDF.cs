@@ -38,7 +38,7 @@ public class writePDF : MonoBehaviour {
 	/// A PDF 1.4 file with one page the image's size in points; the image is a greyscale
 	/// DCTDecode XObject that fills the page.
 	/// </summary>
-	public static byte[] BuildPDF (byte[] jpeg, int width, int height) {
+	static byte[] BuildPDF (byte[] jpeg, int width, int height) {
 		string w = (width * PointsPerPixel).ToString("0.##", CultureInfo.InvariantCulture);
 		string h = (height * PointsPerPixel).ToString("0.##", CultureInfo.InvariantCulture);
 		string content = "q " + w + " 0 0 " + h + " 0 0 cm /Im1 Do Q\n";

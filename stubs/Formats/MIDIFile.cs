@@ -8,7 +8,7 @@ using System.Linq;
 using NAudio.Midi;
 
 public class MIDIFile {
-	public const int TicksPerQuarter = 960;
+	const int TicksPerQuarter = 960;
 
 	private enum Kind { TrackName = 0, Tempo = 1, Program = 2, Note = 3 }
 
