@@ -68,6 +68,14 @@ public class EditingTests
 		Assert.Equal(8, n.pitch);
 		Harness.Keys(KeyCode.RightArrow);
 		Assert.Equal(2.5f + 1f / TouchManager.snapDivider, n.time, 4);
+
+		// Dropped onto a note at the strip's start, the dragged note is kept and the other flagged.
+		n.isSelected = false;
+		Note first = Sheet.Add(am, 0, 9), dragged = Sheet.Add(am, 3, 9);
+		dragged.isSelected = true;
+		am.MoveNotes(new System.Collections.Generic.List<Note> { dragged }, Sheet.At(am, 3, 9), Sheet.At(am, 0, 9));
+		am.BakeNoteTimes();
+		Assert.Equal(new[] { dragged }, Sheet.Live(am).Where(x => x.pitch == 9));
 		Harness.NoExceptions();
 	}
 

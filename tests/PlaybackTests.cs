@@ -34,6 +34,8 @@ public class PlaybackTests
 		AudioManager am = tm.audioManager;
 		Sheet.Add(am, 0.5f, 4);
 		Tone(am, 4);
+		SoundFileHolder tone = am.soundHolders[4]; // the right channel reads where the left read last
+		Assert.Equal(tone.getLeftSampleInterp(10.25f, 0, 0), tone.getRightSample(10.25f));
 		am.currentStrip.beatsPerMinute = 1.5f;
 		Harness.Keys(KeyCode.Space);
 		float x = tm.timeLineTarget.localPosition.x;

@@ -116,12 +116,17 @@ public class StripTests
 		tm.extendStripLength(1, false);
 		Strip s = am.currentStrip;
 		(s.name, s.credits, s.contact, s.info, s.beatsPerMinute, s.allowEditingPublish) = ("Tune", "Me", "me@x", "About", 1.5f, 1);
+		PlayerPrefs.SetInt("NoteCount_1", 1); // slot 1 as an older version saved it, on the smaller pitch scale
+		PlayerPrefs.SetInt("pitch0_1", 7);
 		Engine.Quit();
 
 		s = Harness.Restart().audioManager.currentStrip;
 		Assert.Equal(("Tune", "Me", "me@x", "About", 1.5f, 1), (s.name, s.credits, s.contact, s.info, s.beatsPerMinute, s.allowEditingPublish));
 		Assert.Equal((20, 52.5f, 20), (s.stripSize, s.stripLength, TouchManager.currentStripSize));
 		Assert.Equal(new[] { (1f, 12, true), (2f, 15, false) }, s.noteArray.Select(n => (n.time, n.pitch, n.isActive)));
+		Strip old = new Strip(); // the save of slot 0 leaves the older slot's pitches to be spread
+		old.LoadStripFromPrefs(1);
+		Assert.Equal(12, old.noteArray.Single().pitch);
 		Harness.NoExceptions();
 	}
 }

@@ -300,11 +300,11 @@ public partial class AudioManager : MonoBehaviour
 		float maxDist = 100000;
 		var elem = 0;
 		var k = 0;
-		// Deleted notes are not skipped here, so a touch can land on a note already flagged.
+		// Deleted notes are skipped, so a touch never lands on a note already flagged.
 		foreach (Note n in currentStrips[whichStrip].noteArray)
 		{
 			var d = n.noteIndicator.position - touchPos;
-			if (d.sqrMagnitude < maxDist)
+			if (!n.isDeleted && d.sqrMagnitude < maxDist)
 			{
 				maxDist = d.sqrMagnitude;
 				elem = k;
@@ -543,7 +543,8 @@ public partial class AudioManager : MonoBehaviour
 		var dist = 0.0f;
 		foreach (Note n in currentStrip.noteArray)
 		{
-			if (n.isDeleted || n.isIllegal)
+			// The note itself is skipped: its stored time is the old position, not a neighbour.
+			if (n == note || n.isDeleted || n.isIllegal)
 			{
 				continue;
 			}

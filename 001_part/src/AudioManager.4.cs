@@ -439,7 +439,7 @@ public partial class AudioManager : MonoBehaviour
             // so the undo records them as not yet present and undoing removes them.
             copyselected.isDeleted = true;
             copyselected.time = Mathf.Clamp(copyselected.time, 0, 1000000000);
-            selected.temptime = selected.time;
+            copyselected.temptime = copyselected.time;
 
             //add to current strip
             //strip should be responsible for manipulating actual data
@@ -638,7 +638,7 @@ public partial class AudioManager : MonoBehaviour
 
 
     /// <summary>
-    /// This routine gets the song from the current strip as a single string
+    /// This routine gets the song from the strip at whichStrip as a single string
     /// </summary>
     public string GetStripAsString(int whichStrip) {
         //Version=1.0
@@ -657,6 +657,7 @@ public partial class AudioManager : MonoBehaviour
         //a=1  //active
         //i=0 //is illegal flag
 
+        Strip currentStrip = currentStrips[whichStrip]; // the requested strip, not always the edited one
         int noteCount = 0;
         foreach (Note selected  in currentStrip.noteArray) {
             if (selected.isDeleted == false) {

@@ -31,8 +31,8 @@ public partial class AudioManager : MonoBehaviour
             Directory.CreateDirectory(text);
         }
         string str = text + filename;
-        // Creates the file or overwrites an existing one.
-        StreamWriter streamWriter = new StreamWriter(str);
+        // Creates the file or overwrites an existing one; closed on leaving, after an exception too.
+        using StreamWriter streamWriter = new StreamWriter(str);
         // Written first so that a reload sees version 1.0 before any pitch line and skips the old
         // pitch remap.
         streamWriter.WriteLine("FileVersion=1.0");
@@ -499,9 +499,8 @@ public partial class AudioManager : MonoBehaviour
             clearStripNow(strip);
             try
             {
-                // The reader is closed only on success. After an exception it is left for the
-                // garbage collector.
-                StreamReader streamReader = new StreamReader(path);
+                // The reader is closed when the try block is left, after an exception too.
+                using StreamReader streamReader = new StreamReader(path);
                 string text2 = streamReader.ReadLine();
                 Note note = null;
                 int num2 = 0;
@@ -736,33 +735,39 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void addNoteToPlay(Note note)
     {
-        currentlyPlayingNotes.Add(note.pitch);
-        currentlyPlayingNotesIncr.Add(0f);
-        currentlyPlayingRemoveFlag.Add(0);
-        // Above playNoteLimit, the oldest voices are flagged for removal. For example, with a
-        // limit of 8 and 10 entries, indices 0 and 1 are flagged. They fade over the next audio
-        // buffer and then end.
-        if (currentlyPlayingNotes.Count > playNoteLimit)
+        lock (currentlyPlayingLock)
         {
-            int num = currentlyPlayingNotes.Count - playNoteLimit;
-            for (int i = 0; i < num; i++)
+            currentlyPlayingNotes.Add(note.pitch);
+            currentlyPlayingNotesIncr.Add(0f);
+            currentlyPlayingRemoveFlag.Add(0);
+            // Above playNoteLimit, the oldest voices are flagged for removal. For example, with a
+            // limit of 8 and 10 entries, indices 0 and 1 are flagged. They fade over the next audio
+            // buffer and then end.
+            if (currentlyPlayingNotes.Count > playNoteLimit)
             {
-                currentlyPlayingRemoveFlag[i] = 1;
+                int num = currentlyPlayingNotes.Count - playNoteLimit;
+                for (int i = 0; i < num; i++)
+                {
+                    currentlyPlayingRemoveFlag[i] = 1;
+                }
             }
         }
     }
 
     public virtual void addNoteToPlayByPitch(int pitch)
     {
-        currentlyPlayingNotes.Add(pitch);
-        currentlyPlayingNotesIncr.Add(0f);
-        currentlyPlayingRemoveFlag.Add(0);
-        if (currentlyPlayingNotes.Count > playNoteLimit)
+        lock (currentlyPlayingLock)
         {
-            int num = currentlyPlayingNotes.Count - playNoteLimit;
-            for (int i = 0; i < num; i++)
+            currentlyPlayingNotes.Add(pitch);
+            currentlyPlayingNotesIncr.Add(0f);
+            currentlyPlayingRemoveFlag.Add(0);
+            if (currentlyPlayingNotes.Count > playNoteLimit)
             {
-                currentlyPlayingRemoveFlag[i] = 1;
+                int num = currentlyPlayingNotes.Count - playNoteLimit;
+                for (int i = 0; i < num; i++)
+                {
+                    currentlyPlayingRemoveFlag[i] = 1;
+                }
             }
         }
     }
@@ -810,85 +815,88 @@ public partial class AudioManager : MonoBehaviour
             }
             return;
         }
-        cleanupFinishedNotes();
-        for (int i = 0; i < currentlyPlayingNotes.Count; i++)
+        lock (currentlyPlayingLock)
         {
-            if (currentlyPlayingNotes[i] <= -1)
+            cleanupFinishedNotes();
+            for (int i = 0; i < currentlyPlayingNotes.Count; i++)
             {
-                continue;
-            }
-            // The pitch is used directly as an index into soundHolders, so every queued pitch must
-            // be below aclips.Length.
-            numsamps = soundHolders[currentlyPlayingNotes[i]].numSamples;
-            tempPitch = 1;
-            srf = sampleRate;
-            // The read position advances by clip rate over output rate per frame. For example, a
-            // 22050 Hz clip at 44100 Hz output advances 0.5 samples per frame.
-            incrFloat = soundHolders[currentlyPlayingNotes[i]].frequency / srf;
-            int num;
-            if (soundHolders[currentlyPlayingNotes[i]].doInterp)
-            {
-                for (num = 0; num < dataLength; num += 2)
+                if (currentlyPlayingNotes[i] <= -1)
                 {
-                    // Guards against a voice being removed from the lists while this loop runs.
-                    if (i <= currentlyPlayingNotesIncr.Count - 1)
+                    continue;
+                }
+                // The pitch is used directly as an index into soundHolders, so every queued pitch must
+                // be below aclips.Length.
+                numsamps = soundHolders[currentlyPlayingNotes[i]].numSamples;
+                tempPitch = 1;
+                srf = sampleRate;
+                // The read position advances by clip rate over output rate per frame. For example, a
+                // 22050 Hz clip at 44100 Hz output advances 0.5 samples per frame.
+                incrFloat = soundHolders[currentlyPlayingNotes[i]].frequency / srf;
+                int num;
+                if (soundHolders[currentlyPlayingNotes[i]].doInterp)
+                {
+                    for (num = 0; num < dataLength; num += 2)
+                    {
+                        // Guards against a voice being removed from the lists while this loop runs.
+                        if (i <= currentlyPlayingNotesIncr.Count - 1)
+                        {
+                            currentlyPlayingNotesIncr[i] += incrFloat;
+                            if (currentlyPlayingRemoveFlag[i] == 1)
+                            {
+                                // A flagged voice is scaled by its position in the buffer and starts
+                                // at full volume at the first frame.
+                                volume = 1f - num / dataLengthDiv;
+                            }
+                            else
+                            {
+                                volume = 1f;
+                            }
+                            // The voice stops two samples before the clip end, and the rest of the
+                            // buffer is skipped for it.
+                            if (currentlyPlayingNotesIncr[i] > numsamps - 2)
+                            {
+                                currentlyPlayingNotes[i] = -1;
+                            }
+                            else if (num + 1 < dataLength)
+                            {
+                                data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSampleInterp(currentlyPlayingNotesIncr[i], incrFloat, num));
+                                data[num + 1] = data[num];
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    for (num = 0; num < dataLength; num += 2)
                     {
                         currentlyPlayingNotesIncr[i] += incrFloat;
                         if (currentlyPlayingRemoveFlag[i] == 1)
                         {
-                            // A flagged voice is scaled by its position in the buffer and starts
-                            // at full volume at the first frame.
                             volume = 1f - num / dataLengthDiv;
                         }
                         else
                         {
                             volume = 1f;
                         }
-                        // The voice stops two samples before the clip end, and the rest of the
-                        // buffer is skipped for it.
                         if (currentlyPlayingNotesIncr[i] > numsamps - 2)
                         {
                             currentlyPlayingNotes[i] = -1;
                         }
                         else if (num + 1 < dataLength)
                         {
-                            data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSampleInterp(currentlyPlayingNotesIncr[i], incrFloat, num));
+                            data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSample(currentlyPlayingNotesIncr[i], incrFloat, num));
                             data[num + 1] = data[num];
                         }
                     }
                 }
-            }
-            else
-            {
-                for (num = 0; num < dataLength; num += 2)
+                // A flagged voice plays only this one fading buffer and is then marked finished, for
+                // cleanup on the next call.
+                if (currentlyPlayingRemoveFlag.Count > i)
                 {
-                    currentlyPlayingNotesIncr[i] += incrFloat;
                     if (currentlyPlayingRemoveFlag[i] == 1)
-                    {
-                        volume = 1f - num / dataLengthDiv;
-                    }
-                    else
-                    {
-                        volume = 1f;
-                    }
-                    if (currentlyPlayingNotesIncr[i] > numsamps - 2)
                     {
                         currentlyPlayingNotes[i] = -1;
                     }
-                    else if (num + 1 < dataLength)
-                    {
-                        data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSample(currentlyPlayingNotesIncr[i], incrFloat, num));
-                        data[num + 1] = data[num];
-                    }
-                }
-            }
-            // A flagged voice plays only this one fading buffer and is then marked finished, for
-            // cleanup on the next call.
-            if (currentlyPlayingRemoveFlag.Count > i)
-            {
-                if (currentlyPlayingRemoveFlag[i] == 1)
-                {
-                    currentlyPlayingNotes[i] = -1;
                 }
             }
         }

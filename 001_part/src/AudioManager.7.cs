@@ -94,7 +94,7 @@ public partial class AudioManager : MonoBehaviour
         bool isMarked = false;
         // These spans must match the ones used for stripRow and circleMidPoint.x below, or notes
         // land in the wrong band.
-        float stripSpan = 26.001f;
+        float stripSpan = 26.0001f;
         if (currentStripSize > 15)
             stripSpan = 46.5001f;
         int blackpin = 0; // IMPORTANT. Do not make this bigger than 140ish, or the JPEG encoding will cause artifacts near the pins.
@@ -506,7 +506,7 @@ public partial class AudioManager : MonoBehaviour
 
             // Notes past the last drawn strip or past the strip length are skipped. Without this
             // their pixel index could run past the end of values.
-            if (notetime <= stripSpan * stripsInThisJPG + 0.001f && notetime <= currentStrip.stripLength + 0.001f)
+            if (notetime < stripSpan * stripsInThisJPG && notetime <= currentStrip.stripLength + 0.001f)
             {
                 // The y position is the pitch row from pngNote plus the top guide line, then
                 // offset by the note's band.

@@ -165,6 +165,8 @@ public partial class AudioManager:MonoBehaviour{
     public List<int> currentlyPlayingNotes;
     public List<float> currentlyPlayingNotesIncr;
     public List<int>currentlyPlayingRemoveFlag;
+    //held by the note adds on the main thread and by OnAudioFilterRead on the audio thread
+    readonly object currentlyPlayingLock=new object();
     public virtual void  clearRedoDeletes(){
         bool ret=true;
         foreach(undoObject uo in redoStack){ 

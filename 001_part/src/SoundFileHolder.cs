@@ -116,6 +116,7 @@ public class SoundFileHolder
 		if (ceilinc > numSamples-1) ceilinc = ceilinc - numSamples;
 		// At incr = 10.25 the result is 0.75 times sample 10 plus 0.25 times sample 11.
 		extra = incr - floorinc;
+		minextra = 1-extra;
 		return ((1-extra) * channelLeft[floorinc] + (extra) * channelLeft[ceilinc]);
 	}
 	
@@ -137,8 +138,8 @@ public class SoundFileHolder
 	}
 	
 	/// <summary>
-	/// This reuses floorinc, ceilinc and extra from the previous left-channel read, so it must be
-	/// called after one. minextra is never set here.
+	/// This reuses floorinc, ceilinc, extra and minextra from the previous interpolated
+	/// left-channel read, so it must be called after one.
 	/// </summary>
 	public float getRightSample(float incr)
 	{

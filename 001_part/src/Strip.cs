@@ -254,9 +254,9 @@ public class Strip {
 			
 			// When moving forward, the range is [lastTime, currentTime). When moving backward, it
 			// is (currentTime, lastTime].
-			if (lastTime < note.time)
+			if (lastTime < currentTime)
 			{
-				if (note.time <= lastTime) continue;
+				if (note.time < lastTime) continue;
 				if (note.time >= lastTime && note.time < currentTime)	notes.Add(note);
 			}
 			else
@@ -484,7 +484,9 @@ public class Strip {
 		float maxLength = 46.5f;
 		string indexStr = index.ToString();
 
-		float loadedFileVersion = PlayerPrefs.GetFloat("FileVersion", 0);
+		// The version is kept per slot; a slot without one takes the shared key that earlier
+		// saves wrote for every slot.
+		float loadedFileVersion = PlayerPrefs.GetFloat("FileVersion_" + indexStr, PlayerPrefs.GetFloat("FileVersion", 0));
 		this.beatsPerMinute = PlayerPrefs.GetFloat("PlaybackSpeed", 1);
 		this.noteTextureIndex = PlayerPrefs.GetInt("noteTextureIndex", 0);
 		this.stripSize = PlayerPrefs.GetInt("stripSize_" + indexStr, 15);
@@ -558,7 +560,7 @@ public class Strip {
 		bool isTrue = true;
 		string indexStr = index.ToString();
 		
-		PlayerPrefs.SetFloat("FileVersion", 1);
+		PlayerPrefs.SetFloat("FileVersion_"+indexStr, 1);
 		PlayerPrefs.SetFloat("PlaybackSpeed", beatsPerMinute);
 		PlayerPrefs.SetInt("noteTextureIndex", this.noteTextureIndex);
 		PlayerPrefs.SetInt("stripSize_"+indexStr, this.stripSize);
