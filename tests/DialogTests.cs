@@ -41,6 +41,7 @@ public class DialogTests
 		Assert.Equal(1, help.tutorialStep);
 		Assert.False(help.tutorialSteps[0].activeSelf);
 		Assert.True(help.tutorialSteps[1].activeSelf);
+		Assert.Equal("One.\n\nTwo. \n", help.buildHelpTextOfCorrectWidth("One.\n\nTwo."));   // a blank line between paragraphs
 		User.Click(help, tm.helpCamera, 0, "close_help");
 		Harness.Frames(2);
 		Assert.False(tm.isHelping);
@@ -77,11 +78,15 @@ public class DialogTests
 		Harness.AddNote(am, 3, 0);
 		Harness.AddNote(am, 5, 8);
 		Harness.AddNote(am, 7, 16).isDeleted = true;
+		am.currentStrip.credits = "Me";
+		am.currentStrip.info = "About";
 		PlayerCameraScript player = tm.playerCameraScript;
 		ColourPlayerButtons(player);
 		tm.StartCoroutine(tm.showPlayer(false));
 		Harness.Frames(3);
 		Assert.True(tm.isPlaying);
+		Assert.Equal("Me", player.stripAuthorText.text);
+		Assert.StartsWith("About", player.striMessageText.text);
 		Assert.Equal(2, player.pinsArray.length);
 
 		User.Click(User.FileButton("Play"), tm.playerCamera, 20);

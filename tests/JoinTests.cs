@@ -5,8 +5,8 @@ using Xunit;
 
 public class JoinTests
 {
-	/// Opens Options as the toolbar's Mode_Options does, taps the small-screen and snap options,
-	/// then answers with the given button.
+	/// Opens Options as the toolbar's Mode_Options does, taps the small-screen, snap and quicksave
+	/// options, then answers with the given button.
 	static TouchManager Options(string answer)
 	{
 		TouchManager tm = Harness.Start();
@@ -14,7 +14,7 @@ public class JoinTests
 		Harness.Frames(1);
 		Assert.True(tm.isOptioning && tm.optionsCamera.enabled);
 		OptionsButtonScript button = new GameObject("option").AddComponent<OptionsButtonScript>();
-		foreach (string name in new[] { "useSmallScreen", "snapvalue", answer })
+		foreach (string name in new[] { "useSmallScreen", "snapvalue", "quicksaveon", answer })
 		{
 			button.buttonName = name;
 			User.Click(button, tm.optionsCamera, 14);
@@ -30,9 +30,12 @@ public class JoinTests
 		TouchManager tm = Options("Accept");
 		Assert.True(tm.uiPhoneMode.activeSelf);
 		Engine.Quit();
-		Harness.Restart();
+		tm = Harness.Restart();
 		Assert.Equal(1, TouchManager.useSmalScreenLayout);
 		Assert.Equal(16, TouchManager.snapDivider);
+		Assert.Equal(1, TouchManager.quicksaveon);
+		OptionsManager options = (OptionsManager)tm.optionsCamera.GetComponent(typeof(OptionsManager));
+		Assert.Same(options.tick, options.quicksaveonRend.material);
 		Harness.NoExceptions();
 	}
 

@@ -78,6 +78,12 @@ public class StripTests
 		Assert.True(tm.pianoCamera.enabled && !tm.stripCamera.enabled);
 		tm = Harness.Restart();
 		Assert.True(tm.pianoCamera.enabled);
+		// A key lit directly while a delayed activation waits stays lit.
+		tm.StartCoroutine(tm.pianoManager.activateOneKeyDelayed(-1));
+		tm.pianoManager.activateOneKey(7);
+		Harness.Frames(30);
+		Transform key = tm.pianoManager.existingKeys.First(k => k.GetComponent<PianoKeyData>().noteIndex == 7);
+		Assert.NotEqual(Color.white, key.GetComponent<MeshFilter>().mesh.colors[0]);
 		tm.togglePianoMode(false);
 		Assert.True(!tm.pianoCamera.enabled && tm.stripCamera.enabled);
 		Harness.NoExceptions();

@@ -446,8 +446,9 @@ public class FileLoadCameraScript : MonoBehaviour
 	    if( TouchManager.alertResult == "Delete" ) {
 	        audioManager.DeleteFile( filename );
 	        // Only the name slot is blanked, so the list keeps its length and indexes stay valid.
-	        // IndexOf returns -1 if the name is missing.
-	        manageLoaderStrips.fileNameList[ manageLoaderStrips.fileNameList.IndexOf( filename ) ] = "";
+	        // A name missing from the list (IndexOf gives -1) leaves the list as it is.
+	        var nameIndex = manageLoaderStrips.fileNameList.IndexOf( filename );
+	        if( nameIndex != -1 ) manageLoaderStrips.fileNameList[ nameIndex ] = "";
 	        manageLoaderStrips.updateStripLoading();
 	    }
 	}

@@ -636,16 +636,17 @@ public class HelpManager : MonoBehaviour
 		    var line = string.Empty;
 		    foreach (var word in words) 
 			{
-				// A word holding a newline ends a paragraph: the part before the newline closes
-				// the current line and the part after it starts the next one. Only the first two
-				// pieces of the split are read.
+				// A word holding a newline ends a paragraph: the part before the first newline
+				// closes the current line, each piece between newlines is a line of its own (empty
+				// for a blank line) and the part after the last newline starts the next one.
 				if(word.Contains("\n"))
 				{
 					//save this chunk...it is the end of a paragraph!
 					var wordArr = word.Split("\n"[0]);
 					line = line + wordArr[0];
 					lineArray.Add(line);
-					line = wordArr[1] + " ";//space is important.....
+					for(var piece = 1; piece < wordArr.Length - 1; piece++) lineArray.Add(wordArr[piece]);
+					line = wordArr[wordArr.Length - 1] + " ";//space is important.....
 				}
 				else
 				{

@@ -459,9 +459,9 @@ public virtual void Update () {
 			mainRotator.rotation = origRotation * q;
 			
 			// The frame's yaw change becomes the fling speed, capped at velocityMax, so a fast
-			// drag cannot spin unbounded. A wrap across 0/360 degrees gives a large jump that the
-			// cap limits.
-			velocity = Mathf.Clamp(mainRotator.rotation.eulerAngles.y - lastRotationY, -velocityMax, velocityMax);
+			// drag cannot spin unbounded. The change is taken the short way round, so a drag
+			// across 0/360 degrees keeps its direction.
+			velocity = Mathf.Clamp(Mathf.DeltaAngle(lastRotationY, mainRotator.rotation.eulerAngles.y), -velocityMax, velocityMax);
 			lastRotationY = mainRotator.rotation.eulerAngles.y;
 		}
 		

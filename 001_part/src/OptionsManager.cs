@@ -178,6 +178,10 @@ public class OptionsManager:MonoBehaviour
             enableReverbRend.material = tick;
         else
             enableReverbRend.material = cross;
+        if (quicksaveon == 1)
+            quicksaveonRend.material = tick;
+        else
+            quicksaveonRend.material = cross;
         if (pianoMode30 == 1)
             pianoMode30Rend.material = tick;
         else
@@ -323,6 +327,7 @@ public class OptionsManager:MonoBehaviour
             rayMain = Camera.main.ScreenPointToRay(mousePos);
             if (Input.GetMouseButtonDown(0))
             {
+                startHitObject = null;
                 // The help button is hit-tested through the main camera with no layer mask, not
                 // through the options camera.
                 if (Physics.Raycast(rayMain, out hit, (float)200) && hit.collider.name == "Mode_help")
@@ -343,7 +348,7 @@ public class OptionsManager:MonoBehaviour
                         startHitObject = hitscript;
                 }
             }
-            // startHitObject is never cleared, so a stale value from an earlier press can still
+            // startHitObject is cleared on each press, so only a button the press started on can
             // match here.
             if (Input.GetMouseButtonUp(0) && Physics.Raycast(ray, out hit, (float)200, 16384))
             {
@@ -511,8 +516,8 @@ public class OptionsManager:MonoBehaviour
                         Vector2 snap8Offset;
                         int snap16Y;
                         Vector2 snap16Offset;
-                        // Unlike InitUI, these strip and snap handlers update only
-                        // mainTextureOffset and leave the _AlphaTex offset where it was.
+                        // As in InitUI, these strip and snap handlers move the _AlphaTex
+                        // offset with mainTextureOffset.
                         if (hitscript.buttonName == "currentStripSize15")
                         {
                             currentStripSize = 15;
@@ -520,6 +525,7 @@ public class OptionsManager:MonoBehaviour
                             strip15Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
                             strip15Offset.y = strip15Y;
                             stripTypeRend.material.mainTextureOffset = strip15Offset;
+                            stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.75f));
                             allowNonMusicBoxNotesMRend.enabled = true;
                             allowNonMusicBoxNotesGreyMRend.enabled = false;
                         }
@@ -531,6 +537,7 @@ public class OptionsManager:MonoBehaviour
                             strip20Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
                             strip20Offset.y = strip20Y;
                             stripTypeRend.material.mainTextureOffset = strip20Offset;
+                            stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.5f));
                             allowNonMusicBoxNotesMRend.enabled = true;
                             allowNonMusicBoxNotesGreyMRend.enabled = false;
                         }
@@ -542,6 +549,7 @@ public class OptionsManager:MonoBehaviour
                             strip30Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
                             strip30Offset.y = strip30Y;
                             stripTypeRend.material.mainTextureOffset = strip30Offset;
+                            stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.25f));
                             // Choosing strip size 30 greys out the allow-illegal control right
                             // away, but leaves the allowNonMusicBoxNotes value unchanged.
                             allowNonMusicBoxNotesMRend.enabled = false;
@@ -572,6 +580,7 @@ public class OptionsManager:MonoBehaviour
                                 snap2Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
                                 snap2Offset.y = snap2Y;
                                 snapDividerRend.material.mainTextureOffset = snap2Offset;
+                                snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.75f));
                             }
                             else
                             if (snapValue == 4)
@@ -580,6 +589,7 @@ public class OptionsManager:MonoBehaviour
                                 snap4Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
                                 snap4Offset.y = snap4Y;
                                 snapDividerRend.material.mainTextureOffset = snap4Offset;
+                                snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.5f));
                             }
                             else
                             if (snapValue == 8)
@@ -588,6 +598,7 @@ public class OptionsManager:MonoBehaviour
                                 snap8Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
                                 snap8Offset.y = snap8Y;
                                 snapDividerRend.material.mainTextureOffset = snap8Offset;
+                                snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.25f));
                             }
                             else
                             if (snapValue == 16)
@@ -596,6 +607,7 @@ public class OptionsManager:MonoBehaviour
                                 snap16Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
                                 snap16Offset.y = snap16Y;
                                 snapDividerRend.material.mainTextureOffset = snap16Offset;
+                                snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0));
                             }
                         }
                         else

@@ -159,8 +159,6 @@ public class PianoManager : MonoBehaviour {
 				}
 			}
 		}
-		// Cleared again so a delayed activation started after this call is not cancelled.
-		activationCalled=false;
 	}
 
 	public void BuildKeys(int wherefrom) {

@@ -52,13 +52,13 @@ public class StripCameraManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Builds an off-centre frustum. Near and far are averaged for the scale, so x = (near + far) /
-	/// (right - left); with near 1, far 3, width 0.4, x = 10.
+	/// Builds an off-centre frustum whose left, right, bottom and top edges lie on the near plane,
+	/// so x = 2 * near / (right - left); with near 1, width 0.4, x = 5.
 	/// </summary>
 	public static Matrix4x4 PerspectiveOffCenter(float left, float right, float bottom, float top, float near, float far)
 	{
-		var x = 2.0F * (near + far) / 2 / (right - left);
-		var y = 2.0F * (near + far) / 2 / (top - bottom);
+		var x = 2.0F * near / (right - left);
+		var y = 2.0F * near / (top - bottom);
 		// The doubling cancels, leaving (right + left) / (right - left), which is 0 for a
 		// symmetric frustum.
 		var a = (right * 2 + left * 2) / (right * 2 - left * 2);

@@ -71,6 +71,7 @@ public class VecButton : MonoBehaviour {
 		this.calcLocalScales();
 		if (!(bool)this.mesh) {
 			this.mesh = new Mesh();
+			this.mesh.name = this.transform.name;
 		} else {
 			this.mesh.Clear();
 		}

@@ -165,6 +165,7 @@ public class PlayerCameraScript : MonoBehaviour{
 		
 		haveMovedPinsIntoPosition = false;
 		haveSetupPins = false;
+		haveSetStripData = false;
 		StartCoroutine(updateShadowPos());
 		urlSplitCount = 0;
 		handleTurn.Init();

@@ -8,6 +8,9 @@ public class SaveAudio : MonoBehaviour
 	public int sampleRate;
 	public int doClose;
 	private int closed = 1;
+	// Held by the audio thread while it writes or closes the file, and by the main thread while it
+	// closes it, so neither closes the file under the other.
+	private readonly object fileLock = new object();
 	public FileInfo f;
 	public BinaryWriter bw;
 	public int numSamples;
@@ -47,6 +50,16 @@ public class SaveAudio : MonoBehaviour
 	}
 
 	private void StartRecord(string filename){
+		// A close that StopRecord asked for and no audio buffer has done yet is done here, so the
+		// old file ends and the new one below is opened.
+		lock (fileLock)
+		{
+			if (closed == 0 && doClose == 1)
+			{
+				wf.Close();
+				closed = 1;
+			}
+		}
 		if (!doRecord)
 		{
 			doRecord = true;
@@ -102,59 +115,65 @@ public class SaveAudio : MonoBehaviour
 	void OnAudioFilterRead(float[] data, int channels)
 	{
 		// Runs on the audio thread; doRecord, doClose and closed are set from the main thread, so
-		// the close request is checked before and after writing each buffer.
-		if (doRecord && closed == 0)
+		// the close request is checked before and after writing each buffer, and the buffer is
+		// written under fileLock so the main thread cannot close the file meanwhile.
+		lock (fileLock)
 		{
-			if (doClose == 1)
+			if (doRecord && closed == 0)
 			{
-				wf.Close();
-				closed = 1;
-			}
-			if (closed == 1)
-			{
-				return;
-			}
-			for (int i = 0; i < data.Length; i++)
-			{
-				float sampleAsFloat = data[i];
-				if (sampleAsFloat > 1.0f)
+				if (doClose == 1)
 				{
-					sampleAsFloat = 1.0f;
+					wf.Close();
+					closed = 1;
 				}
-				else if (sampleAsFloat < -1.0f)
+				if (closed == 1)
 				{
-					sampleAsFloat = -1.0f;
+					return;
 				}
-				// Clamped to [-1, 1] first so the cast stays within Int16; 1.0 gives 32767, -1.0
-				// gives -32767.
-				Int16 sampleAsInt16 = (Int16)(sampleAsFloat * Int16.MaxValue);
-				// Only writes while the file is open; the checks above already return if closed.
-				if (closed == 0) {
-					wf.AddSample_16bit(sampleAsInt16);
+				for (int i = 0; i < data.Length; i++)
+				{
+					float sampleAsFloat = data[i];
+					if (sampleAsFloat > 1.0f)
+					{
+						sampleAsFloat = 1.0f;
+					}
+					else if (sampleAsFloat < -1.0f)
+					{
+						sampleAsFloat = -1.0f;
+					}
+					// Clamped to [-1, 1] first so the cast stays within Int16; 1.0 gives 32767, -1.0
+					// gives -32767.
+					Int16 sampleAsInt16 = (Int16)(sampleAsFloat * Int16.MaxValue);
+					// Only writes while the file is open; the checks above already return if closed.
+					if (closed == 0) {
+						wf.AddSample_16bit(sampleAsInt16);
+					}
+				}
+				if (doClose == 1)
+				{
+					wf.Close();
+					closed = 1;
 				}
 			}
-			if (doClose == 1)
-			{
+			else if (closed == 0 &&  doClose == 1){
 				wf.Close();
 				closed = 1;
 			}
 		}
-		else if (closed == 0 &&  doClose == 1){
-			wf.Close();
-			closed = 1;
-		}
-		
-		
 	}
 
 	void OnApplicationQuit()
 	{
 		doClose = 1;
-		// Closes here because no more audio buffers arrive after quit.
-		if (doRecord && closed == 0)
+		// Closes here because no more audio buffers arrive after quit; the lock waits for a
+		// buffer still being written.
+		lock (fileLock)
 		{
-			closed = 1;
-			wf.Close();
+			if (doRecord && closed == 0)
+			{
+				closed = 1;
+				wf.Close();
+			}
 		}
 	}
 	

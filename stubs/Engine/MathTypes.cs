@@ -23,6 +23,13 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		// The shortest signed turn from current to target, in degrees (-180 to 180).
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = target - current;
+			d -= Floor(d / 360f) * 360f;
+			return d > 180f ? d - 360f : d;
+		}
 		public static bool Approximately(float a, float b)
 		{
 			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1E-44f);
