@@ -30,6 +30,8 @@ public static class Sheet
 	}
 	public static void Run(MonoBehaviour owner, System.Collections.IEnumerator routine) { owner.StartCoroutine(routine); Harness.Frames(15); }
 	public static Note[] Live(AudioManager am) { return am.currentStrip.noteArray.Where(n => !n.isDeleted).OrderBy(n => n.time).ToArray(); }
+	/// The notes a drag moves (a private list the grab fills).
+	public static System.Collections.Generic.List<Note> Moved(TouchManager tm) { return (System.Collections.Generic.List<Note>)typeof(TouchManager).GetField("movedNotes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tm); }
 }
 
 public class EditingTests
@@ -68,6 +70,20 @@ public class EditingTests
 		Assert.Equal(8, n.pitch);
 		Harness.Keys(KeyCode.RightArrow);
 		Assert.Equal(2.5f + 1f / TouchManager.snapDivider, n.time, 4);
+
+		// Holding on an unselected note past the delay grabs it into the drag list once, with or
+		// without Shift, through the move tool's routine and through its generator form.
+		Note held = Sheet.Add(am, 4, 5), shifted = Sheet.Add(am, 5, 6);
+		Input.PressMouse(0);
+		Harness.Frames(1);
+		Sheet.Run(tm, tm.doMoveButton(held));
+		Assert.Equal(new[] { held }, Sheet.Moved(tm));
+		Input.PressKey(KeyCode.LeftShift);
+		Sheet.Run(tm, new TouchManager.ey(shifted, tm).GetEnumerator());
+		Assert.Equal(new[] { held, shifted }, Sheet.Moved(tm));
+		Input.ReleaseKey(KeyCode.LeftShift);
+		Input.ReleaseMouse(0);
+		Harness.Frames(2);
 		Harness.NoExceptions();
 	}
 

@@ -60,6 +60,21 @@ public class JoinTests
 		Assert.Equal(19f, tm.myCamera.orthographicSize);
 		Assert.True(tm.uiTabletMode.activeSelf && !tm.uiPhoneMode.activeSelf);
 		Assert.Equal(1f, tm.optionsDialog.localScale.x);
+
+		// A screen size change seen while the toolbar's buttons are not there yet waits for them
+		// and is laid out once they are.
+		System.Reflection.FieldInfo buttons = typeof(TouchManager).GetField("allButtonTransforms", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		object built = buttons.GetValue(tm);
+		buttons.SetValue(tm, null);
+		try
+		{
+			Screen.width = 1200;
+			Harness.Frames(2);
+			buttons.SetValue(tm, built);
+			Harness.Frames(2);
+			Assert.Equal(1200, tm.screenWidth);
+		}
+		finally { Screen.width = 1024; }
 		Harness.NoExceptions();
 	}
 
@@ -74,6 +89,15 @@ public class JoinTests
 		User.Click(tm.alertManager.button2, tm.alertCamera, 13);
 		Harness.Frames(1);
 		Assert.Equal("Drop", TouchManager.alertResult);
+		Assert.False(tm.isAlerting || tm.alertCamera.enabled);
+
+		// The shared warning labels each of its three buttons with its own text.
+		tm.StartCoroutine(tm.showWarning("Title", "One", "Two", true, true, "Keep", "Save", "Drop"));
+		Harness.Frames(1);
+		Assert.Equal(("Keep", "Save", "Drop"), (tm.alertManager.button0txt.text, tm.alertManager.button1txt.text, tm.alertManager.button2txt.text));
+		User.Click(tm.alertManager.button0, tm.alertCamera, 13);
+		Harness.Frames(1);
+		Assert.Equal("Keep", TouchManager.alertResult);
 		Assert.False(tm.isAlerting || tm.alertCamera.enabled);
 		Harness.NoExceptions();
 	}

@@ -35,6 +35,8 @@ public class PlaybackTests
 		Sheet.Add(am, 0.5f, 4);
 		Tone(am, 4);
 		am.currentStrip.beatsPerMinute = 1.5f;
+		Click(tm, tm.FollowButton, "Mode_followTimeline"); // follow off
+		float start = tm.timeLineTarget.localPosition.x;
 		Harness.Keys(KeyCode.Space);
 		float x = tm.timeLineTarget.localPosition.x;
 		Harness.Frames(6);
@@ -43,8 +45,11 @@ public class PlaybackTests
 		Assert.True(Harness.Until(() => AudioListener.LastBuffer.Max() > 0.3f, 60));
 		Assert.Equal(0.4f, AudioListener.LastBuffer.Max(), 1);
 		Assert.True(Harness.Until(() => tm.timeLineTarget.localPosition.x < x, 60));
+		// Stopping with follow off puts the playhead back where playback began.
+		Harness.Frames(5);
 		Harness.Keys(KeyCode.Space);
 		x = tm.timeLineTarget.localPosition.x;
+		Assert.Equal(start, x);
 		Harness.Frames(3);
 		Assert.Equal(x, tm.timeLineTarget.localPosition.x);
 		Harness.NoExceptions();

@@ -67,6 +67,18 @@ public class StripTests
 		Harness.Keys(KeyCode.LeftCommand, KeyCode.Z);
 		Harness.Keys(KeyCode.LeftCommand, KeyCode.Z);
 		Assert.Equal(32f, am.currentStrip.stripLength);
+
+		// Cells added and taken away again by an amount that does not divide evenly into lines
+		// leave no destroyed line in the lists, at each size.
+		foreach ((int size, int amount) in new[] { (15, 5), (20, 3), (30, 9) })
+		{
+			TouchManager.currentStripSize = size;
+			tm.setLayoutStripSize(true, false);
+			tm.buildStripForLength(amount);
+			tm.buildStripForLength(-amount);
+			foreach (System.Collections.Generic.List<Transform> lines in new[] { tm.extraVerticals15_main, tm.extraVerticals15_zoom, tm.extraVerticals20_main, tm.extraVerticals20_zoom, tm.extraVerticals30_main, tm.extraVerticals30_zoom })
+				Assert.DoesNotContain(lines, line => !line);
+		}
 		Harness.NoExceptions();
 	}
 

@@ -194,15 +194,18 @@ public partial class TouchManager : MonoBehaviour
 								this.zy.isSelected = true;
 							}
 						}
-						// The snapshot of the selection is taken before the note is forced to
-						// selected and added by hand, so movedNotes gets the grabbed note even if
-						// Control or Shift had just toggled it off.
+						// The snapshot of the selection is taken once the toggle or the clear above
+						// has selected the note, so it already holds the grabbed note; it is added
+						// by hand only when missing, so the drag moves it once.
 						this.zz.movedNotes = this.zz.audioManager.getSelected();
 						this.zz.ActiveUndoObject = this.zz.audioManager.createUndo(this.zy);
 						// The grabbed note is always selected in the end, whatever the modifier
 						// toggle did above.
 						this.zy.isSelected = true;
-						this.zz.movedNotes.Add(this.zy);
+						if (!this.zz.movedNotes.Contains(this.zy))
+						{
+							this.zz.movedNotes.Add(this.zy);
+						}
 						this.zy.updateHighlightColor(this.zz.audioManager.noteIndicatorColor, this.zz.audioManager.noteHighlightColor, this.zz.audioManager.warningDeleteColor, false);
 						if (this.zz.pianoCamera.enabled == true)
 						{

@@ -518,6 +518,11 @@ public partial class TouchManager : MonoBehaviour
 					case 1:
 						return false;
 					case 2:
+						if (owner.allButtonTransforms == null)
+						{
+							return YieldDefault(2);
+						}
+						break;
 					case 3:
 						break;
 					case 4:

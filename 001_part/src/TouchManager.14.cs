@@ -949,7 +949,7 @@ public partial class TouchManager : MonoBehaviour
 					owner.alertManager.button0txt.text = "Cancel";
 					owner.alertManager.button0_border.enabled = false;
 					owner.alertManager.button1go.SetActive(false);
-					owner.alertManager.button2_border.enabled = false;
+					owner.alertManager.button1_border.enabled = false;
 					owner.alertManager.button2.buttonName = "Ok";
 					owner.alertManager.button2txt.text = "Ok";
 					owner.alertManager.button2_border.enabled = true;

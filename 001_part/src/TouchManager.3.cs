@@ -386,9 +386,9 @@ public partial class TouchManager : MonoBehaviour
 		// Screen regions are split by the camera viewport y offsets. Above the strip camera's
 		// bottom edge is the strip. At or below the zoom camera's bottom edge is the main camera.
 		// The small-screen layout has no zoom region, so that touch goes to the main camera too.
-		if (mousePos.y > Screen.height * stripCamera.rect.y)
+		if (mousepos.y > Screen.height * stripCamera.rect.y)
 			return stripCamera;
-		else if (mousePos.y <= Screen.height * zoomCamera.rect.y) 
+		else if (mousepos.y <= Screen.height * zoomCamera.rect.y) 
 						return myCamera;
 				else if (useSmalScreenLayout == 1) 
 						return myCamera;
@@ -808,7 +808,7 @@ public partial class TouchManager : MonoBehaviour
 				movedNotes = audioManager.getSelected();
 				ActiveUndoObject = audioManager.createUndo(movedNote);
 				movedNote.isSelected = true;
-				movedNotes.Add (movedNote);
+				if (!movedNotes.Contains (movedNote)) movedNotes.Add (movedNote);
 				movedNote.updateHighlightColor (audioManager.noteIndicatorColor, audioManager.noteHighlightColor, audioManager.warningDeleteColor, false);
 				if (pianoCamera.enabled==true)
 					pianoManager.activateOneKey(movedNote.pitch);

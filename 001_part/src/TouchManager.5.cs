@@ -144,9 +144,12 @@ public partial class TouchManager : MonoBehaviour
 		
 		if(Input.GetKeyDown(KeyCode.Space)&& keyCount == 1){//play
 		
-			// The positions are captured on every press, before play or stop is chosen.
-			storedTimeline = timeLineTarget.localPosition;
-			storedStripPosition = strip.localPosition;
+			// The positions are captured only on a press that starts playback, so a stop can
+			// return to them.
+			if(timelinePlaying == false){
+				storedTimeline = timeLineTarget.localPosition;
+				storedStripPosition = strip.localPosition;
+			}
 			UIPlayButton.isActive = !UIPlayButton.isActive;
 			if(isRecording == false){
 				if(timelinePlaying == true){

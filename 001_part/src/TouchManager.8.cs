@@ -418,8 +418,8 @@ public partial class TouchManager : MonoBehaviour
                     Object.Destroy(extraVerticals15_zoom[x].gameObject,0);
                 }
 
-                extraVerticals15_main.RemoveRange((int)(extraVerticals15_main.Count + amount*0.5f), (int)(-amount*0.5f));
-                extraVerticals15_zoom.RemoveRange((int)(extraVerticals15_zoom.Count + amount*0.5f), (int)(-amount*0.5f));
+                extraVerticals15_main.RemoveRange((int)(extraVerticals15_main.Count + amount*0.5f), Mathf.CeilToInt(-amount*0.5f));
+                extraVerticals15_zoom.RemoveRange((int)(extraVerticals15_zoom.Count + amount*0.5f), Mathf.CeilToInt(-amount*0.5f));
                     
             }
         }
@@ -498,8 +498,8 @@ public partial class TouchManager : MonoBehaviour
                 // Destroy is deferred to the end of the frame, so the objects are still reachable
                 // while the indices above are read. Removal from the lists must come after the
                 // destroy loops, or those indices would no longer exist.
-                extraVerticals20_main.RemoveRange((int)(extraVerticals20_main.Count + amount*0.75f), (int)(-amount*0.75f));
-                extraVerticals20_zoom.RemoveRange((int)(extraVerticals20_zoom.Count + amount*0.75f), (int)(-amount*0.75f));
+                extraVerticals20_main.RemoveRange((int)(extraVerticals20_main.Count + amount*0.75f), Mathf.CeilToInt(-amount*0.75f));
+                extraVerticals20_zoom.RemoveRange((int)(extraVerticals20_zoom.Count + amount*0.75f), Mathf.CeilToInt(-amount*0.75f));
                     
             }
         }

@@ -79,8 +79,8 @@ public partial class TouchManager : MonoBehaviour {
 				{
 					Destroy(extraVerticals30_zoom[i].gameObject);			
 				}
-				extraVerticals30_main.RemoveRange((int) (extraVerticals30_main.Count + (amount*.75f)), (int) (-amount*.75f));
-				extraVerticals30_zoom.RemoveRange((int) (extraVerticals30_zoom.Count + (amount*.75f)), (int) (-amount*.75f));
+				extraVerticals30_main.RemoveRange((int) (extraVerticals30_main.Count + (amount*.75f)), Mathf.CeilToInt(-amount*.75f));
+				extraVerticals30_zoom.RemoveRange((int) (extraVerticals30_zoom.Count + (amount*.75f)), Mathf.CeilToInt(-amount*.75f));
 			}
 		}
 	}
@@ -607,15 +607,15 @@ public partial class TouchManager : MonoBehaviour {
 		alertCamera.enabled = true;
 		isAlerting = true;
 		alertManager.init();
-		alertManager.titleText.text = "Paste needs Selection";
-		alertManager.bodyText0.text = "Paste needs the area of strip you wish to paste to";
-		alertManager.bodyText1.text = "selected with the 'Select' tool";
+		alertManager.titleText.text = "Paste Failed";
+		alertManager.bodyText0.text = "Nothing in Copy Buffer";
+		alertManager.bodyText1.text = "";
 		alertManager.button0go.SetActive(false);
 		alertManager.button0.buttonName = "Cancel";
 		alertManager.button0txt.text = "Cancel";
 		alertManager.button0_border.enabled = false;
 		alertManager.button1go.SetActive(false);
-		alertManager.button2_border.enabled = false;
+		alertManager.button1_border.enabled = false;
 		alertManager.button2.buttonName = "Ok";
 		alertManager.button2txt.text = "Ok";
 		alertManager.button2_border.enabled = true;
@@ -645,10 +645,12 @@ public partial class TouchManager : MonoBehaviour {
 		alertManager.bodyText0.text = body0;
 		alertManager.bodyText1.text = body1;
 		alertManager.button0go.SetActive(dobutton0);
-		alertManager.button0.buttonName = button1text;
-		alertManager.button0txt.text = button1text;
+		alertManager.button0.buttonName = button0text;
+		alertManager.button0txt.text = button0text;
 		alertManager.button0_border.enabled = dobutton0;
 		alertManager.button1go.SetActive(dobutton1);
+		alertManager.button1.buttonName = button1text;
+		alertManager.button1txt.text = button1text;
 		alertManager.button1_border.enabled = dobutton1;
 		alertManager.button2.buttonName = button2text;
 		alertManager.button2txt.text = button2text;

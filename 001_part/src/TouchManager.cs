@@ -626,7 +626,7 @@ public partial class TouchManager : MonoBehaviour {
                 if (kj==ki) {continue;}
                 if (validKeyCodes[ki]==validKeyCodes[kj])
                 {
-                  validKeyCodes[kj] = KeyCode.JoystickButton19;
+                  validKeyCodes[kj] = KeyCode.None;
                 }
             }
         }
