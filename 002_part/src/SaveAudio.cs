@@ -165,11 +165,11 @@ public class SaveAudio : MonoBehaviour
 	void OnApplicationQuit()
 	{
 		doClose = 1;
-		// Closes here because no more audio buffers arrive after quit; the lock waits for a
-		// buffer still being written.
+		// Closes here, after a StopRecord too, because no more audio buffers arrive after quit;
+		// the lock waits for a buffer still being written.
 		lock (fileLock)
 		{
-			if (doRecord && closed == 0)
+			if (closed == 0)
 			{
 				closed = 1;
 				wf.Close();
