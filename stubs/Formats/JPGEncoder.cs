@@ -1,5 +1,5 @@
 // Stand-in for the JPEG encoder the app shipped with (its BitString and ByteArray helpers are in
-// 001_part/src): encodes an array of grey levels 0-255 as a single-channel JPEG through SkiaSharp.
+// app/): encodes an array of grey levels 0-255 as a single-channel JPEG through SkiaSharp.
 // The pixel array is Unity-ordered (row 0 is the bottom of the picture), so rows are flipped to
 // give an upright image. Encoding finishes in the constructor, so isDone is already true.
 using System;
