@@ -8,13 +8,13 @@ using UnityEngine;
 
 public partial class TouchManager : MonoBehaviour
 {
-	internal sealed partial class ey : GenericGenerator<object>
+	internal sealed partial class MoveButtonGenerator : GenericGenerator<object>
 	{
 		internal Note movedNote;
 
 		internal TouchManager owner;
 
-		public ey(Note movedNote, TouchManager self_)
+		public MoveButtonGenerator(Note movedNote, TouchManager self_)
 		{
 			this.movedNote = movedNote;
 			owner = self_;
@@ -22,29 +22,29 @@ public partial class TouchManager : MonoBehaviour
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new ez(movedNote, owner);
+			return new MoveButtonEnumerator(movedNote, owner);
 		}
 
-		internal sealed partial class ez : GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed partial class MoveButtonEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
 		{
-			internal float zt;
+			internal float timer;
 
-			internal float zu;
+			internal float zoomX;
 
-			internal Vector3 zv;
+			internal Vector3 zoomPosition;
 
-			internal float zw;
+			internal float secondaryZoomX;
 
-			internal Vector3 zx;
+			internal Vector3 secondaryZoomPosition;
 
-			internal Note zy;
+			internal Note movedNote;
 
-			internal TouchManager zz;
+			internal TouchManager owner;
 
-			public ez(Note movedNote, TouchManager self_)
+			public MoveButtonEnumerator(Note movedNote, TouchManager self_)
 			{
-				zy = movedNote;
-				zz = self_;
+				this.movedNote = movedNote;
+				owner = self_;
 			}
 
 			public override bool MoveNext()
@@ -56,61 +56,61 @@ public partial class TouchManager : MonoBehaviour
 					case 2:
 						break;
 					default:
-						this.zt = 0f;
+						this.timer = 0f;
 						break;
 				}
 				// A tap is only decided once DualTouchDelay has run out or all fingers lift first;
 				// a second finger at any point abandons the tap so a two-finger gesture can take
 				// over.
-				if (this.zt < this.zz.DualTouchDelay)
+				if (this.timer < this.owner.DualTouchDelay)
 				{
-					this.zt += Time.deltaTime;
+					this.timer += Time.deltaTime;
 					// Fingers lifted before the delay ran out: this counts as a tap, so the
 					// selection changes and is recorded as one undo/redo step.
-					if (this.zz.numTouches == 0)
+					if (this.owner.numTouches == 0)
 					{
-						if (this.zy != null)
+						if (this.movedNote != null)
 						{
-							this.zz.ActiveUndoObject = this.zz.audioManager.createUndo(this.zy);
+							this.owner.ActiveUndoObject = this.owner.audioManager.createUndo(this.movedNote);
 							// Control and Shift both toggle this note alone and keep the rest of
 							// the selection; with no modifier the tap makes this note the only one
 							// selected.
 							if (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl))
 							{
-								this.zy.isSelected = !this.zy.isSelected;
+								this.movedNote.isSelected = !this.movedNote.isSelected;
 							}
 							else
 							{
 								if (Input.GetKey(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftShift))
 								{
-									this.zy.isSelected = !this.zy.isSelected;
+									this.movedNote.isSelected = !this.movedNote.isSelected;
 								}
 								else
 								{
-									this.zz.audioManager.clearSelection(10);
-									this.zy.isSelected = true;
+									this.owner.audioManager.clearSelection(10);
+									this.movedNote.isSelected = true;
 								}
 							}
-							this.zz.audioManager.storeRedo(this.zz.ActiveUndoObject, 23);
-							if (this.zy.isSelected)
+							this.owner.audioManager.storeRedo(this.owner.ActiveUndoObject, 23);
+							if (this.movedNote.isSelected)
 							{
-								this.zz.audioManager.addNoteToPlayByPitch(this.zy.pitch);
+								this.owner.audioManager.addNoteToPlayByPitch(this.movedNote.pitch);
 							}
-							this.zy.updateHighlightColor(this.zz.audioManager.noteIndicatorColor, this.zz.audioManager.noteHighlightColor, this.zz.audioManager.warningDeleteColor, false);
-							if (this.zz.pianoCamera.enabled == true)
+							this.movedNote.updateHighlightColor(this.owner.audioManager.noteIndicatorColor, this.owner.audioManager.noteHighlightColor, this.owner.audioManager.warningDeleteColor, false);
+							if (this.owner.pianoCamera.enabled == true)
 							{
-								this.zz.pianoManager.activateOneKey(-1);
+								this.owner.pianoManager.activateOneKey(-1);
 							}
 						}
 						else
 						{
-							this.zz.audioManager.clearSelection(434);
+							this.owner.audioManager.clearSelection(434);
 						}
 						// Returning false ends the coroutine, so a tap never goes on to the drag
 						// setup below.
 						return false;
 					}
-					if (this.zz.numTouches > 1)
+					if (this.owner.numTouches > 1)
 					{
 						return false;
 					}
@@ -120,121 +120,121 @@ public partial class TouchManager : MonoBehaviour
 				}
 				// The delay has run out. If the fingers lifted on this same frame it is still
 				// treated as a tap, but no undo entry is stored on this path.
-				if (this.zz.numTouches == 0)
+				if (this.owner.numTouches == 0)
 				{
-					if (this.zy != null)
+					if (this.movedNote != null)
 					{
 						if (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl))
 						{
-							this.zy.isSelected = !this.zy.isSelected;
+							this.movedNote.isSelected = !this.movedNote.isSelected;
 						}
 						else
 						{
 							if (Input.GetKey(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftShift))
 							{
-								this.zy.isSelected = !this.zy.isSelected;
+								this.movedNote.isSelected = !this.movedNote.isSelected;
 							}
 							else
 							{
-								this.zz.audioManager.clearSelection(10);
-								this.zy.isSelected = true;
+								this.owner.audioManager.clearSelection(10);
+								this.movedNote.isSelected = true;
 							}
 						}
-						if (this.zy.isSelected)
+						if (this.movedNote.isSelected)
 						{
-							this.zz.audioManager.addNoteToPlayByPitch(this.zy.pitch);
+							this.owner.audioManager.addNoteToPlayByPitch(this.movedNote.pitch);
 						}
-						this.zy.updateHighlightColor(this.zz.audioManager.noteIndicatorColor, this.zz.audioManager.noteHighlightColor, this.zz.audioManager.warningDeleteColor, false);
+						this.movedNote.updateHighlightColor(this.owner.audioManager.noteIndicatorColor, this.owner.audioManager.noteHighlightColor, this.owner.audioManager.warningDeleteColor, false);
 						// movedNotes is refreshed so a later drag starts from the selection this
 						// tap produced.
-						this.zz.movedNotes = this.zz.audioManager.getSelected();
-						if (this.zz.pianoCamera.enabled == true)
+						this.owner.movedNotes = this.owner.audioManager.getSelected();
+						if (this.owner.pianoCamera.enabled == true)
 						{
-							this.zz.pianoManager.activateOneKey(-1);
+							this.owner.pianoManager.activateOneKey(-1);
 						}
 					}
 					else
 					{
-						this.zz.audioManager.clearSelection(434);
+						this.owner.audioManager.clearSelection(434);
 					}
 					return false;
 				}
-				if (this.zz.numTouches > 1)
+				if (this.owner.numTouches > 1)
 				{
 					return false;
 				}
 				// One finger is still down after the delay, so this becomes a grab of the touched
 				// note.
-				if (this.zy != null)
+				if (this.movedNote != null)
 				{
-					this.zz.audioManager.addNoteToPlayByPitch(this.zy.pitch);
-					this.zz.didGrabNote = true;
+					this.owner.audioManager.addNoteToPlayByPitch(this.movedNote.pitch);
+					this.owner.didGrabNote = true;
 					// Grabbing a note that is already selected drags the whole selection, and the
 					// undo snapshot covers every note in it.
-					if (this.zy.isSelected == true)
+					if (this.movedNote.isSelected == true)
 					{
-						this.zz.movedNotes = this.zz.audioManager.getSelected();
-						this.zz.ActiveUndoObject = this.zz.audioManager.createUndo(this.zz.movedNotes);
+						this.owner.movedNotes = this.owner.audioManager.getSelected();
+						this.owner.ActiveUndoObject = this.owner.audioManager.createUndo(this.owner.movedNotes);
 					}
 					else
 					{
 						if (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl))
 						{
-							this.zy.isSelected = !this.zy.isSelected;
+							this.movedNote.isSelected = !this.movedNote.isSelected;
 						}
 						else
 						{
 							if (Input.GetKey(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftShift))
 							{
-								this.zy.isSelected = !this.zy.isSelected;
+								this.movedNote.isSelected = !this.movedNote.isSelected;
 							}
 							else
 							{
-								this.zz.audioManager.clearSelection(10);
-								this.zy.isSelected = true;
+								this.owner.audioManager.clearSelection(10);
+								this.movedNote.isSelected = true;
 							}
 						}
 						// The snapshot of the selection is taken once the toggle or the clear above
 						// has selected the note, so it already holds the grabbed note; it is added
 						// by hand only when missing, so the drag moves it once.
-						this.zz.movedNotes = this.zz.audioManager.getSelected();
-						this.zz.ActiveUndoObject = this.zz.audioManager.createUndo(this.zy);
+						this.owner.movedNotes = this.owner.audioManager.getSelected();
+						this.owner.ActiveUndoObject = this.owner.audioManager.createUndo(this.movedNote);
 						// The grabbed note is always selected in the end, whatever the modifier
 						// toggle did above.
-						this.zy.isSelected = true;
-						if (!this.zz.movedNotes.Contains(this.zy))
+						this.movedNote.isSelected = true;
+						if (!this.owner.movedNotes.Contains(this.movedNote))
 						{
-							this.zz.movedNotes.Add(this.zy);
+							this.owner.movedNotes.Add(this.movedNote);
 						}
-						this.zy.updateHighlightColor(this.zz.audioManager.noteIndicatorColor, this.zz.audioManager.noteHighlightColor, this.zz.audioManager.warningDeleteColor, false);
-						if (this.zz.pianoCamera.enabled == true)
+						this.movedNote.updateHighlightColor(this.owner.audioManager.noteIndicatorColor, this.owner.audioManager.noteHighlightColor, this.owner.audioManager.warningDeleteColor, false);
+						if (this.owner.pianoCamera.enabled == true)
 						{
-							this.zz.pianoManager.activateOneKey(this.zy.pitch);
+							this.owner.pianoManager.activateOneKey(this.movedNote.pitch);
 						}
 					}
 				}
 				else
 				{
 					// Holding on empty space grabs nothing and clears the selection.
-					this.zz.didGrabNote = false;
-					this.zz.audioManager.clearSelection(434);
+					this.owner.didGrabNote = false;
+					this.owner.audioManager.clearSelection(434);
 					return false;
 				}
-				this.zz.audioManager.MoveIsActive = true;
+				this.owner.audioManager.MoveIsActive = true;
 				// The zoom cameras are moved on x to the note position so the grabbed note is in
 				// view. The main zoom camera is left alone when it is the one taking the touch, so
 				// the view under the finger does not jump.
-				if (this.zz.touchCamera != this.zz.zoomCamera)
+				if (this.owner.touchCamera != this.owner.zoomCamera)
 				{
-					this.zu = this.zz.notePos.x;
-					this.zv = this.zz.zoomCamera.transform.position;
-					this.zv.x = this.zu;
-					this.zz.zoomCamera.transform.position = this.zv;
+					this.zoomX = this.owner.notePos.x;
+					this.zoomPosition = this.owner.zoomCamera.transform.position;
+					this.zoomPosition.x = this.zoomX;
+					this.owner.zoomCamera.transform.position = this.zoomPosition;
 				}
-				this.zw = this.zz.notePos.x;
-				this.zx = this.zz.zoomCameraSecondary.transform.position;
-				this.zx.x = this.zw;
-				this.zz.zoomCameraSecondary.transform.position = this.zx;
+				this.secondaryZoomX = this.owner.notePos.x;
+				this.secondaryZoomPosition = this.owner.zoomCameraSecondary.transform.position;
+				this.secondaryZoomPosition.x = this.secondaryZoomX;
+				this.owner.zoomCameraSecondary.transform.position = this.secondaryZoomPosition;
 				// State 1 makes any later MoveNext return false, so the coroutine ends here.
 				this.YieldDefault(1);
 				return false;

@@ -79,7 +79,7 @@ public class EditingTests
 		Sheet.Run(tm, tm.doMoveButton(held));
 		Assert.Equal(new[] { held }, Sheet.Moved(tm));
 		Input.PressKey(KeyCode.LeftShift);
-		Sheet.Run(tm, new TouchManager.ey(shifted, tm).GetEnumerator());
+		Sheet.Run(tm, new TouchManager.MoveButtonGenerator(shifted, tm).GetEnumerator());
 		Assert.Equal(new[] { held, shifted }, Sheet.Moved(tm));
 		Input.ReleaseKey(KeyCode.LeftShift);
 		Input.ReleaseMouse(0);
