@@ -901,42 +901,42 @@ public partial class TouchManager : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed partial class fq : GenericGenerator<object>
+	internal sealed partial class PlayTimelineGenerator : GenericGenerator<object>
 	{
-		internal TouchManager abh;
+		internal TouchManager owner;
 
-		public fq(TouchManager self_)
+		public PlayTimelineGenerator(TouchManager self_)
 		{
-			this.abh = self_;
+			this.owner = self_;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new TouchManager.fq.fr(this.abh);
+			return new TouchManager.PlayTimelineGenerator.PlayTimelineEnumerator(this.owner);
 		}
 
 		[Serializable]
-		internal sealed partial class fr : GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed partial class PlayTimelineEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
 		{
-			internal float abi;
-			internal float abj;
-			internal float abk;
-			internal Vector3 abl;
-			internal float abm;
-			internal Vector3 abn;
-			internal float abo;
-			internal Vector3 abp;
-			internal float abq;
-			internal Vector3 abr;
-			internal float abs;
-			internal Vector3 abt;
-			internal float abu;
-			internal Vector3 abv;
-			internal TouchManager abw;
+			internal float rangeEnd;
+			internal float rangeStart;
+			internal float rewindX;
+			internal Vector3 rewindPosition;
+			internal float newX;
+			internal Vector3 newPosition;
+			internal float wrappedX;
+			internal Vector3 wrappedPosition;
+			internal float reverseWrappedX;
+			internal Vector3 reverseWrappedPosition;
+			internal float followStripX;
+			internal Vector3 followStripPosition;
+			internal float zoomX;
+			internal Vector3 zoomPosition;
+			internal TouchManager owner;
 
-			public fr(TouchManager self_)
+			public PlayTimelineEnumerator(TouchManager self_)
 			{
-				this.abw = self_;
+				this.owner = self_;
 			}
 		}
 	}

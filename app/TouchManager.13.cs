@@ -3,9 +3,9 @@ using System.Collections;
 using UnityEngine;
 public partial class TouchManager : MonoBehaviour
 {
-	internal sealed partial class fq : Boo.Lang.GenericGenerator<object>
+	internal sealed partial class PlayTimelineGenerator : Boo.Lang.GenericGenerator<object>
 	{
-		internal sealed partial class fr : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+		internal sealed partial class PlayTimelineEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
 		{
 			public override bool MoveNext()
 			{
@@ -17,124 +17,124 @@ public partial class TouchManager : MonoBehaviour
 				{
 					// The end position sits one unit past the last strip index, so every clamp
 					// below allows the playhead to reach just beyond the final note.
-					abw.stripEndPosition = abw.audioManager.stripMax + 1;
-					abi = abw.stripEndPosition;
-					abj = -1;
-					AudioManager.stripLength = abw.audioManager.getEndTimeRangeClamped();
+					owner.stripEndPosition = owner.audioManager.stripMax + 1;
+					rangeEnd = owner.stripEndPosition;
+					rangeStart = -1;
+					AudioManager.stripLength = owner.audioManager.getEndTimeRangeClamped();
 					// Starting normal playback always ends any preview playback, so the two
 					// coroutines never move the playhead together.
-					if (abw.timelinePreviewPlaying)
+					if (owner.timelinePreviewPlaying)
 					{
-						abw.timelinePreviewPlaying = false;
-						abw.doTimelinePreviewPlay = false;
+						owner.timelinePreviewPlaying = false;
+						owner.doTimelinePreviewPlay = false;
 					}
 					// Only one play coroutine runs at a time; a second start returns at once and
 					// leaves the running one in charge.
-					if (abw.timelinePlaying)
+					if (owner.timelinePlaying)
 					{
 						return false;
 					}
 					// Without looping, a playhead already at or past the end (within 0.2) is sent
 					// back to the start, so pressing play at the end replays from the beginning.
-					if (abw.audioManager.currentStrip.doLoop == 0)
+					if (owner.audioManager.currentStrip.doLoop == 0)
 					{
-						abi = AudioManager.stripLength * abw.audioManager.xoffsetval;
+						rangeEnd = AudioManager.stripLength * owner.audioManager.xoffsetval;
 						// The lower bound of -0.01 keeps position zero inside the range, so a
 						// playhead parked at 0 is not treated as out of bounds.
-						abi = Mathf.Clamp(abi, -0.01f, abw.stripEndPosition);
-						abj = Mathf.Clamp(abj, -0.01f, abw.stripEndPosition);
-						if (Mathf.Abs(abw.timeLineTarget.localPosition.x - abi) < 0.2f || abw.timeLineTarget.localPosition.x > abi)
+						rangeEnd = Mathf.Clamp(rangeEnd, -0.01f, owner.stripEndPosition);
+						rangeStart = Mathf.Clamp(rangeStart, -0.01f, owner.stripEndPosition);
+						if (Mathf.Abs(owner.timeLineTarget.localPosition.x - rangeEnd) < 0.2f || owner.timeLineTarget.localPosition.x > rangeEnd)
 						{
-							abw.audioManager.StartTimelineMove = true;
-							abk = abj;
-							abl = abw.timeLineTarget.localPosition;
-							abl.x = abk;
-							abw.timeLineTarget.localPosition = abl;
+							owner.audioManager.StartTimelineMove = true;
+							rewindX = rangeStart;
+							rewindPosition = owner.timeLineTarget.localPosition;
+							rewindPosition.x = rewindX;
+							owner.timeLineTarget.localPosition = rewindPosition;
 						}
 					}
-					abw.timelinePlaying = true;
-					if (abw.pianoCamera.enabled)
+					owner.timelinePlaying = true;
+					if (owner.pianoCamera.enabled)
 					{
-						abw.pianoManager.activateOneKey(-2);
+						owner.pianoManager.activateOneKey(-2);
 					}
-					abw.toggleReverb(true);
+					owner.toggleReverb(true);
 				}
-				if (abw.doTimelinePlay)
+				if (owner.doTimelinePlay)
 				{
 					bool stopPlaying = false;
-					if (!abw.MoveTimeline && !abw.miniStripMode)
+					if (!owner.MoveTimeline && !owner.miniStripMode)
 					{
 						// The playhead advances by beats per minute times frame time, scaled to
 						// strip units; a negative tempo moves it backwards.
-						abm = abw.timeLineTarget.localPosition.x + Time.deltaTime * abw.audioManager.currentStrip.beatsPerMinute * abw.audioManager.xoffsetval;
-						abn = abw.timeLineTarget.localPosition;
-						abn.x = abm;
-						abw.timeLineTarget.localPosition = abn;
-						abi = AudioManager.stripLength * abw.audioManager.xoffsetval;
-						abj = Mathf.Clamp(abj, -0.01f, abw.stripEndPosition);
-						abi = Mathf.Clamp(abi, -0.01f, abw.stripEndPosition);
-						if (abw.UIJustPlayVisSelectButton.isActive)
+						newX = owner.timeLineTarget.localPosition.x + Time.deltaTime * owner.audioManager.currentStrip.beatsPerMinute * owner.audioManager.xoffsetval;
+						newPosition = owner.timeLineTarget.localPosition;
+						newPosition.x = newX;
+						owner.timeLineTarget.localPosition = newPosition;
+						rangeEnd = AudioManager.stripLength * owner.audioManager.xoffsetval;
+						rangeStart = Mathf.Clamp(rangeStart, -0.01f, owner.stripEndPosition);
+						rangeEnd = Mathf.Clamp(rangeEnd, -0.01f, owner.stripEndPosition);
+						if (owner.UIJustPlayVisSelectButton.isActive)
 						{
 							// With the visible-selection button active, the play range is the part
 							// of the strip the camera shows, taken from viewport x 0.01 to 0.99.
-							abj = abw.audioManager.NoteIndicatorHolder.InverseTransformPoint(abw.myCamera.ViewportToWorldPoint(new Vector3(0.01f, 0, abw.myCamera.transform.position.y))).x;
-							abi = abw.audioManager.NoteIndicatorHolder.InverseTransformPoint(abw.myCamera.ViewportToWorldPoint(new Vector3(0.99f, 1, abw.myCamera.transform.position.y))).x;
-							abj = Mathf.Clamp(abj, -1f, abw.stripEndPosition);
-							abi = Mathf.Clamp(abi, -1f, (AudioManager.stripLength + 0.25f) * abw.audioManager.xoffsetval);
+							rangeStart = owner.audioManager.NoteIndicatorHolder.InverseTransformPoint(owner.myCamera.ViewportToWorldPoint(new Vector3(0.01f, 0, owner.myCamera.transform.position.y))).x;
+							rangeEnd = owner.audioManager.NoteIndicatorHolder.InverseTransformPoint(owner.myCamera.ViewportToWorldPoint(new Vector3(0.99f, 1, owner.myCamera.transform.position.y))).x;
+							rangeStart = Mathf.Clamp(rangeStart, -1f, owner.stripEndPosition);
+							rangeEnd = Mathf.Clamp(rangeEnd, -1f, (AudioManager.stripLength + 0.25f) * owner.audioManager.xoffsetval);
 							// If the visible window gives a start past its end, both collapse to
 							// the end so the range is never inverted.
-							if (abj > abi)
+							if (rangeStart > rangeEnd)
 							{
-								abj = abi;
+								rangeStart = rangeEnd;
 							}
 						}
 						// A positive tempo checks the end bound and a negative tempo checks the
 						// start bound; a tempo of zero only checks the start bound.
-						if (abw.audioManager.currentStrip.beatsPerMinute > 0)
+						if (owner.audioManager.currentStrip.beatsPerMinute > 0)
 						{
-							if (abw.timeLineTarget.localPosition.x > abi)
+							if (owner.timeLineTarget.localPosition.x > rangeEnd)
 							{
-								abw.audioManager.StartTimelineMove = true;
-								if (abw.audioManager.currentStrip.doLoop == 0)
+								owner.audioManager.StartTimelineMove = true;
+								if (owner.audioManager.currentStrip.doLoop == 0)
 								{
-									abw.UIPlayButton.isActive = false;
-									abw.doTimelinePlay = false;
+									owner.UIPlayButton.isActive = false;
+									owner.doTimelinePlay = false;
 									stopPlaying = true;
 								}
 								else
 								{
-									abo = abj;
-									abp = abw.timeLineTarget.localPosition;
-									abp.x = abo;
-									abw.timeLineTarget.localPosition = abp;
+									wrappedX = rangeStart;
+									wrappedPosition = owner.timeLineTarget.localPosition;
+									wrappedPosition.x = wrappedX;
+									owner.timeLineTarget.localPosition = wrappedPosition;
 									// Recording takes one pass only: reaching the loop point wraps
 									// the playhead and then ends playback.
-									if (abw.isRecording)
+									if (owner.isRecording)
 									{
-										abw.doTimelinePlay = false;
+										owner.doTimelinePlay = false;
 										stopPlaying = true;
 									}
 								}
 							}
 						}
-						else if (abw.timeLineTarget.localPosition.x < abj)
+						else if (owner.timeLineTarget.localPosition.x < rangeStart)
 						{
-							abw.audioManager.StartTimelineMove = true;
-							if (abw.audioManager.currentStrip.doLoop == 0)
+							owner.audioManager.StartTimelineMove = true;
+							if (owner.audioManager.currentStrip.doLoop == 0)
 							{
-								abw.UIPlayButton.isActive = false;
-								abw.doTimelinePlay = false;
+								owner.UIPlayButton.isActive = false;
+								owner.doTimelinePlay = false;
 								stopPlaying = true;
 							}
 							else
 							{
-								abq = abi;
-								abr = abw.timeLineTarget.localPosition;
-								abr.x = abq;
-								abw.timeLineTarget.localPosition = abr;
-								if (abw.isRecording)
+								reverseWrappedX = rangeEnd;
+								reverseWrappedPosition = owner.timeLineTarget.localPosition;
+								reverseWrappedPosition.x = reverseWrappedX;
+								owner.timeLineTarget.localPosition = reverseWrappedPosition;
+								if (owner.isRecording)
 								{
-									abw.doTimelinePlay = false;
+									owner.doTimelinePlay = false;
 									stopPlaying = true;
 								}
 							}
@@ -142,16 +142,16 @@ public partial class TouchManager : MonoBehaviour
 						// The strip is shifted by the gap between camera and playhead so the
 						// playhead stays under the camera; the zoom camera then follows the
 						// playhead.
-						if (!stopPlaying && abw.UIFollowButton.isActive && !abw.isPlaying)
+						if (!stopPlaying && owner.UIFollowButton.isActive && !owner.isPlaying)
 						{
-							abs = abw.strip.position.x + (abw.myCamera.transform.position.x - abw.timeLineTarget.position.x);
-							abt = abw.strip.position;
-							abt.x = abs;
-							abw.strip.position = abt;
-							abu = abw.timeLineTarget.position.x;
-							abv = abw.zoomCamera.transform.position;
-							abv.x = abu;
-							abw.zoomCamera.transform.position = abv;
+							followStripX = owner.strip.position.x + (owner.myCamera.transform.position.x - owner.timeLineTarget.position.x);
+							followStripPosition = owner.strip.position;
+							followStripPosition.x = followStripX;
+							owner.strip.position = followStripPosition;
+							zoomX = owner.timeLineTarget.position.x;
+							zoomPosition = owner.zoomCamera.transform.position;
+							zoomPosition.x = zoomX;
+							owner.zoomCamera.transform.position = zoomPosition;
 						}
 					}
 					if (!stopPlaying)
@@ -161,26 +161,26 @@ public partial class TouchManager : MonoBehaviour
 						return YieldDefault(2);
 					}
 				}
-				abw.timelinePlaying = false;
-				abw.updateButtons();
-				if (abw.isRecording)
+				owner.timelinePlaying = false;
+				owner.updateButtons();
+				if (owner.isRecording)
 				{
 					// Recording stops on a delay of 4 seconds instead of at once.
-					abw.StartCoroutine_Auto(abw.StopRecording(4f));
+					owner.StartCoroutine_Auto(owner.StopRecording(4f));
 				}
-				abw.toggleReverb(false);
-				if (abw.pianoCamera.enabled)
+				owner.toggleReverb(false);
+				if (owner.pianoCamera.enabled)
 				{
 					// After playback in piano view, the key of the first selected note is lit, or
 					// -1 when nothing is selected.
-					abw.movedNotes = abw.audioManager.getSelected();
-					if (abw.movedNotes.Count > 0)
+					owner.movedNotes = owner.audioManager.getSelected();
+					if (owner.movedNotes.Count > 0)
 					{
-						abw.pianoManager.activateOneKey(abw.movedNotes[0].pitch);
+						owner.pianoManager.activateOneKey(owner.movedNotes[0].pitch);
 					}
 					else
 					{
-						abw.pianoManager.activateOneKey(-1);
+						owner.pianoManager.activateOneKey(-1);
 					}
 				}
 				YieldDefault(1);
