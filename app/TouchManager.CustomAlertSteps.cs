@@ -49,19 +49,16 @@ public partial class TouchManager : MonoBehaviour {
 					break;
 				}
 
-				bool a;
 				// An empty result means no button has been chosen yet, so the coroutine yields and
 				// checks again next frame.
 				if (alertResult.Length == 0)
 				{
-					a = YieldDefault(2);
-					return a;
+					return YieldDefault(2);
 				}
 				// The alert is hidden only once a result exists; the enumerator then reports done.
 				this.owner.hideWarning();
 				YieldDefault(1);
-				a = false;
-				return a;
+				return false;
 			}
 		}
 	}
