@@ -423,12 +423,12 @@ public partial class TouchManager : MonoBehaviour
 					}
 				}
 				else{
-					bool doRaycastCheck = false;
+					bool rayHit = false;
 					// Over the zoom view the mask 1 allows only the Default layer. Other cameras
 					// test every layer.
-					if (touchCamera == zoomCamera) doRaycastCheck = Physics.Raycast(ray, out hit, 200, 1);
-					else doRaycastCheck = Physics.Raycast(ray, out hit, 200);
-					if (doRaycastCheck){
+					if (touchCamera == zoomCamera) rayHit = Physics.Raycast(ray, out hit, 200, 1);
+					else rayHit = Physics.Raycast(ray, out hit, 200);
+					if (rayHit){
 	
 	
 						hitName = hit.collider.name;
@@ -465,13 +465,13 @@ public partial class TouchManager : MonoBehaviour
 							}
 							else if(UIDeleteButton.isActive == true) {//do delete button
 								notePos = touchCamera.ScreenToWorldPoint(new Vector3(mousePos.x,mousePos.y,touchCamera.transform.position.y));
-								var dDeLObject = audioManager.GetDeleteObject(notePos);
-								if(dDeLObject != null ) StartCoroutine(doDeleteButton(dDeLObject));
+								var noteToDelete = audioManager.GetDeleteObject(notePos);
+								if(noteToDelete != null ) StartCoroutine(doDeleteButton(noteToDelete));
 							}
 							else if(UIActiveButton.isActive == true) {//do active button
 								notePos = touchCamera.ScreenToWorldPoint(new Vector3(mousePos.x,mousePos.y,touchCamera.transform.position.y));
-								var dActiveObject = audioManager.GetDeleteObject(notePos);
-								if(dActiveObject != null ) StartCoroutine(doActiveButton(dActiveObject));
+								var noteToToggle = audioManager.GetDeleteObject(notePos);
+								if(noteToToggle != null ) StartCoroutine(doActiveButton(noteToToggle));
 							}
 							else if(UIRippleButton.isActive == true) {//do ripple button
 								StartCoroutine(doRippleButton(startTouchPos,startTouchPos));
@@ -1309,9 +1309,9 @@ public partial class TouchManager : MonoBehaviour
 				else if(UIAddButton.isActive == true && didAddNote == true){//do add buton
 					// Notes flagged during an add drag are only marked deleted on release. Times
 					// are then baked and the undo is stored with code 4.
-					foreach (Note x in addedNotes){
-						if(x.flagForDelete == true){
-							x.isDeleted = true;
+					foreach (Note note in addedNotes){
+						if(note.flagForDelete == true){
+							note.isDeleted = true;
 						}
 					}
 					audioManager.BakeNoteTimes();
@@ -1321,9 +1321,9 @@ public partial class TouchManager : MonoBehaviour
 				else if(UIMoveButton.isActive == true){
 					if(didGrabNote == true){
 						// The move drag commits the same way, but the undo is stored with code 3.
-						foreach (Note x in movedNotes){
-							if(x.flagForDelete == true){
-								x.isDeleted = true;
+						foreach (Note note in movedNotes){
+							if(note.flagForDelete == true){
+								note.isDeleted = true;
 							}
 						}
 						audioManager.BakeNoteTimes();
@@ -1358,10 +1358,10 @@ public partial class TouchManager : MonoBehaviour
 							//single tap!! check the close note select activate or deactivate
 							if(touchCamera == myCamera) audioManager.selectDist = 0.1f;
 							else audioManager.selectDist = 0.1f;
-							var wColsestObject = audioManager.GetClosestNote(WSelectionModeEndPoint, 0);
-							if(wColsestObject != null){
-								wColsestObject.isSelected = !wColsestObject.isSelected;
-								wColsestObject.updateHighlightColor(audioManager.noteIndicatorColor,audioManager.noteHighlightColor,audioManager.warningDeleteColor,false);
+							var closestNote = audioManager.GetClosestNote(WSelectionModeEndPoint, 0);
+							if(closestNote != null){
+								closestNote.isSelected = !closestNote.isSelected;
+								closestNote.updateHighlightColor(audioManager.noteIndicatorColor,audioManager.noteHighlightColor,audioManager.warningDeleteColor,false);
 							}
 							
 							audioManager.selectionScript.isActive = false;
