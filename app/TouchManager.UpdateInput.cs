@@ -688,10 +688,10 @@ public partial class TouchManager : MonoBehaviour
 				}
 				else if(UISelectButton.isActive == true && MoveTimeline == false){//do select button
 					if(selectionActionIsValidNow == true){
-						WSelectionModeEndPoint = touchCamera.ScreenToWorldPoint(new Vector3(mousePos.x,mousePos.y,touchCamera.transform.position.y));
+						SelectionModeWorldEndPoint = touchCamera.ScreenToWorldPoint(new Vector3(mousePos.x,mousePos.y,touchCamera.transform.position.y));
 						
 						if(NotesTouch == true){
-							SelectionModeEndPoint = audioManager.NoteIndicatorHolder.InverseTransformPoint(WSelectionModeEndPoint);
+							SelectionModeEndPoint = audioManager.NoteIndicatorHolder.InverseTransformPoint(SelectionModeWorldEndPoint);
 							selectionEnd.localPosition = SelectionModeEndPoint;
 						}
 						// A select drag shorter than 0.5 units shows no selection rectangle.
@@ -1343,10 +1343,10 @@ public partial class TouchManager : MonoBehaviour
 				}
 				else if(UISelectButton.isActive == true && (miniStripMode == false && NotesTouch == true)){//do select button
 					
-						WSelectionModeEndPoint = touchCamera.ScreenToWorldPoint(new Vector3(mousePos.x,mousePos.y,touchCamera.transform.position.y));
+						SelectionModeWorldEndPoint = touchCamera.ScreenToWorldPoint(new Vector3(mousePos.x,mousePos.y,touchCamera.transform.position.y));
 						
 						
-						SelectionModeEndPoint = audioManager.NoteIndicatorHolder.InverseTransformPoint(WSelectionModeEndPoint);
+						SelectionModeEndPoint = audioManager.NoteIndicatorHolder.InverseTransformPoint(SelectionModeWorldEndPoint);
 						selectionEnd.localPosition = new Vector3(SelectionModeEndPoint.x, selectionEnd.localPosition.y, selectionEnd.localPosition.z);
 						// The drag length that counts as a single tap rather than a rectangle is
 						// 0.75 units, or 1.5 on the small-screen layout.
@@ -1358,7 +1358,7 @@ public partial class TouchManager : MonoBehaviour
 							//single tap!! check the close note select activate or deactivate
 							if(touchCamera == myCamera) audioManager.selectDist = 0.1f;
 							else audioManager.selectDist = 0.1f;
-							var closestNote = audioManager.GetClosestNote(WSelectionModeEndPoint, 0);
+							var closestNote = audioManager.GetClosestNote(SelectionModeWorldEndPoint, 0);
 							if(closestNote != null){
 								closestNote.isSelected = !closestNote.isSelected;
 								closestNote.updateHighlightColor(audioManager.noteIndicatorColor,audioManager.noteHighlightColor,audioManager.warningDeleteColor,false);

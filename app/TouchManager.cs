@@ -316,7 +316,7 @@ public partial class TouchManager : MonoBehaviour {
     public bool doingDelete = false;
     public bool selectionActionIsValidNow = false;
     Vector3 mouseBeginPos;
-    Vector3 WSelectionModeEndPoint;
+    Vector3 SelectionModeWorldEndPoint;
     public float stationeryTimer;
     public bool doActiveButtonOperation;
     public int stripIndex;
