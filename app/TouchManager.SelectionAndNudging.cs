@@ -11,7 +11,7 @@ public partial class TouchManager : MonoBehaviour {
     /// </summary>
     public virtual void doDefaultTouchOperation(Note movedNote)
     {
-        var useMechanicalKeyboard = true;
+        var pianoVisible = true;
         if (!(movedNote is null))
         {
             if (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl))
@@ -30,7 +30,7 @@ public partial class TouchManager : MonoBehaviour {
             audioManager.addNoteToPlayByPitch(movedNote.pitch);
             movedNote.updateHighlightColor(audioManager.noteIndicatorColor, audioManager.noteHighlightColor, audioManager.warningDeleteColor, false);
             // Keys on the on-screen piano light only while its camera is enabled.
-            if (pianoCamera.enabled == useMechanicalKeyboard)
+            if (pianoCamera.enabled == pianoVisible)
             {
                 pianoManager.activateOneKey(movedNote.pitch);
             }
@@ -49,7 +49,7 @@ public partial class TouchManager : MonoBehaviour {
     /// </summary>
     public virtual IEnumerator doSelectionButton(Note movedNote, Vector3 imousePos)
     {
-        var useMechanicalKeyboard = true;
+        var pianoVisible = true;
         // The camera's y position is passed as the depth, so the point lands on the note plane. It
         // is then made local to the note holder, so the marquee follows the holder's transform.
         SelectionModeStartPoint = touchCamera.ScreenToWorldPoint(new Vector3(imousePos.x, imousePos.y, touchCamera.transform.position.y));
@@ -73,12 +73,12 @@ public partial class TouchManager : MonoBehaviour {
                 movedNotes = audioManager.getSelected();
                 if (movedNotes.Count == 0)
                 {
-                    if (pianoCamera.enabled == useMechanicalKeyboard)
+                    if (pianoCamera.enabled == pianoVisible)
                     {
                         pianoManager.activateOneKey(-1);
                     }
                 }
-                else if (pianoCamera.enabled == useMechanicalKeyboard)
+                else if (pianoCamera.enabled == pianoVisible)
                 {
                     pianoManager.activateOneKey(movedNotes[0].pitch);
                 }
@@ -108,12 +108,12 @@ public partial class TouchManager : MonoBehaviour {
             movedNotes = audioManager.getSelected();
             if (movedNotes.Count == 0)
             {
-                if (pianoCamera.enabled == useMechanicalKeyboard)
+                if (pianoCamera.enabled == pianoVisible)
                 {
                     pianoManager.activateOneKey(-1);
                 }
             }
-            else if (pianoCamera.enabled == useMechanicalKeyboard)
+            else if (pianoCamera.enabled == pianoVisible)
             {
                 pianoManager.activateOneKey(movedNotes[0].pitch);
             }
@@ -143,16 +143,16 @@ public partial class TouchManager : MonoBehaviour {
 
     public virtual KeyCode getCurrentKeys()
     {
-        var keyCount = System.Enum.GetNames(typeof(KeyCode)).Length;
-        var num = 0;
-        for (int i = 0; i < keyCount; i++)
+        var keyCodeCount = System.Enum.GetNames(typeof(KeyCode)).Length;
+        var pressedCount = 0;
+        for (int i = 0; i < keyCodeCount; i++)
         {
             if (Input.GetKey((KeyCode)i))
             {
-                num += 1;
+                pressedCount += 1;
             }
         }
-        print(num);
+        print(pressedCount);
         return 0;
     }
 
@@ -171,12 +171,11 @@ public partial class TouchManager : MonoBehaviour {
 
     public virtual void keepTimelineInView()
     {
-        var x = this.timeLineTarget.position.x;
-        var localPosition = this.zoomCamera.transform.position;
+        var zoomPosition = this.zoomCamera.transform.position;
 
-        localPosition.x = x;
+        zoomPosition.x = this.timeLineTarget.position.x;
 
-        this.zoomCamera.transform.position = localPosition;
+        this.zoomCamera.transform.position = zoomPosition;
 
         // The strip is shifted by the offset between myCamera and the timeline target. It is
         // applied on top of its current position, so each call adds that offset again.
