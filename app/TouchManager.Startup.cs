@@ -90,33 +90,33 @@ public partial class TouchManager : MonoBehaviour
 	/// </summary>
 	public virtual bool installBuiltInMusic()
     {
-       string fname;
-       string savename;
+       string saveFolder;
+       string savePath;
 
-       foreach (TextAsset TA in fileToSave)
+       foreach (TextAsset song in fileToSave)
        {
-         fname = string.Empty;
+         saveFolder = string.Empty;
          // On the Mac store build, files go to the app's persistent data path. Elsewhere they go
          // to a MusicBoxComposer folder under the user's Documents. The existence check below
-         // takes only TA.name, so it must resolve to this same folder.
+         // takes only song.name, so it must resolve to this same folder.
          if (isMacStore)
             {
-                fname = Application.persistentDataPath + "/";
+                saveFolder = Application.persistentDataPath + "/";
             }
             else
             {
-                fname = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+                saveFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
             }
 
-           if (!(System.IO.Directory.Exists(fname)))
-            System.IO.Directory.CreateDirectory(fname);
+           if (!(System.IO.Directory.Exists(saveFolder)))
+            System.IO.Directory.CreateDirectory(saveFolder);
 
            // A TextAsset named "Song" is saved as <folder>/Song.mbc.
-           savename = fname + TA.name + ".mbc";
-            if (!audioManager.DoesSaveFileExist(TA.name))
+           savePath = saveFolder + song.name + ".mbc";
+            if (!audioManager.DoesSaveFileExist(song.name))
             {
-                audioManager.saveTextToFile(savename, TA);
-                audioManager.LoadStripFromFile(TA.name,0);
+                audioManager.saveTextToFile(savePath, song);
+                audioManager.LoadStripFromFile(song.name,0);
                 return true;
             }
         }
@@ -128,28 +128,28 @@ public partial class TouchManager : MonoBehaviour
 	/// </summary>
 	public virtual void installBuiltInMusicExtras()
     {
-        string fname;
-        string savename;
+        string saveFolder;
+        string savePath;
 
 
-        foreach (TextAsset TA in fileToSaveExtras)
+        foreach (TextAsset song in fileToSaveExtras)
         {
-            fname = string.Empty;
+            saveFolder = string.Empty;
             if (isMacStore)
             {
-                fname = Application.persistentDataPath + "/";
+                saveFolder = Application.persistentDataPath + "/";
             }
             else
             {
-                fname = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+                saveFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
             }
 
-            if (!(System.IO.Directory.Exists(fname)))
-                System.IO.Directory.CreateDirectory(fname);
-            savename = fname + TA.name + ".mbc";
-            if (!audioManager.DoesSaveFileExist(TA.name))
+            if (!(System.IO.Directory.Exists(saveFolder)))
+                System.IO.Directory.CreateDirectory(saveFolder);
+            savePath = saveFolder + song.name + ".mbc";
+            if (!audioManager.DoesSaveFileExist(song.name))
             {
-                audioManager.saveTextToFile(savename, TA);
+                audioManager.saveTextToFile(savePath, song);
             }
         }
     }
