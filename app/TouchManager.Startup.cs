@@ -27,60 +27,60 @@ public partial class TouchManager : MonoBehaviour
             sizedfont = largeMainFont;
             sizedfont_bold = largeMainFontBold;
         }
-        Renderer R;
-        TextMesh T;
+        Renderer fontRenderer;
+        TextMesh textMesh;
 
-        // Each renderer in these lists must also have a TextMesh component; otherwise T is null
+        // Each renderer in these lists must also have a TextMesh component; otherwise textMesh is null
         // and the assignment throws. The renderer material must be swapped together with the font,
         // or the glyphs render from the old atlas.
-        foreach (Renderer iR in fontReplacements)
+        foreach (Renderer replacement in fontReplacements)
         {
-            R = iR;
-            T = (TextMesh)R.gameObject.GetComponent(typeof(TextMesh));
-            T.characterSize = mainCharacterSize; ;
-            T.font = sizedfont;
-            R.material = sizedfont.material;
+            fontRenderer = replacement;
+            textMesh = (TextMesh)fontRenderer.gameObject.GetComponent(typeof(TextMesh));
+            textMesh.characterSize = mainCharacterSize; ;
+            textMesh.font = sizedfont;
+            fontRenderer.material = sizedfont.material;
         }
-        foreach (Renderer iR in fontReplacementsSocial)
+        foreach (Renderer replacement in fontReplacementsSocial)
         {
-            R = iR;
-            T = (TextMesh)R.gameObject.GetComponent(typeof(TextMesh));
-            T.characterSize = mainCharacterSize; ;
-            T.font = sizedfont;
-            R.material = sizedfont.material;
+            fontRenderer = replacement;
+            textMesh = (TextMesh)fontRenderer.gameObject.GetComponent(typeof(TextMesh));
+            textMesh.characterSize = mainCharacterSize; ;
+            textMesh.font = sizedfont;
+            fontRenderer.material = sizedfont.material;
         }
         // Only this list receives the bold font.
-        foreach (Renderer iR in fontReplacementsSocialBold)
+        foreach (Renderer replacement in fontReplacementsSocialBold)
         {
-            R = iR;
-            T = (TextMesh)R.gameObject.GetComponent(typeof(TextMesh));
-            T.characterSize = mainCharacterSize; ;
-            T.font = sizedfont_bold;
-            R.material = sizedfont_bold.material;
+            fontRenderer = replacement;
+            textMesh = (TextMesh)fontRenderer.gameObject.GetComponent(typeof(TextMesh));
+            textMesh.characterSize = mainCharacterSize; ;
+            textMesh.font = sizedfont_bold;
+            fontRenderer.material = sizedfont_bold.material;
         }
-        foreach (Renderer iR in fontReplacementsAlert)
+        foreach (Renderer replacement in fontReplacementsAlert)
         {
-            R = iR;
-            T = (TextMesh)R.gameObject.GetComponent(typeof(TextMesh));
-            T.characterSize = mainCharacterSize; ;
-            T.font = sizedfont;
-            R.material = sizedfont.material;
+            fontRenderer = replacement;
+            textMesh = (TextMesh)fontRenderer.gameObject.GetComponent(typeof(TextMesh));
+            textMesh.characterSize = mainCharacterSize; ;
+            textMesh.font = sizedfont;
+            fontRenderer.material = sizedfont.material;
         }
-        foreach (Renderer iR in fontReplacementsOptions)
+        foreach (Renderer replacement in fontReplacementsOptions)
         {
-            R = iR;
-            T = (TextMesh)R.gameObject.GetComponent(typeof(TextMesh));
-            T.characterSize = mainCharacterSize; ;
-            T.font = sizedfont;
-            R.material = sizedfont.material;
+            fontRenderer = replacement;
+            textMesh = (TextMesh)fontRenderer.gameObject.GetComponent(typeof(TextMesh));
+            textMesh.characterSize = mainCharacterSize; ;
+            textMesh.font = sizedfont;
+            fontRenderer.material = sizedfont.material;
         }
-        foreach (Renderer iR in fontReplacementsOther)
+        foreach (Renderer replacement in fontReplacementsOther)
         {
-            R = iR;
-            T = (TextMesh)R.gameObject.GetComponent(typeof(TextMesh));
-            T.characterSize = mainCharacterSize; ;
-            T.font = sizedfont;
-            R.material = sizedfont.material;
+            fontRenderer = replacement;
+            textMesh = (TextMesh)fontRenderer.gameObject.GetComponent(typeof(TextMesh));
+            textMesh.characterSize = mainCharacterSize; ;
+            textMesh.font = sizedfont;
+            fontRenderer.material = sizedfont.material;
         }
      }
 	/// <summary>
