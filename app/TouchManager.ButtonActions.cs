@@ -459,7 +459,7 @@ public partial class TouchManager : MonoBehaviour
 		pianoManager.activateOneKey (pianoData.noteIndex);
 	}
 	
-	public virtual IEnumerator doAddButton (Vector3 imousePos, Note movedNote)
+	public virtual IEnumerator doAddButton (Vector3 screenPos, Note movedNote)
 	{
 		//wait a bit for a quick double finger tap to undo (multi-touch)
 		float prog=0;
@@ -545,7 +545,7 @@ public partial class TouchManager : MonoBehaviour
 		
 		// The camera's y position is passed as the distance from the camera, so the touch point is
 		// projected to that depth in world space.
-		notePos = touchCamera.ScreenToWorldPoint (new Vector3 (imousePos.x, imousePos.y, touchCamera.transform.position.y));
+		notePos = touchCamera.ScreenToWorldPoint (new Vector3 (screenPos.x, screenPos.y, touchCamera.transform.position.y));
 		
 		//select distance for sensititivy of "closeness"
 		if (touchCamera==myCamera && useSmalScreenLayout == 0)

@@ -47,12 +47,12 @@ public partial class TouchManager : MonoBehaviour {
     /// undoable step. A second finger aborts. Holding one finger past the delay starts a marquee
     /// from the touch point.
     /// </summary>
-    public virtual IEnumerator doSelectionButton(Note movedNote, Vector3 imousePos)
+    public virtual IEnumerator doSelectionButton(Note movedNote, Vector3 screenPos)
     {
         var pianoVisible = true;
         // The camera's y position is passed as the depth, so the point lands on the note plane. It
         // is then made local to the note holder, so the marquee follows the holder's transform.
-        SelectionModeStartPoint = touchCamera.ScreenToWorldPoint(new Vector3(imousePos.x, imousePos.y, touchCamera.transform.position.y));
+        SelectionModeStartPoint = touchCamera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, touchCamera.transform.position.y));
         SelectionModeStartPoint = audioManager.NoteIndicatorHolder.InverseTransformPoint(SelectionModeStartPoint);
         var prog = 0.0f;
         while (prog < MarqueeDelay)

@@ -598,18 +598,18 @@ public partial class TouchManager : MonoBehaviour {
     {
         
         currentkeys = string.Empty;
-        int aCount = 0;
+        int pressedCount = 0;
         for (i=0;i<validKeyCodes.Length;i++)
         {
 #if UNITY_WINRT_INTERNAL
-			if (Input.GetKey(validKeyCodes[i])) aCount++;
+			if (Input.GetKey(validKeyCodes[i])) pressedCount++;
 #else
-            if (Input.GetKey(validKeyCodes[i]))  aCount++;
+            if (Input.GetKey(validKeyCodes[i]))  pressedCount++;
 #endif
 
         }
        
-        return aCount;
+        return pressedCount;
 
 
     }
