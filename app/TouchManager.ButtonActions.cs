@@ -398,14 +398,14 @@ public partial class TouchManager : MonoBehaviour
 	}
 
 
-	public virtual IEnumerator doPianoNote (Collider hitKey)
+	public virtual IEnumerator doPianoNote (Collider keyCollider)
 	{
 		// Piano input stays blocked while this tap waits to see whether it is a tap, a drag or a
 		// dual touch.
 		pianoKeyboardInteractionEnabled = false;
 		
 		//get data from hit key
-		pianoData = (PianoKeyData)hitKey.GetComponent (typeof(PianoKeyData));
+		pianoData = (PianoKeyData)keyCollider.GetComponent (typeof(PianoKeyData));
 		
 		//catch mouse down on timeline arrows
 		if (pianoData.noteIndex == -1000) {
