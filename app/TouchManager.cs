@@ -316,7 +316,7 @@ public partial class TouchManager : MonoBehaviour {
     public bool doingDelete = false;
     public bool selectionActionIsValidNow = false;
     Vector3 mouseBeginPos;
-    Vector3 WSelectionModeEndPoint;
+    Vector3 SelectionModeWorldEndPoint;
     public float stationeryTimer;
     public bool doActiveButtonOperation;
     public int stripIndex;
@@ -598,18 +598,18 @@ public partial class TouchManager : MonoBehaviour {
     {
         
         currentkeys = string.Empty;
-        int aCount = 0;
+        int pressedCount = 0;
         for (i=0;i<validKeyCodes.Length;i++)
         {
 #if UNITY_WINRT_INTERNAL
-			if (Input.GetKey(validKeyCodes[i])) aCount++;
+			if (Input.GetKey(validKeyCodes[i])) pressedCount++;
 #else
-            if (Input.GetKey(validKeyCodes[i]))  aCount++;
+            if (Input.GetKey(validKeyCodes[i]))  pressedCount++;
 #endif
 
         }
        
-        return aCount;
+        return pressedCount;
 
 
     }
