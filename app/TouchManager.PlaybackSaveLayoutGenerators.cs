@@ -688,16 +688,16 @@ public partial class TouchManager : MonoBehaviour
 					owner.loading_previewbutton.localScale = new UnityEngine.Vector3(1.5f, 1.5f, 1.5f);
 					owner.loading_previewbutton_stick.xOffset = 7.5f;
 					owner.loading_previewbutton_stick.yOffset = 2.76f;
-					owner.matr = 0;
-					for (; owner.matr < owner.lineSectionsForBiasSetting.Length; owner.matr = owner.matr + 1)
+					owner.materialIndex = 0;
+					for (; owner.materialIndex < owner.lineSectionsForBiasSetting.Length; owner.materialIndex = owner.materialIndex + 1)
 					{
 						if (owner.audioManager.currentStrip.stripSize == 30)
 						{
-							owner.lineSectionsForBiasSetting[owner.matr].SetFloat("_MipBias", -2f);
+							owner.lineSectionsForBiasSetting[owner.materialIndex].SetFloat("_MipBias", -2f);
 						}
 						else
 						{
-							owner.lineSectionsForBiasSetting[owner.matr].SetFloat("_MipBias", -1f);
+							owner.lineSectionsForBiasSetting[owner.materialIndex].SetFloat("_MipBias", -1f);
 						}
 					}
 					owner.saveflyout.UpdatePos();
@@ -758,26 +758,26 @@ public partial class TouchManager : MonoBehaviour
 					owner.loading_previewbutton_stick.yOffset = 1.84f;
 					if (TouchManager.currentStripSize == 15)
 					{
-						owner.matr = 0;
-						for (; owner.matr < owner.lineSectionsForBiasSetting.Length; owner.matr = owner.matr + 1)
+						owner.materialIndex = 0;
+						for (; owner.materialIndex < owner.lineSectionsForBiasSetting.Length; owner.materialIndex = owner.materialIndex + 1)
 						{
-							owner.lineSectionsForBiasSetting[owner.matr].SetFloat("_MipBias", 0f);
+							owner.lineSectionsForBiasSetting[owner.materialIndex].SetFloat("_MipBias", 0f);
 						}
 					}
 					else if (TouchManager.currentStripSize == 20)
 					{
-						owner.matr = 0;
-						for (; owner.matr < owner.lineSectionsForBiasSetting.Length; owner.matr = owner.matr + 1)
+						owner.materialIndex = 0;
+						for (; owner.materialIndex < owner.lineSectionsForBiasSetting.Length; owner.materialIndex = owner.materialIndex + 1)
 						{
-							owner.lineSectionsForBiasSetting[owner.matr].SetFloat("_MipBias", -0.5f);
+							owner.lineSectionsForBiasSetting[owner.materialIndex].SetFloat("_MipBias", -0.5f);
 						}
 					}
 					else
 					{
-						owner.matr = 0;
-						for (; owner.matr < owner.lineSectionsForBiasSetting.Length; owner.matr = owner.matr + 1)
+						owner.materialIndex = 0;
+						for (; owner.materialIndex < owner.lineSectionsForBiasSetting.Length; owner.materialIndex = owner.materialIndex + 1)
 						{
-							owner.lineSectionsForBiasSetting[owner.matr].SetFloat("_MipBias", -0.5f);
+							owner.lineSectionsForBiasSetting[owner.materialIndex].SetFloat("_MipBias", -0.5f);
 						}
 					}
 					owner.saveflyout.UpdatePos();

@@ -516,7 +516,7 @@ public partial class TouchManager : MonoBehaviour {
     public Transform playerClose;
 
     public bool justDidOptionsNeedConvert;
-    int matr;
+    int materialIndex;
     public HelpManager helpManager;
     public Transform cancelPos;
 
