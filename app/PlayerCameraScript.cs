@@ -208,11 +208,11 @@ public class PlayerCameraScript : MonoBehaviour{
 			
 			string[] splitName2 = touchManager.urlData.Split('?');
 			
-			string rehost = splitName2[splitName2.Length-1];
-			touchManager.lastUniqueKeyLoaded = rehost;
+			string uniqueKey = splitName2[splitName2.Length-1];
+			touchManager.lastUniqueKeyLoaded = uniqueKey;
 			
-			if(rehost != string.Empty){
-		        yield return StartCoroutine(touchManager.audioManager.LoadStripFromWeb(rehost));
+			if(uniqueKey != string.Empty){
+		        yield return StartCoroutine(touchManager.audioManager.LoadStripFromWeb(uniqueKey));
 		        yield return InitButtons();
 		        yield return setupPins();
 		        
@@ -379,15 +379,15 @@ public class PlayerCameraScript : MonoBehaviour{
 				        		// This repeats Rewind, minus the otherGear reset and the close
 				        		// steps.
 				        		var tangle = 0;
-								Vector3 ey = handlePivot.localEulerAngles;
-								ey.z = tangle;
-								handlePivot.localEulerAngles = ey;
+								Vector3 pivotAngles = handlePivot.localEulerAngles;
+								pivotAngles.z = tangle;
+								handlePivot.localEulerAngles = pivotAngles;
 				        		
 				        		handleTurn.rotationTarget.position = handleTurn.endHandle.position;
 				        		var rotPos = -3.906377f;
-								Vector3 he = handleTurn.rotationTarget.localPosition;
-								he.y = rotPos;
-								handleTurn.rotationTarget.localPosition = he;
+								Vector3 targetPosition = handleTurn.rotationTarget.localPosition;
+								targetPosition.y = rotPos;
+								handleTurn.rotationTarget.localPosition = targetPosition;
 								
 								handleTurn.rotationMultiplier = 0;
 								handleTurn.lastzrotation = 0;
@@ -425,24 +425,24 @@ public class PlayerCameraScript : MonoBehaviour{
 		touchManager.rewindTimeline();	
 			
 			var tangle = 0f;
-			Vector3 ey = handlePivot.localEulerAngles;
-			ey.z = tangle;
-			handlePivot.localEulerAngles = ey;
+			Vector3 pivotAngles = handlePivot.localEulerAngles;
+			pivotAngles.z = tangle;
+			handlePivot.localEulerAngles = pivotAngles;
 			
 			handleTurn.rotationTarget.position = handleTurn.endHandle.position;
     		
     		var rotPos = -3.906377f;
-			Vector3 ay = handleTurn.rotationTarget.localPosition;
-			ay.y = rotPos;
-			handleTurn.rotationTarget.localPosition = ay;
+			Vector3 targetPosition = handleTurn.rotationTarget.localPosition;
+			targetPosition.y = rotPos;
+			handleTurn.rotationTarget.localPosition = targetPosition;
 			
 			handleTurn.rotationMultiplier = 0;
 			handleTurn.lastzrotation = 0;
 			
 			var tangle2 = 0;
-			Vector3 fuz = handleTurn.otherGear.localEulerAngles;
-			fuz.z = tangle2;
-			handleTurn.otherGear.localEulerAngles = fuz;
+			Vector3 gearAngles = handleTurn.otherGear.localEulerAngles;
+			gearAngles.z = tangle2;
+			handleTurn.otherGear.localEulerAngles = gearAngles;
 			
 	}
 	
@@ -464,10 +464,9 @@ public class PlayerCameraScript : MonoBehaviour{
 	/// </summary>
 	public Vector4 getScreenEdgePosition () {
 		var originalCamerayPos = this.loadCamera.transform.position.y;
-			var lefttoppos = loadCamera.ViewportToWorldPoint(new Vector3(0, 0, originalCamerayPos));
-			var leftbottompos = loadCamera.ViewportToWorldPoint(new Vector3(1, 1, originalCamerayPos));
-			var wpos = new Vector4(lefttoppos.x, lefttoppos.z, leftbottompos.x, leftbottompos.z);
-			return wpos;
+			var bottomLeft = loadCamera.ViewportToWorldPoint(new Vector3(0, 0, originalCamerayPos));
+			var topRight = loadCamera.ViewportToWorldPoint(new Vector3(1, 1, originalCamerayPos));
+			return new Vector4(bottomLeft.x, bottomLeft.z, topRight.x, topRight.z);
 	}
 	
 	  
