@@ -83,7 +83,7 @@ public class SpreadBetween : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		var redo = (bool)(true);
+		var redo = true;
 		// Restarts the spread every frame while UpdateEdges is set or the stored width differs
 		// from touchManager.screenWidth; touchManager must be assigned or found in Start.
 		if (TouchManager.UpdateEdges == redo || lastScreenWidth != touchManager.screenWidth)

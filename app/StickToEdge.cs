@@ -55,8 +55,8 @@ public class StickToEdge : MonoBehaviour
 			}
 			// whichHorizontalEdge 0 means left (offset inward by adding), 1 means right (offset
 			// inward by subtracting); other values leave x alone.
-			int switchTemp1 = whichHorizontalEdge;
-			if (switchTemp1 == 0)
+			int horizontalEdge = whichHorizontalEdge;
+			if (horizontalEdge == 0)
 			{
 				var newx = edges.x + localXOffset;
 				var newpos = transform.position;
@@ -67,7 +67,7 @@ public class StickToEdge : MonoBehaviour
 				newEmpPos.y = newposy;
 				transform.localPosition = newEmpPos;
 			}
-			else if (switchTemp1 == 1)
+			else if (horizontalEdge == 1)
 			{
 				var newx = edges.z - localXOffset;
 				var newpos = transform.position;
@@ -83,8 +83,8 @@ public class StickToEdge : MonoBehaviour
 		{
 			// whichVerticalEdge 0 is bottom, 1 is top; the vertical offset moves along world z
 			// because the plane is viewed from above.
-			int switchTemp2 = whichVerticalEdge;
-			if (switchTemp2 == 0)
+			int verticalEdge = whichVerticalEdge;
+			if (verticalEdge == 0)
 			{
 				var newz = edges.y + yOffset;
 				var newpos = transform.position;
@@ -95,7 +95,7 @@ public class StickToEdge : MonoBehaviour
 				newEmpPos.y = newposy;
 				transform.localPosition = newEmpPos;
 			}
-			else if (switchTemp2 == 1)
+			else if (verticalEdge == 1)
 			{
 				var newz = edges.w - yOffset;
 				var newpos = transform.position;
@@ -134,8 +134,8 @@ public class StickToEdge : MonoBehaviour
 		var edges = getScreenEdgePosition();
 		if (doHorizontal)
 		{
-			int switchTemp3 = whichHorizontalEdge;
-			if (switchTemp3 == 0)
+			int horizontalEdge = whichHorizontalEdge;
+			if (horizontalEdge == 0)
 			{
 				// The local version ignores smallScreenXOffset and the aspect scaling.
 				var tempx = edges.x + xOffset;
@@ -143,7 +143,7 @@ public class StickToEdge : MonoBehaviour
 				newpos.x = tempx;
 				transform.localPosition = newpos;
 			}
-			else if (switchTemp3 == 1)
+			else if (horizontalEdge == 1)
 			{
 				var tempx = edges.z - xOffset;
 				var newpos = transform.localPosition;
@@ -153,15 +153,15 @@ public class StickToEdge : MonoBehaviour
 		}
 		if (doVertical)
 		{
-			int switchTemp4 = whichVerticalEdge;
-			if (switchTemp4 == 0)
+			int verticalEdge = whichVerticalEdge;
+			if (verticalEdge == 0)
 			{
 				var tempy = edges.y + yOffset;
 				var newpos = transform.localPosition;
 				newpos.y = tempy;
 				transform.localPosition = newpos;
 			}
-			else if (switchTemp4 == 1)
+			else if (verticalEdge == 1)
 			{
 				var tempy = edges.w - yOffset;
 				var newpos = transform.localPosition;
@@ -216,7 +216,7 @@ public class StickToEdge : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		var redo = (bool)(true);
+		var redo = true;
 		// doEveryFrame forces placement each frame; in local mode this starts a new coroutine each
 		// frame.
 		if (doEveryFrame == redo || TouchManager.UpdateEdges == redo || lastScreenWidth != touchManager.screenWidth)

@@ -18,7 +18,7 @@ public class UIButton
 	/// </summary>
 	public virtual void UpdateColor(Color basicColor, Color highlightColor)
 	{
-		var doIt = (bool)(true);
+		var doIt = true;
 		var mesh = (MeshFilter)(buttonTransform.GetComponent(typeof(MeshFilter)));
 		// Reading mesh gives this renderer its own mesh instance, so other buttons sharing the
 		// asset keep their colours.
