@@ -76,9 +76,9 @@ public class OptionsManager:MonoBehaviour
     /// </summary>
     public virtual void  setColorEdging(int which)
     {
-        int index = (int)0;
+        int index = 0;
         VecButton[] edges = colorEdges;
-        int count = (int)edges.Length;
+        int count = edges.Length;
         // The thin width has to be applied to every edge before the selected one is widened, so
         // the previously selected set loses its highlight.
         for (; index < count; index++)
@@ -88,12 +88,12 @@ public class OptionsManager:MonoBehaviour
         }
         colorEdges [which].lineWidthx = 4;
         colorEdges [which].lineWidthy = 4;
-        if ((bool)TouchManager.IsRetinaClass)
+        if (TouchManager.IsRetinaClass)
         {
             colorEdges [which].lineWidthx = 5;
             colorEdges [which].lineWidthy = 5;
         }
-        if (!(bool)TouchManager.IsRetinaClass && TouchManager.useSmalScreenLayout == 1)
+        if (!TouchManager.IsRetinaClass && TouchManager.useSmalScreenLayout == 1)
         {
             colorEdges [which].lineWidthx = 3;
             colorEdges [which].lineWidthy = 3;
@@ -105,9 +105,9 @@ public class OptionsManager:MonoBehaviour
         }
         // MakeLine runs for every edge, not just the selected one, because the previous
         // selection's reset width also has to be rebuilt.
-        int lineIndex = (int)0;
+        int lineIndex = 0;
         VecButton[] lines = colorEdges;
-        int lineCount = (int)lines.Length;
+        int lineCount = lines.Length;
         for (; lineIndex < lineCount; lineIndex++)
             lines [lineIndex].MakeLine();
     }
@@ -139,9 +139,9 @@ public class OptionsManager:MonoBehaviour
         colorSet = TouchManager.colorSet;
         int snapValue;
         int stripSize;
-        int index = (int)0;
+        int index = 0;
         TriggerVectorRedraw[] redrawList = vectorButtonList;
-        int count = (int)redrawList.Length;
+        int count = redrawList.Length;
         // Forces the vector buttons to redraw before the tick, cross and texture states are set
         // below.
         for (; index < count; index++)
@@ -213,7 +213,7 @@ public class OptionsManager:MonoBehaviour
             snap2Y = 0.75f;
             // Only y is overwritten, so the existing x offset is kept. The same offset is also
             // applied to _AlphaTex so that the alpha mask stays aligned with the picture.
-            snap2Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+            snap2Offset = snapDividerRend.material.mainTextureOffset;
             snap2Offset.y = snap2Y;
             snapDividerRend.material.mainTextureOffset = snap2Offset;
             snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.75f));
@@ -222,7 +222,7 @@ public class OptionsManager:MonoBehaviour
         if (snapValue == 4)
         {
             snap4Y = 0.5f;
-            snap4Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+            snap4Offset = snapDividerRend.material.mainTextureOffset;
             snap4Offset.y = snap4Y;
             snapDividerRend.material.mainTextureOffset = snap4Offset;
             snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.5f));
@@ -231,7 +231,7 @@ public class OptionsManager:MonoBehaviour
         if (snapValue == 8)
         {
             snap8Y = 0.25f;
-            snap8Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+            snap8Offset = snapDividerRend.material.mainTextureOffset;
             snap8Offset.y = snap8Y;
             snapDividerRend.material.mainTextureOffset = snap8Offset;
             snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.25f));
@@ -239,8 +239,8 @@ public class OptionsManager:MonoBehaviour
         else
         if (snapValue == 16)
         {
-            snap16Y = (int)0;
-            snap16Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+            snap16Y = 0;
+            snap16Offset = snapDividerRend.material.mainTextureOffset;
             snap16Offset.y = snap16Y;
             snapDividerRend.material.mainTextureOffset = snap16Offset;
             snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0));
@@ -254,7 +254,7 @@ public class OptionsManager:MonoBehaviour
         if (stripSize == 15)
         {
             strip15Y = 0.75f;
-            strip15Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+            strip15Offset = stripTypeRend.material.mainTextureOffset;
             strip15Offset.y = strip15Y;
             stripTypeRend.material.mainTextureOffset = strip15Offset;
             stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.75f));
@@ -263,7 +263,7 @@ public class OptionsManager:MonoBehaviour
         if (stripSize == 20)
         {
             strip20Y = 0.5f;
-            strip20Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+            strip20Offset = stripTypeRend.material.mainTextureOffset;
             strip20Offset.y = strip20Y;
             stripTypeRend.material.mainTextureOffset = strip20Offset;
             stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.5f));
@@ -272,7 +272,7 @@ public class OptionsManager:MonoBehaviour
         if (stripSize == 30)
         {
             strip30Y = 0.25f;
-            strip30Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+            strip30Offset = stripTypeRend.material.mainTextureOffset;
             strip30Offset.y = strip30Y;
             stripTypeRend.material.mainTextureOffset = strip30Offset;
             stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.25f));
@@ -317,9 +317,9 @@ public class OptionsManager:MonoBehaviour
         // A release frame still counts as a touch, so the GetMouseButtonUp branch below is
         // reachable.
         if (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0))
-            numTouches = (int)1;
+            numTouches = 1;
         else
-            numTouches = (int)0;
+            numTouches = 0;
         if (numTouches == 1)
         {
             Vector3 mousePos = Input.mousePosition;
@@ -330,31 +330,31 @@ public class OptionsManager:MonoBehaviour
                 startHitObject = null;
                 // The help button is hit-tested through the main camera with no layer mask, not
                 // through the options camera.
-                if (Physics.Raycast(rayMain, out hit, (float)200) && hit.collider.name == "Mode_help")
+                if (Physics.Raycast(rayMain, out hit, 200f) && hit.collider.name == "Mode_help")
                 {
                     StartCoroutine(touchManager.flashHelpButton());
                     StartCoroutine(touchManager.showHelp());
                 }
                 // Mask 16384 is the bit for layer 14, so only colliders on that layer are treated
                 // as option buttons.
-                if (Physics.Raycast(ray, out hit, (float)200, 16384))
+                if (Physics.Raycast(ray, out hit, 200f, 16384))
                 {
                     // The OptionsButtonScript is looked for on the collider's parent first, then
                     // on the collider's own object.
-                    hitscript = (OptionsButtonScript)(((Component)hit.collider).transform.parent.gameObject.GetComponent(typeof(OptionsButtonScript)));
+                    hitscript = (OptionsButtonScript)(hit.collider.transform.parent.gameObject.GetComponent(typeof(OptionsButtonScript)));
                     if (!((bool)hitscript))
-                        hitscript = (OptionsButtonScript)(((Component)hit.collider).gameObject.GetComponent(typeof(OptionsButtonScript)));
+                        hitscript = (OptionsButtonScript)(hit.collider.gameObject.GetComponent(typeof(OptionsButtonScript)));
                     if ((bool)hitscript)
                         startHitObject = hitscript;
                 }
             }
             // startHitObject is cleared on each press, so only a button the press started on can
             // match here.
-            if (Input.GetMouseButtonUp(0) && Physics.Raycast(ray, out hit, (float)200, 16384))
+            if (Input.GetMouseButtonUp(0) && Physics.Raycast(ray, out hit, 200f, 16384))
             {
-                hitscript = (OptionsButtonScript)(((Component)hit.collider).transform.parent.gameObject.GetComponent(typeof(OptionsButtonScript)));
+                hitscript = (OptionsButtonScript)(hit.collider.transform.parent.gameObject.GetComponent(typeof(OptionsButtonScript)));
                 if (!((bool)hitscript))
-                    hitscript = (OptionsButtonScript)(((Component)hit.collider).gameObject.GetComponent(typeof(OptionsButtonScript)));
+                    hitscript = (OptionsButtonScript)(hit.collider.gameObject.GetComponent(typeof(OptionsButtonScript)));
                 if ((bool)hitscript && (bool)startHitObject && hitscript.buttonName == startHitObject.buttonName)
                     if (hitscript.buttonName == "allowIllegal")
                     {
@@ -522,7 +522,7 @@ public class OptionsManager:MonoBehaviour
                         {
                             currentStripSize = 15;
                             strip15Y = 0.75f;
-                            strip15Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+                            strip15Offset = stripTypeRend.material.mainTextureOffset;
                             strip15Offset.y = strip15Y;
                             stripTypeRend.material.mainTextureOffset = strip15Offset;
                             stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.75f));
@@ -534,7 +534,7 @@ public class OptionsManager:MonoBehaviour
                         {
                             currentStripSize = 20;
                             strip20Y = 0.5f;
-                            strip20Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+                            strip20Offset = stripTypeRend.material.mainTextureOffset;
                             strip20Offset.y = strip20Y;
                             stripTypeRend.material.mainTextureOffset = strip20Offset;
                             stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.5f));
@@ -546,7 +546,7 @@ public class OptionsManager:MonoBehaviour
                         {
                             currentStripSize = 30;
                             strip30Y = 0.25f;
-                            strip30Offset = (stripTypeRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+                            strip30Offset = stripTypeRend.material.mainTextureOffset;
                             strip30Offset.y = strip30Y;
                             stripTypeRend.material.mainTextureOffset = strip30Offset;
                             stripTypeRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.25f));
@@ -577,7 +577,7 @@ public class OptionsManager:MonoBehaviour
                             if (snapValue == 2)
                             {
                                 snap2Y = 0.75f;
-                                snap2Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+                                snap2Offset = snapDividerRend.material.mainTextureOffset;
                                 snap2Offset.y = snap2Y;
                                 snapDividerRend.material.mainTextureOffset = snap2Offset;
                                 snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.75f));
@@ -586,7 +586,7 @@ public class OptionsManager:MonoBehaviour
                             if (snapValue == 4)
                             {
                                 snap4Y = 0.5f;
-                                snap4Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+                                snap4Offset = snapDividerRend.material.mainTextureOffset;
                                 snap4Offset.y = snap4Y;
                                 snapDividerRend.material.mainTextureOffset = snap4Offset;
                                 snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.5f));
@@ -595,7 +595,7 @@ public class OptionsManager:MonoBehaviour
                             if (snapValue == 8)
                             {
                                 snap8Y = 0.25f;
-                                snap8Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+                                snap8Offset = snapDividerRend.material.mainTextureOffset;
                                 snap8Offset.y = snap8Y;
                                 snapDividerRend.material.mainTextureOffset = snap8Offset;
                                 snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0.25f));
@@ -603,8 +603,8 @@ public class OptionsManager:MonoBehaviour
                             else
                             if (snapValue == 16)
                             {
-                                snap16Y = (int)0;
-                                snap16Offset = (snapDividerRend.material.mainTextureOffset as Vector2?) ?? default(Vector2);
+                                snap16Y = 0;
+                                snap16Offset = snapDividerRend.material.mainTextureOffset;
                                 snap16Offset.y = snap16Y;
                                 snapDividerRend.material.mainTextureOffset = snap16Offset;
                                 snapDividerRend.material.SetTextureOffset("_AlphaTex", new Vector2(0, 0));
@@ -616,38 +616,38 @@ public class OptionsManager:MonoBehaviour
                             // The index wraps after 4, so tapping at 4 gives 0. This assumes
                             // exactly five colour edges.
                             colorSet++;
-                            if (colorSet >= (int)5)
-                                colorSet = (int)0;
+                            if (colorSet >= 5)
+                                colorSet = 0;
                             setColorEdging(colorSet);
                         }
                         else
                         if (hitscript.buttonName == "color0")
                         {
-                            colorSet = (int)0;
+                            colorSet = 0;
                             setColorEdging(colorSet);
                         }
                         else
                         if (hitscript.buttonName == "color1")
                         {
-                            colorSet = (int)1;
+                            colorSet = 1;
                             setColorEdging(colorSet);
                         }
                         else
                         if (hitscript.buttonName == "color2")
                         {
-                            colorSet = (int)2;
+                            colorSet = 2;
                             setColorEdging(colorSet);
                         }
                         else
                         if (hitscript.buttonName == "color3")
                         {
-                            colorSet = (int)3;
+                            colorSet = 3;
                             setColorEdging(colorSet);
                         }
                         else
                         if (hitscript.buttonName == "color4")
                         {
-                            colorSet = (int)4;
+                            colorSet = 4;
                             setColorEdging(colorSet);
                         }
                         else
@@ -688,7 +688,7 @@ public class OptionsManager:MonoBehaviour
     /// </summary>
     public virtual Vector4 getScreenEdgePosition()
     {
-        float cameraHeight = ((Component)optionsCamera).transform.position.y;
+        float cameraHeight = optionsCamera.transform.position.y;
         Vector3 bottomLeft = optionsCamera.ViewportToWorldPoint(new Vector3(0, 0, cameraHeight));
         Vector3 topRight = optionsCamera.ViewportToWorldPoint(new Vector3(1, 1, cameraHeight));
         return new Vector4(bottomLeft.x, bottomLeft.z, topRight.x, topRight.z);
