@@ -17,8 +17,8 @@ public class SocialStuff : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		PlayerPrefs.SetInt("TestSmallScreenLayout", (int)(1));
-		havePurchasedUpload = PlayerPrefs.GetInt("TestSmallScreenLayout", (int)(0));
+		PlayerPrefs.SetInt("TestSmallScreenLayout", 1);
+		havePurchasedUpload = PlayerPrefs.GetInt("TestSmallScreenLayout", 0);
 	}
 
 	public virtual void purchaseUpload()
@@ -28,8 +28,8 @@ public class SocialStuff : MonoBehaviour
 
 	public virtual void IncrementUpload()
 	{
-		var uploads = PlayerPrefs.GetInt("UploadCount", (int)(0));
-		var limit = PlayerPrefs.GetInt("NoteLimit", (int)(0));
+		var uploads = PlayerPrefs.GetInt("UploadCount", 0);
+		var limit = PlayerPrefs.GetInt("NoteLimit", 0);
 		// The incremented count is written to both keys, so after this call NoteLimit always
 		// equals UploadCount; the prior NoteLimit read is not used.
 		uploads++;

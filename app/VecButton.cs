@@ -137,8 +137,8 @@ public class VecButton : MonoBehaviour {
 		float lineWy = this.retinaMultiplerResult * this.lineWidthy * (this.worldUnit / this.localScaleValues.y);
 		// The button's x and z extents map to the mesh's x and y, so the button is assumed to lie
 		// flat.
-		this.bottomLeft = new Vector2(-((Component)this.targetButton).renderer.bounds.extents.x, -((Component)this.targetButton).renderer.bounds.extents.z);
-		this.topRight = new Vector2(((Component)this.targetButton).renderer.bounds.extents.x, ((Component)this.targetButton).renderer.bounds.extents.z);
+		this.bottomLeft = new Vector2(-this.targetButton.renderer.bounds.extents.x, -this.targetButton.renderer.bounds.extents.z);
+		this.topRight = new Vector2(this.targetButton.renderer.bounds.extents.x, this.targetButton.renderer.bounds.extents.z);
 		
 		// Inside draws the frame within the button's bounds; otherwise it grows outward by the
 		// line width.
