@@ -225,7 +225,7 @@ public class PianoManager : MonoBehaviour {
 		float localz=(endx-(cellSize/2));
 		// Stretches the label inverse to cellSize so text keeps a steady width as keys narrow;
 		// smaller cells give wider scale.
-		float tempv1=((9.477951f/cellSize)*0.07401656f);
+		float labelScaleX=((9.477951f/cellSize)*0.07401656f);
 		//
 		int playpitchindex=0;
 		PianoKeyData pianodata = null;
@@ -238,7 +238,7 @@ public class PianoManager : MonoBehaviour {
 			foreach(Transform go in extraNode)
 			{
 				Vector3 childScale=go.localScale;
-				childScale.x=tempv1;
+				childScale.x=labelScaleX;
 				go.localScale=childScale;
 				TextMesh tempmesh=go.GetComponent<TextMesh>();
 				// Labels are chosen by the strip's real size, not the padded cStripSize, so the

@@ -222,9 +222,9 @@ public class SocialManager : MonoBehaviour {
 		}	
 		
 		if(isClicked == 1){
-			Vector3 evt = Input.mousePosition;
-			ray = socialCamera.ScreenPointToRay (evt);
-			rayMain = Camera.main.ScreenPointToRay(evt);
+			Vector3 mousePos = Input.mousePosition;
+			ray = socialCamera.ScreenPointToRay (mousePos);
+			rayMain = Camera.main.ScreenPointToRay(mousePos);
 			if(Input.GetMouseButtonDown(0)){		
 				// The help button is tested with the main camera and no layer mask, separate from
 				// the share buttons.
@@ -412,9 +412,9 @@ public class SocialManager : MonoBehaviour {
 	/// axis.
 	/// </summary>
 	public Vector4 getScreenEdgePosition(){
-		var leftDis = socialCamera.transform.position.y;
-		var lowerLeftScreenWorldPoint = socialCamera.ViewportToWorldPoint(new Vector3(0,0,leftDis));
-		var upperRightScreenWorldPoint = socialCamera.ViewportToWorldPoint(new Vector3(1,1,leftDis));
+		var cameraHeight = socialCamera.transform.position.y;
+		var lowerLeftScreenWorldPoint = socialCamera.ViewportToWorldPoint(new Vector3(0,0,cameraHeight));
+		var upperRightScreenWorldPoint = socialCamera.ViewportToWorldPoint(new Vector3(1,1,cameraHeight));
 		return new Vector4(lowerLeftScreenWorldPoint.x,lowerLeftScreenWorldPoint.z,upperRightScreenWorldPoint.x,upperRightScreenWorldPoint.z);
 	}
 	
@@ -635,8 +635,7 @@ public class SocialManager : MonoBehaviour {
 	public virtual Rect getObjectPixelPosition(Camera cam, Renderer @object){
 		Vector2 tempMinPosition = cam.WorldToScreenPoint(@object.bounds.min);
 		Vector2 tempMaxPosition = cam.WorldToScreenPoint(@object.bounds.max);
-		var returnrect = new Rect(tempMinPosition.x,Screen.height-tempMaxPosition.y,tempMaxPosition.x-tempMinPosition.x,tempMaxPosition.y-tempMinPosition.y);
-		return returnrect;
+		return new Rect(tempMinPosition.x,Screen.height-tempMaxPosition.y,tempMaxPosition.x-tempMinPosition.x,tempMaxPosition.y-tempMinPosition.y);
 	}
 	
 	/// <summary>

@@ -490,9 +490,9 @@ public class Strip {
 		this.beatsPerMinute = PlayerPrefs.GetFloat("PlaybackSpeed", 1);
 		this.noteTextureIndex = PlayerPrefs.GetInt("noteTextureIndex", 0);
 		this.stripSize = PlayerPrefs.GetInt("stripSize_" + indexStr, 15);
-		int stripsize = 26;
-		if (this.stripSize > 15) stripsize = (int)maxLength;
-		this.stripLength = PlayerPrefs.GetFloat("stripLength_" + indexStr, stripsize);
+		int defaultLength = 26;
+		if (this.stripSize > 15) defaultLength = (int)maxLength;
+		this.stripLength = PlayerPrefs.GetFloat("stripLength_" + indexStr, defaultLength);
 		this.name = PlayerPrefs.GetString("StripName_" + indexStr, string.Empty);
 		this.credits = PlayerPrefs.GetString("StripAuthor_" + indexStr, string.Empty);
 		this.contact = PlayerPrefs.GetString("StripContact_" + indexStr, string.Empty);

@@ -42,8 +42,7 @@ public class StripCameraManager : MonoBehaviour
 			// value of aspect has no effect here.
 			height = Screen.height;
 			aspect = 1;
-			var m = PerspectiveOffCenter(left * aspect, right * aspect, bottom, top, cam.nearClipPlane, cam.farClipPlane);
-			cam.projectionMatrix = m;
+			cam.projectionMatrix = PerspectiveOffCenter(left * aspect, right * aspect, bottom, top, cam.nearClipPlane, cam.farClipPlane);
 		}
 		else
 		{

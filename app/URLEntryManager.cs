@@ -111,9 +111,9 @@ public class URLEntryManager : MonoBehaviour {
 	public virtual void Start() {
 		// The returned vector packs min x, min z, max x, max z, so w and y are the far and near z
 		// edges.
-		Vector4 a = getScreenEdgePosition();
-		this.screenTop = a.w;
-		this.screenBottom = a.y;
+		Vector4 edges = getScreenEdgePosition();
+		this.screenTop = edges.w;
+		this.screenBottom = edges.y;
 		// The entry camera stays off until init is called.
 		this.alertCamera.enabled = false;
 		return;
@@ -124,12 +124,12 @@ public class URLEntryManager : MonoBehaviour {
 	/// Screen.height minus the max y.
 	/// </summary>
 	public virtual Rect getObjectPixelPosition(Camera cam, Renderer obj) {
-		Vector2 v3 = cam.WorldToScreenPoint(obj.bounds.min);
-		Vector2 v4 = cam.WorldToScreenPoint(obj.bounds.max);
-		int i=3;
+		Vector2 screenMin = cam.WorldToScreenPoint(obj.bounds.min);
+		Vector2 screenMax = cam.WorldToScreenPoint(obj.bounds.max);
+		int inset=3;
 		// Inset by 3 pixels so the text field sits inside the drawn frame, e.g. bounds 100..400
 		// give x 103 and width 297.
-		return new Rect((v3.x+i), Screen.height-v4.y+i,(v4.x-v3.x-i), (v4.y-v3.y-i));
+		return new Rect((screenMin.x+inset), Screen.height-screenMax.y+inset,(screenMax.x-screenMin.x-inset), (screenMax.y-screenMin.y-inset));
 	}
 	
 	/// <summary>
@@ -158,7 +158,7 @@ public class URLEntryManager : MonoBehaviour {
 		
 		button.setColor = Color.grey;
 		button.doColor = true;
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1f);
 		button.setColor = Color.white;
 		button.doColor = true;
 	}
@@ -252,10 +252,10 @@ public class URLEntryManager : MonoBehaviour {
 				if (Physics.Raycast(this.ray, out this.hit, 200f, 8192)) {
 					// The button script sits on the collider's parent, while the colour script
 					// sits on the collider itself.
-					this.hitscript = (AlertButtonScript)((Component)((Component)this.hit.collider).transform.parent).gameObject.GetComponent(typeof(AlertButtonScript));
+					this.hitscript = (AlertButtonScript)this.hit.collider.transform.parent.gameObject.GetComponent(typeof(AlertButtonScript));
 					if ((bool)this.hitscript) {
 						this.startHitObject = this.hitscript;
-						this.highlightButton((SetVColor)((Component)this.hit.collider).gameObject.GetComponent(typeof(SetVColor)));
+						this.highlightButton((SetVColor)this.hit.collider.gameObject.GetComponent(typeof(SetVColor)));
 					}
 				}
 				else {
@@ -264,10 +264,10 @@ public class URLEntryManager : MonoBehaviour {
 			}
 			if (Input.GetMouseButtonUp(0)) {
 				if (Physics.Raycast(this.ray, out this.hit, 200f, 8192)) {
-						this.hitscript = (AlertButtonScript)((Component)((Component)this.hit.collider).transform.parent).gameObject.GetComponent(typeof(AlertButtonScript));
+						this.hitscript = (AlertButtonScript)this.hit.collider.transform.parent.gameObject.GetComponent(typeof(AlertButtonScript));
 						if((bool)this.hitscript ) {
 							this.disableHightlight = true;
-							StartCoroutine(this.flashButton((SetVColor)((Component)this.hit.collider).gameObject.GetComponent(typeof(SetVColor))));
+							StartCoroutine(this.flashButton((SetVColor)this.hit.collider.gameObject.GetComponent(typeof(SetVColor))));
 							// Only Enter and Cancel end entry; any other button just flashes.
 							if (this.hitscript.buttonName == "Enter") {
 								this.isKeyboardEntering = false;
