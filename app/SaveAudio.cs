@@ -85,12 +85,12 @@ public class SaveAudio : MonoBehaviour
 				Directory.CreateDirectory(path);
 			}
 			
-			string f_floder = path + filename + ".wav";
-			int sr2 = AudioSettings.outputSampleRate;
+			string filePath = path + filename + ".wav";
+			int outputRate = AudioSettings.outputSampleRate;
 			
 			wf = new WAVFile();
 			// The file uses the mixer's output rate, not sampleRate, so playback speed matches.
-			wf.Create(f_floder, true, sr2, 16);
+			wf.Create(filePath, true, outputRate, 16);
 			
 			doClose = 0;
 			closed = 0;
