@@ -79,7 +79,7 @@ public class PianoManager : MonoBehaviour {
 	}
 
 	public void activateOneKey(int whichIndex) {
-		bool xonly=true;
+		bool isTrue=true;
 		activationCalled=true;
 		float temptime=0;
 		//
@@ -122,13 +122,13 @@ public class PianoManager : MonoBehaviour {
 			if(thisNotesIndex == whichIndex) {
 				// In colour set 1 the selected key always uses bgColor[0], black or white.
 				if(TouchManager.colorSet==1) {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						SetColorNow(existingKeys[k],touchManager.bgColor[0]);
 					} else {
 						SetColorNow(existingKeys[k],touchManager.bgColor[0]);
 					}
 				} else {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						// Black keys get half the colour so they stay darker than white keys.
 						SetColorNow(existingKeys[k],thisColor/2);
 					} else {
@@ -138,13 +138,13 @@ public class PianoManager : MonoBehaviour {
 			} else if(tempcopyArray.Contains(thisNotesIndex) && whichIndex!=-2) {
 				//DOTS WITH DIFFERING COLORS
 				if(TouchManager.colorSet==1) {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						SetColorNow(existingKeys[k],Color.black+(touchManager.bgColor[0]/4));
 					} else {
 						SetColorNow(existingKeys[k],(Color.white+touchManager.bgColor[0])/2);
 					}
 				} else {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						SetColorNow(existingKeys[k],Color.black+(thisColor/4));
 					} else {
 						SetColorNow(existingKeys[k],(Color.white+thisColor)/2);
@@ -152,7 +152,7 @@ public class PianoManager : MonoBehaviour {
 				}
 			} else {
 				//SET OFF
-				if(isBlackKey==xonly) {
+				if(isBlackKey==isTrue) {
 					SetColorNow(existingKeys[k],Color.black);
 				} else {
 					SetColorNow(existingKeys[k],Color.white);

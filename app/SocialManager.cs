@@ -465,14 +465,14 @@ public class SocialManager : MonoBehaviour {
 		passedUniqueKey = "";
 		var isPublic = touchManager.audioManager.currentStrip.allowEditingPublish;
 		var displayStyle = 0;
-		var doLoop2 = touchManager.audioManager.currentStrip.doLoopPublish;
+		var loopPublish = touchManager.audioManager.currentStrip.doLoopPublish;
 		var autoplay = touchManager.audioManager.currentStrip.autoPlayPublish;
 		var notes = "";
 		var username = "";
 		var author = "";
 		var message = "";
 		var uploadTitle = titleStringEdit;
-		yield return StartCoroutine(touchManager.audioManager.uploadStripToDB(isPublic,displayStyle,doLoop2,autoplay,notes,username,author,message,uploadTitle));
+		yield return StartCoroutine(touchManager.audioManager.uploadStripToDB(isPublic,displayStyle,loopPublish,autoplay,notes,username,author,message,uploadTitle));
 		// On this path the coroutine stops early, so passedUniqueKey stays empty and UploadStrip
 		// reports failure.
 		if(touchManager.audioManager.uploadResult == "noNotes"){
