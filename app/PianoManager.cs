@@ -79,7 +79,7 @@ public class PianoManager : MonoBehaviour {
 	}
 
 	public void activateOneKey(int whichIndex) {
-		bool xonly=true;
+		bool isTrue=true;
 		activationCalled=true;
 		float temptime=0;
 		//
@@ -122,13 +122,13 @@ public class PianoManager : MonoBehaviour {
 			if(thisNotesIndex == whichIndex) {
 				// In colour set 1 the selected key always uses bgColor[0], black or white.
 				if(TouchManager.colorSet==1) {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						SetColorNow(existingKeys[k],touchManager.bgColor[0]);
 					} else {
 						SetColorNow(existingKeys[k],touchManager.bgColor[0]);
 					}
 				} else {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						// Black keys get half the colour so they stay darker than white keys.
 						SetColorNow(existingKeys[k],thisColor/2);
 					} else {
@@ -138,13 +138,13 @@ public class PianoManager : MonoBehaviour {
 			} else if(tempcopyArray.Contains(thisNotesIndex) && whichIndex!=-2) {
 				//DOTS WITH DIFFERING COLORS
 				if(TouchManager.colorSet==1) {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						SetColorNow(existingKeys[k],Color.black+(touchManager.bgColor[0]/4));
 					} else {
 						SetColorNow(existingKeys[k],(Color.white+touchManager.bgColor[0])/2);
 					}
 				} else {
-					if(isBlackKey==xonly) {
+					if(isBlackKey==isTrue) {
 						SetColorNow(existingKeys[k],Color.black+(thisColor/4));
 					} else {
 						SetColorNow(existingKeys[k],(Color.white+thisColor)/2);
@@ -152,7 +152,7 @@ public class PianoManager : MonoBehaviour {
 				}
 			} else {
 				//SET OFF
-				if(isBlackKey==xonly) {
+				if(isBlackKey==isTrue) {
 					SetColorNow(existingKeys[k],Color.black);
 				} else {
 					SetColorNow(existingKeys[k],Color.white);
@@ -225,7 +225,7 @@ public class PianoManager : MonoBehaviour {
 		float localz=(endx-(cellSize/2));
 		// Stretches the label inverse to cellSize so text keeps a steady width as keys narrow;
 		// smaller cells give wider scale.
-		float tempv1=((9.477951f/cellSize)*0.07401656f);
+		float labelScaleX=((9.477951f/cellSize)*0.07401656f);
 		//
 		int playpitchindex=0;
 		PianoKeyData pianodata = null;
@@ -238,7 +238,7 @@ public class PianoManager : MonoBehaviour {
 			foreach(Transform go in extraNode)
 			{
 				Vector3 childScale=go.localScale;
-				childScale.x=tempv1;
+				childScale.x=labelScaleX;
 				go.localScale=childScale;
 				TextMesh tempmesh=go.GetComponent<TextMesh>();
 				// Labels are chosen by the strip's real size, not the padded cStripSize, so the
