@@ -96,22 +96,21 @@ public class AlertManager : MonoBehaviour
     {
         // The vector packs (left x, bottom z, right x, top z), so w is the top edge and y the
         // bottom.
-        Vector4 vector = getScreenEdgePosition();
-        screenTop = vector.w;
-        screenBottom = vector.y;
+        Vector4 edges = getScreenEdgePosition();
+        screenTop = edges.w;
+        screenBottom = edges.y;
         alertCamera.enabled = false;
     }
 
     public virtual void init()
     {
-        int num = 0;
-        TriggerVectorRedraw[] array = vectorButtonList;
-        int num2 = array.Length;
-        while (num < num2)
+        int index = 0;
+        TriggerVectorRedraw[] buttons = vectorButtonList;
+        int count = buttons.Length;
+        while (index < count)
         {
-            TriggerVectorRedraw triggerVectorRedraw = array[num];
-            triggerVectorRedraw.DoTrigger();
-            num++;
+            buttons[index].DoTrigger();
+            index++;
         }
 
         disableHightlight = false;
@@ -188,7 +187,7 @@ public class AlertManager : MonoBehaviour
                     if (Physics.Raycast(ray, out hit, 200, 1 << 13))
                     {
                         hitscript = (AlertButtonScript)hit.collider.transform.parent.gameObject.GetComponent(typeof(AlertButtonScript));
-                        if ((bool)(UnityEngine.Object)hitscript)
+                        if (hitscript)
                         {
                             startHitObject = hitscript;
                             highlightButton((SetVColor)hit.collider.gameObject.GetComponent(typeof(SetVColor)));
@@ -205,9 +204,8 @@ public class AlertManager : MonoBehaviour
                 if (Input.GetMouseButtonUp(0) && 
                     Physics.Raycast(ray, out hit, 200, 1 << 13))
                 {
-                    string text = hit.collider.name;
                     hitscript = (AlertButtonScript)hit.collider.transform.parent.gameObject.GetComponent(typeof(AlertButtonScript));
-                    if ((bool)(UnityEngine.Object)hitscript)
+                    if (hitscript)
                     {
                         // Blocks highlight changes while the flash coroutine runs, so the grey
                         // flash isn't reset to white; init clears it for the next alert.
@@ -231,10 +229,10 @@ public class AlertManager : MonoBehaviour
     /// </summary>
     public virtual Vector4 getScreenEdgePosition()
     {
-        float num = alertCamera.transform.position.y;
-        Vector3 vector = alertCamera.ViewportToWorldPoint(new Vector3(0, 0, num));
-        Vector3 vector2 = alertCamera.ViewportToWorldPoint(new Vector3(1, 1, num));
-        return new Vector4(vector.x, vector.z, vector2.x, vector2.z);
+        float height = alertCamera.transform.position.y;
+        Vector3 bottomLeft = alertCamera.ViewportToWorldPoint(new Vector3(0, 0, height));
+        Vector3 topRight = alertCamera.ViewportToWorldPoint(new Vector3(1, 1, height));
+        return new Vector4(bottomLeft.x, bottomLeft.z, topRight.x, topRight.z);
     }
 
     public virtual void Main()
