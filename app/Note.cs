@@ -184,11 +184,11 @@ public class Note
     public virtual void updateHighlightColor(Color basecol, Color selcol, Color flagDelete, bool doTempSel)
     {
         bool flag = true;
-        if ((UnityEngine.Object)noteIndicator != (UnityEngine.Object)null)
+        if (noteIndicator != null)
         {
             // Notes without a top strip use the lite path, which shows sharp or plain only, with
             // base colour.
-            if (!(bool)(UnityEngine.Object)noteIndicatorTopStrip)
+            if (!noteIndicatorTopStrip)
             {
                 updateHighlightColorLite(basecol, selcol, flagDelete);
             }
@@ -196,12 +196,12 @@ public class Note
             {
                 meshf = (MeshFilter)noteIndicator.GetComponent(typeof(MeshFilter));
                 mesh = meshf.mesh;
-                Color[] array = new Color[4];
+                Color[] colors = new Color[4];
                 Vector2[] uv = mesh.uv;
-                global::System.Int32 num;
+                int i;
                 shmeshf = (MeshFilter)noteIndicatorTopStrip.gameObject.GetComponent(typeof(MeshFilter));
                 shmesh = shmeshf.mesh;
-                Color[] array3 = new Color[4];
+                Color[] topStripColors = new Color[4];
                 // Here, unlike setTempSharpDisplay, illegal notes still get the illegal column
                 // when highlighting is on.
                 if (TouchManager.allowNonMusicBoxNotes == 0)
@@ -303,77 +303,75 @@ public class Note
                 // committed one does.
                 if (isSelected && !doTempSel || doTempSel && isSelectedTemp)
                 {
-                    num = 0;
-                    for (; num < 4; num++)
+                    i = 0;
+                    for (; i < 4; i++)
                     {
-                        array[num] = selcol;
-                        array3[num] = selcol;
+                        colors[i] = selcol;
+                        topStripColors[i] = selcol;
                     }
                 }
                 else
                 {
-                    num = 0;
-                    for (; num < 4; num++)
+                    i = 0;
+                    for (; i < 4; i++)
                     {
-                        array[num] = basecol;
+                        colors[i] = basecol;
                     }
 
                     // Only colour set 1 gives an unselected top strip the base colour; other sets
                     // keep it in the selection colour.
                     if (TouchManager.colorSet == 1)
                     {
-                        num = 0;
-                        for (; num < 4; num++)
+                        i = 0;
+                        for (; i < 4; i++)
                         {
-                            array3[num] = basecol;
+                            topStripColors[i] = basecol;
                         }
                     }
                     else
                     {
-                        num = 0;
-                        for (; num < 4; num++)
+                        i = 0;
+                        for (; i < 4; i++)
                         {
-                            array3[num] = selcol;
+                            topStripColors[i] = selcol;
                         }
                     }
                 }
 
                 if (flagForDelete)
                 {
-                    num = 0;
-                    for (; num < 4; num++)
+                    i = 0;
+                    for (; i < 4; i++)
                     {
-                        ref Color x = ref array[num];
-                        x = Color.red;
-                        ref Color y = ref array3[num];
-                        y = Color.red;
+                        colors[i] = Color.red;
+                        topStripColors[i] = Color.red;
                     }
                 }
 
                 if (!isActive)
                 {
-                    num = 0;
-                    for (; num < 4; num++)
+                    i = 0;
+                    for (; i < 4; i++)
                     {
-                        array[num].a = .35f;
-                        array3[num].a = .35f;
+                        colors[i].a = .35f;
+                        topStripColors[i].a = .35f;
                     }
                 }
 
                 // Checked last so a deleted note is fully clear even when red or inactive.
                 if (isDeleted)
                 {
-                    num = 0;
-                    for (; num < 4; num++)
+                    i = 0;
+                    for (; i < 4; i++)
                     {
-                        array[num].a = 0;
-                        array3[num].a = 0;
+                        colors[i].a = 0;
+                        topStripColors[i].a = 0;
                     }
                 }
 
                 mesh.uv = uv;
-                mesh.colors = array;
-                shmesh.colors = array3;
+                mesh.colors = colors;
+                shmesh.colors = topStripColors;
             }
         }
     }
@@ -381,13 +379,13 @@ public class Note
     public virtual void updateHighlightColorLite(Color basecol, Color selcol, Color flagDelete)
     {
         bool flag = true;
-        if ((UnityEngine.Object)noteIndicator != (UnityEngine.Object)null)
+        if (noteIndicator != null)
         {
             meshf = (MeshFilter)noteIndicator.GetComponent(typeof(MeshFilter));
             mesh = meshf.mesh;
-            Color[] array = new Color[4];
+            Color[] colors = new Color[4];
             Vector2[] uv = mesh.uv;
-            global::System.Int32 num;
+            int i;
             if (isSharpNote == flag)
             {
                 uv[0].x = .5f;
@@ -411,14 +409,14 @@ public class Note
                 uv[3].y = 1;
             }
 
-            num = 0;
-            for (; num < 4; num++)
+            i = 0;
+            for (; i < 4; i++)
             {
-                array[num] = basecol;
+                colors[i] = basecol;
             }
 
             mesh.uv = uv;
-            mesh.colors = array;
+            mesh.colors = colors;
         }
     }
 
@@ -434,8 +432,7 @@ public class Note
         // value.
         if (global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, 15))
         {
-            int num = pitch;
-            switch (num)
+            switch (pitch)
             {
                 case 1:
                     flag = true;
@@ -481,8 +478,7 @@ public class Note
             }
             else
             {
-                int num = pitch;
-                switch (num)
+                switch (pitch)
                 {
                     case 1:
                         flag = true;
