@@ -59,14 +59,13 @@ public class HelpManager : MonoBehaviour
 
 	public void openFlyouts(bool which)
 	{
-		var which2 = true;
 		foreach(FlyOut thisFlyout in allFlyouts)
 		{
 			//okay only do this fucker is it is visible....
 			if(thisFlyout.gameObject.activeInHierarchy)
 			{
 				// Passing true opens every active flyout. Passing false closes them.
-				if(which == which2)
+				if(which)
 				{
 					// Flyouts that are inactive in the hierarchy are skipped, because a coroutine
 					// cannot be started on them.
@@ -334,12 +333,12 @@ public class HelpManager : MonoBehaviour
 		
 		if(Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)  || Input.GetMouseButton(1)  || Input.GetMouseButtonUp(1))
 		{
-			Vector3 ev = Input.mousePosition;
+			Vector3 mousePos = Input.mousePosition;
 			// We transform the touch position into word space from screen space and stor it.
-			ray = Camera.main.ScreenPointToRay (ev);
+			ray = Camera.main.ScreenPointToRay (mousePos);
 			
 			//need this one too to check for the help ui underneath it....
-			rayHelp = helpCamera.ScreenPointToRay (ev);
+			rayHelp = helpCamera.ScreenPointToRay (mousePos);
 			
 			//are we showing a help tutorial page??????
 			if(showingTutorial==true2)
@@ -457,7 +456,7 @@ public class HelpManager : MonoBehaviour
 						if(touchManager.isOptioning==true2)
 						{
 							//do the double raycast shit...
-							rayOption = touchManager.optionsCamera.ScreenPointToRay (ev);
+							rayOption = touchManager.optionsCamera.ScreenPointToRay (mousePos);
 							//was it a custom help item?
 							if(Physics.Raycast (rayOption, out hit, 200))
 							{
@@ -511,7 +510,7 @@ public class HelpManager : MonoBehaviour
 						else if(touchManager.isSharing==true2)
 						{
 							//do the double raycast shit...
-							rayOption = touchManager.sharingCamera.ScreenPointToRay (ev);
+							rayOption = touchManager.sharingCamera.ScreenPointToRay (mousePos);
 							//was it a custom help item?
 							if(Physics.Raycast (rayOption, out hit, 200))
 							{
@@ -555,8 +554,7 @@ public class HelpManager : MonoBehaviour
 						}
 						else if(Physics.Raycast (ray, out hit, 200))
 						{
-							var objName = hit.collider.name;
-							var bc = (ButtonConnection)hit.collider.GetComponent(typeof(ButtonConnection));
+							var buttonConnection = (ButtonConnection)hit.collider.GetComponent(typeof(ButtonConnection));
 							// This compares against the helpItem from the previous tap, before it
 							// is reassigned on the next line.
 							if(lastHelpItemDisplayed != helpItem) hideExistingHelps();
@@ -564,8 +562,8 @@ public class HelpManager : MonoBehaviour
 							helpItem = (HelpItem)hit.collider.GetComponent(typeof(HelpItem));
 							meshR = (MeshRenderer)hit.collider.gameObject.GetComponent(typeof(MeshRenderer));
 							// Main-screen items also need a ButtonConnection, because their text
-							// comes from bc.uiButton.helpText rather than the HelpItem.
-							if(helpItem!=null && bc!=null)
+							// comes from buttonConnection.uiButton.helpText rather than the HelpItem.
+							if(helpItem!=null && buttonConnection!=null)
 							{
 								hideExistingHelps();
 							
@@ -603,7 +601,7 @@ public class HelpManager : MonoBehaviour
 											allowedWidth = 40;//half
 											if(Screen.width<500) descriptionText.characterSize = 2.4f;
 											else descriptionText.characterSize = 1;
-											descriptionText.text = buildHelpTextOfCorrectWidth(bc.uiButton.helpText);
+											descriptionText.text = buildHelpTextOfCorrectWidth(buttonConnection.uiButton.helpText);
 											// This runs after the text is set, so the overlap test
 											// uses the final wrapped bounds.
 											makeSureDescriptionIsntCoveringButton();
@@ -626,7 +624,7 @@ public class HelpManager : MonoBehaviour
 	
 	public string buildHelpTextOfCorrectWidth(string inputString)
 	{
-		var hv = string.Empty;
+		var wrappedText = string.Empty;
 		if(!string.IsNullOrEmpty(inputString))
 		{
 			var lineArray = new UnityScript.Lang.Array();
@@ -677,9 +675,9 @@ public class HelpManager : MonoBehaviour
 			{
 				line = line + thisLine + "\n";	
 			}
-			hv = line;
-		} else hv = string.Empty;
-		return hv;
+			wrappedText = line;
+		} else wrappedText = string.Empty;
+		return wrappedText;
 	}
 	
 	//this version needs to account for the button size...........
@@ -691,21 +689,21 @@ public class HelpManager : MonoBehaviour
 		var iter = 0;
 		// The arrow bounds are read once and stay fixed. Only the text bounds are re-read after
 		// each move.
-		var thisMin1 = helpArrows.renderer.bounds.min;
-		var thisMax1 = helpArrows.renderer.bounds.max;
-		var thisMin = descriptionText.renderer.bounds.min;
-		var thisMax = descriptionText.renderer.bounds.max;
+		var arrowMin = helpArrows.renderer.bounds.min;
+		var arrowMax = helpArrows.renderer.bounds.max;
+		var textMin = descriptionText.renderer.bounds.min;
+		var textMax = descriptionText.renderer.bounds.max;
 		// This loops while the arrow's min or max edge falls strictly inside the text bounds on
 		// both z and x. Edges that only touch, or a text box lying wholly inside the arrow, do not
 		// count as overlap.
-		while( ( thisMin1.z < thisMax.z && thisMin1.z > thisMin.z || thisMax1.z < thisMax.z && thisMax1.z > thisMin.z ) && ( thisMin1.x < thisMax.x && thisMin1.x > thisMin.x || thisMax1.x < thisMax.x && thisMax1.x > thisMin.x ) )
+		while( ( arrowMin.z < textMax.z && arrowMin.z > textMin.z || arrowMax.z < textMax.z && arrowMax.z > textMin.z ) && ( arrowMin.x < textMax.x && arrowMin.x > textMin.x || arrowMax.x < textMax.x && arrowMax.x > textMin.x ) )
 		{
 			// The small layout pushes the text toward negative z and the normal layout toward
 			// positive z, in 0.1 steps.
 			if(TouchManager.useSmalScreenLayout==1) descriptionText.transform.localPosition = new Vector3(descriptionText.transform.localPosition.x, descriptionText.transform.localPosition.y, descriptionText.transform.localPosition.z - 0.1f);
 			else descriptionText.transform.localPosition = new Vector3(descriptionText.transform.localPosition.x, descriptionText.transform.localPosition.y, descriptionText.transform.localPosition.z + 0.1f);
-			thisMin = descriptionText.renderer.bounds.min;
-			thisMax = descriptionText.renderer.bounds.max;
+			textMin = descriptionText.renderer.bounds.min;
+			textMax = descriptionText.renderer.bounds.max;
 			iter++;
 			// At most 100 steps, so the text moves no more than 10 units and may still overlap
 			// when the loop stops.
