@@ -53,7 +53,7 @@ public TextMesh stringTestWidthObject;
 public int lastIndexLoaded = -1;
 public int itemCount = 7;
 public string lastFile;
-private int ii;
+private int slot;
 
 public Vector3 touchStartPos;
 public Vector3 touchCurrentPos;
@@ -139,14 +139,14 @@ public virtual string divString( string input, int divider ) {
 	string returnString;
 	
 	if (divider == 2) {
-		returnString = input.Insert( (int) input.Length / divider, "-\n" );
+		returnString = input.Insert( input.Length / divider, "-\n" );
 	} else if (divider == 3) {
-		input = input.Insert( (int) input.Length / divider, "-\n" );
-		returnString = input.Insert( (int) input.Length / divider * 2, "-\n" );
+		input = input.Insert( input.Length / divider, "-\n" );
+		returnString = input.Insert( input.Length / divider * 2, "-\n" );
 	} else {
-		input = input.Insert( (int) input.Length / divider, "-\n" );
-		input = input.Insert( (int) input.Length / 2, "-\n" );
-		returnString = input.Insert( (int) input.Length / divider * 3, "-\n" );
+		input = input.Insert( input.Length / divider, "-\n" );
+		input = input.Insert( input.Length / 2, "-\n" );
+		returnString = input.Insert( input.Length / divider * 3, "-\n" );
 	}
 	
 	return returnString;
@@ -272,40 +272,40 @@ public virtual void initStrips()
 		// index 3, with indices wrapped once into range.
 		int moveAmount = newIndex - stripFilenameIndices[3];
 		
-		for( ii = 0; ii < itemCount; ii++ ) {
-			stripFilenameIndices[ii] = stripFilenameIndices[ii] + moveAmount;
-			if( stripFilenameIndices[ii] < 0 ) stripFilenameIndices[ii] += fileNameList.Count;
-			if( stripFilenameIndices[ii] > fileNameList.Count - 1) stripFilenameIndices[ii] -= fileNameList.Count;
-			loadedFilenameList[ii] = fileNameList[ stripFilenameIndices[ii] ];
+		for( slot = 0; slot < itemCount; slot++ ) {
+			stripFilenameIndices[slot] = stripFilenameIndices[slot] + moveAmount;
+			if( stripFilenameIndices[slot] < 0 ) stripFilenameIndices[slot] += fileNameList.Count;
+			if( stripFilenameIndices[slot] > fileNameList.Count - 1) stripFilenameIndices[slot] -= fileNameList.Count;
+			loadedFilenameList[slot] = fileNameList[ stripFilenameIndices[slot] ];
 		}
 		leftMostStripIndex = 0;
 		rightMostStripIndex = 6;
 		
 	} else {
 		
-		for( ii = 0; ii < itemCount; ii++ ) {
+		for( slot = 0; slot < itemCount; slot++ ) {
 			// Without a remembered file, the first file is centred: slot 3 shows file 0 and slots
 			// 0 to 2 wrap to the end of the list.
-			stripFilenameIndices[ii] = stripFilenameIndices[ii] - 3;
-			if( stripFilenameIndices[ii] < 0 ) stripFilenameIndices[ii] += fileNameList.Count;
-			if( stripFilenameIndices[ii] > fileNameList.Count - 1) stripFilenameIndices[ii] -= fileNameList.Count;
-			loadedFilenameList[ii] = fileNameList[ stripFilenameIndices[ii] ];
+			stripFilenameIndices[slot] = stripFilenameIndices[slot] - 3;
+			if( stripFilenameIndices[slot] < 0 ) stripFilenameIndices[slot] += fileNameList.Count;
+			if( stripFilenameIndices[slot] > fileNameList.Count - 1) stripFilenameIndices[slot] -= fileNameList.Count;
+			loadedFilenameList[slot] = fileNameList[ stripFilenameIndices[slot] ];
 		}
 		leftMostStripIndex = 0;
 		rightMostStripIndex = 6;
 	} 
 	
 	int whichStrip = 2;
-	for( ii = 0; ii < itemCount; ii++ ) {
-		if( fileNameList[ stripFilenameIndices[ii] ] != string.Empty ) {
-			audioManager.LoadStripFromFile(fileNameList[ stripFilenameIndices[ii] ], whichStrip);
+	for( slot = 0; slot < itemCount; slot++ ) {
+		if( fileNameList[ stripFilenameIndices[slot] ] != string.Empty ) {
+			audioManager.LoadStripFromFile(fileNameList[ stripFilenameIndices[slot] ], whichStrip);
 			
-			setStripDisplayData(ii, audioManager.currentStrips[2], fileDateList[ stripFilenameIndices[ii] ]);
+			setStripDisplayData(slot, audioManager.currentStrips[2], fileDateList[ stripFilenameIndices[slot] ]);
 			
 			// Only the first non-empty slot loads into strip 2; later ones use -1.
 			if( whichStrip == 2 ) whichStrip = -1;
 		} else {
-			setStripBlankData( ii );
+			setStripBlankData( slot );
 		}
 	}
 }
@@ -364,10 +364,10 @@ public virtual int centerStripIndex()
 	int index = 0;
 	float value = 1000000;
 	int returnIndex = 0;
-	foreach( Transform pp in stripPositionTestList ) {
+	foreach( Transform stripPos in stripPositionTestList ) {
 		// Reuses leftOffset as a scratch value, so this overwrites the offset positionStrips last
 		// computed.
-		leftOffset = Mathf.Abs( loadingCamera.transform.InverseTransformPoint(pp.position).x );
+		leftOffset = Mathf.Abs( loadingCamera.transform.InverseTransformPoint(stripPos.position).x );
 		if( leftOffset < value ) {
 			value = leftOffset;
 			returnIndex = index;
@@ -452,11 +452,11 @@ public virtual void Update () {
 			
 			touchCurrentPos = loadingCamera.ScreenToWorldPoint( new Vector3( mouseposin.x, mouseposin.y, 123.9584f ) );
 			
-			Quaternion q = Quaternion.FromToRotation(
+			Quaternion dragRotation = Quaternion.FromToRotation(
 				mainRotator.position - touchStartPos, mainRotator.position - touchCurrentPos
 			);
 			
-			mainRotator.rotation = origRotation * q;
+			mainRotator.rotation = origRotation * dragRotation;
 			
 			// The frame's yaw change becomes the fling speed, capped at velocityMax, so a fast
 			// drag cannot spin unbounded. The change is taken the short way round, so a drag
