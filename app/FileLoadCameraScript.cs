@@ -78,11 +78,11 @@ public class FileLoadCameraScript : MonoBehaviour
 		
 		if( loadSlider )
 			{
-			var v = loadSlider.localPosition; 
+			var sliderPos = loadSlider.localPosition; 
 			// lowerRange and upperRange start equal, so the slider is pinned until Update widens
 			// upperRange.
-			v.z = Mathf.Clamp(loadSlider.localPosition.z, lowerRange, upperRange); 
-			loadSlider.localPosition = v;
+			sliderPos.z = Mathf.Clamp(loadSlider.localPosition.z, lowerRange, upperRange); 
+			loadSlider.localPosition = sliderPos;
 			}
 		
 		StartCoroutine(turnOnCorrectPreviewButton());
@@ -250,7 +250,7 @@ public class FileLoadCameraScript : MonoBehaviour
 				movePos = loadCamera.ScreenToWorldPoint( new Vector3(mousePos.x,mousePos.y, loadCamera.transform.position.y) );
 				
 				var offSetDif = movePos - SmovePos;
-				var xDif = offSetDif.z;
+				var zDif = offSetDif.z;
 				
 				
 				// Each file takes 2.5 world units. The scroll range grows only when the list is
@@ -276,7 +276,7 @@ public class FileLoadCameraScript : MonoBehaviour
 				}
 				
 				
-				var testPos = Mathf.Clamp(slideStartPos.z+xDif, lowerRange, upperRange);
+				var testPos = Mathf.Clamp(slideStartPos.z+zDif, lowerRange, upperRange);
 				var tempSliderpos = loadSlider.localPosition;
 				tempSliderpos.z = testPos;
 				loadSlider.localPosition = tempSliderpos;
@@ -479,23 +479,23 @@ public class FileLoadCameraScript : MonoBehaviour
 		isTurnOnisRunning = true;
 		while ( touchManager.isLoading == true ){
 			if( previewingString == "" ){
-				for( var cntt=0; cntt<7; cntt++) {
-					manageLoaderStrips.stripPreviewButtons[ cntt ].setColor = new Color(1,1,1);
-					manageLoaderStrips.stripPreviewButtons[ cntt ].doColor = true;
+				for( var slot=0; slot<7; slot++) {
+					manageLoaderStrips.stripPreviewButtons[ slot ].setColor = new Color(1,1,1);
+					manageLoaderStrips.stripPreviewButtons[ slot ].doColor = true;
 				}
 			yield return null;
 			
 			} else {
-				for( var cnt=0; cnt<7; cnt++) {
-					var loadedstring = manageLoaderStrips.loadedFilenameList[ cnt ];
+				for( var slot=0; slot<7; slot++) {
+					var loadedstring = manageLoaderStrips.loadedFilenameList[ slot ];
 					
 						
 					if( loadedstring == previewingString ){
-						manageLoaderStrips.stripPreviewButtons[ cnt ].setColor = new Color(0.2f, 0.8f, 0);
+						manageLoaderStrips.stripPreviewButtons[ slot ].setColor = new Color(0.2f, 0.8f, 0);
 					} else {
-						manageLoaderStrips.stripPreviewButtons[ cnt ].setColor = new Color(1,1,1);
+						manageLoaderStrips.stripPreviewButtons[ slot ].setColor = new Color(1,1,1);
 					}
-					manageLoaderStrips.stripPreviewButtons[ cnt ].doColor = true;
+					manageLoaderStrips.stripPreviewButtons[ slot ].doColor = true;
 				}
 				yield return null;
 			}
