@@ -75,9 +75,9 @@ public class KeyboardEntryManager : MonoBehaviour{
   /// counts from the top while screen space counts from the bottom.
   /// </summary>
   public virtual Rect getObjectPixelPosition ( Camera cam ,   Renderer _object  ){
-    Vector2 tlRect = cam.WorldToScreenPoint(_object.bounds.min);
-    Vector2 trRect = cam.WorldToScreenPoint(_object.bounds.max);
-    return new Rect(tlRect.x , Screen.height - trRect.y , trRect.x - tlRect.x , trRect.y - tlRect.y );
+    Vector2 minCorner = cam.WorldToScreenPoint(_object.bounds.min);
+    Vector2 maxCorner = cam.WorldToScreenPoint(_object.bounds.max);
+    return new Rect(minCorner.x , Screen.height - maxCorner.y , maxCorner.x - minCorner.x , maxCorner.y - minCorner.y );
   }
 
   /// <summary>
