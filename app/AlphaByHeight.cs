@@ -29,11 +29,11 @@ public class AlphaByHeight : MonoBehaviour
             // Alpha rises linearly as the target nears. With distLimit 5 and maxValue 0.2, a
             // distance of 2 gives tval 0.6 and alpha 0.12; 5 or farther gives 0.
             tval = Mathf.Clamp(distLimit - (targ.position - this.transform.position).magnitude, 0, distLimit) / distLimit;
-            float num = tval * maxValue;
+            float alpha = tval * maxValue;
             // Reading renderer.material gives this object its own material copy, so other objects
             // sharing it keep their alpha.
             Color color = this.renderer.material.color;
-            color.a = num;
+            color.a = alpha;
             this.renderer.material.color = color;
         }
     }
