@@ -167,11 +167,10 @@ public class HelpManager : MonoBehaviour
 	
 	public void InitUI()
 	{
-		var true2 = true;
 		// Tutorial objects are hidden first, so the helps below are not blocked by a leftover
 		// tutorial state.
 		hideTutorialBits();
-		if(touchManager.isOptioning==true2)
+		if(touchManager.isOptioning==true)
 		{
 			tapDescription.enabled = false;
 			tuteOffer.enabled = false;
@@ -181,7 +180,7 @@ public class HelpManager : MonoBehaviour
 			keyboard1.enabled = keyboard2.enabled = keyboard3.enabled = false;
 			keyboard1b.enabled = keyboard2b.enabled = keyboard3b.enabled = false;
 		}
-		else if(touchManager.isSharing==true2)
+		else if(touchManager.isSharing==true)
 		{
 			tapDescription.enabled = false;
 			tuteOffer.enabled = false;
@@ -222,19 +221,18 @@ public class HelpManager : MonoBehaviour
 	
 	public void hideExistingHelps()
 	{
-		var true2 = true;
 		// While the tutorial is showing, this does nothing, so taps cannot bring back the
 		// description or keyboard tips over a tutorial page.
-		if(showingTutorial==true2) return;
+		if(showingTutorial==true) return;
 		if(lastHelpItemDisplayed) lastHelpItemDisplayed.HideMe();	
 		helpArrowsMR.enabled = false;
 		descriptionTextMR.enabled = false;	
-		if(touchManager.isOptioning==true2)
+		if(touchManager.isOptioning==true)
 		{
 			optionDescription.enabled = true;
 			hidekeyboardtips(false);
 		}
-		else if(touchManager.isSharing==true2)
+		else if(touchManager.isSharing==true)
 		{
 			sharingDescription.enabled = true;
 			hidekeyboardtips(false);
@@ -326,7 +324,6 @@ public class HelpManager : MonoBehaviour
 	
 	public void Update()
 	{
-		var true2 = true;
 		//only bother to check if we are showing help on the screen!!!!!!!!!!!!
 		if(!touchManager.isHelping) return;
 		if (Input.GetKeyDown(KeyCode.Escape)) finishWithHelp();
@@ -341,7 +338,7 @@ public class HelpManager : MonoBehaviour
 			rayHelp = helpCamera.ScreenPointToRay (mousePos);
 			
 			//are we showing a help tutorial page??????
-			if(showingTutorial==true2)
+			if(showingTutorial==true)
 			{
 				// Only the press frame acts. The held and released states in the outer condition
 				// only cause the rays to be built.
@@ -359,7 +356,7 @@ public class HelpManager : MonoBehaviour
 					}
 					
 				    //advance.....
-				    if(showingTutorial==true2)advanceTutorial();
+				    if(showingTutorial==true)advanceTutorial();
 				}			
 			}
 			else
@@ -373,7 +370,7 @@ public class HelpManager : MonoBehaviour
 					// In options or sharing mode, the help camera is checked only for the close
 					// button. Control lookup then falls through to the options or sharing camera
 					// below.
-					if(touchManager.isOptioning==true2 || touchManager.isSharing==true2)
+					if(touchManager.isOptioning==true || touchManager.isSharing==true)
 					{
 						//do the double raycast shit...
 						if(Physics.Raycast (rayHelp, out hit, 200))
@@ -397,7 +394,7 @@ public class HelpManager : MonoBehaviour
 						{
 							// Starting the tutorial needs the offer to be visible. Taps on its
 							// collider while the offer is hidden are ignored.
-							if(tuteOffer.enabled==true2) showTutorial();
+							if(tuteOffer.enabled==true) showTutorial();
 						}
 						else if(hit.collider.name=="workflow_tips") print ("tips");
 						else
@@ -429,7 +426,7 @@ public class HelpManager : MonoBehaviour
 										// External help is shown only for controls whose renderer
 										// is currently enabled, so hidden controls give no
 										// pointer.
-										if(meshR.enabled==true2)
+										if(meshR.enabled==true)
 										{
 											print ("must show external help here");
 											//move the selector arrows to this thing!...centre
@@ -453,7 +450,7 @@ public class HelpManager : MonoBehaviour
 					// take priority over the scene behind them.
 					if(haveWeHelpedYet == false)
 					{
-						if(touchManager.isOptioning==true2)
+						if(touchManager.isOptioning==true)
 						{
 							//do the double raycast shit...
 							rayOption = touchManager.optionsCamera.ScreenPointToRay (mousePos);
@@ -507,7 +504,7 @@ public class HelpManager : MonoBehaviour
 							}
 						}
 						
-						else if(touchManager.isSharing==true2)
+						else if(touchManager.isSharing==true)
 						{
 							//do the double raycast shit...
 							rayOption = touchManager.sharingCamera.ScreenPointToRay (mousePos);
@@ -582,7 +579,7 @@ public class HelpManager : MonoBehaviour
 									}
 									else
 									{
-										if(meshR.enabled==true2)
+										if(meshR.enabled==true)
 										{
 											//move the selector arrows to this thing!...centre
 											helpArrows.position = helpCamera.ScreenToWorldPoint(Camera.main.WorldToScreenPoint(hit.collider.transform.position));
