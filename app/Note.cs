@@ -85,7 +85,6 @@ public class Note
     /// </summary>
     public virtual void setTempSharpDisplay(bool state)
     {
-        bool flag = true;
         meshf = (MeshFilter)noteIndicator.GetComponent(typeof(MeshFilter));
         mesh = meshf.mesh;
         Vector2[] uv = mesh.uv;
@@ -105,7 +104,7 @@ public class Note
         }
         else if (TouchManager.highlightIllegalNotes == 1)
         {
-            if (isIllegal == flag && !isSharpNote)
+            if (isIllegal && !isSharpNote)
             {
                 uv[0].x = .25f;
                 uv[0].y = 0;
@@ -116,7 +115,7 @@ public class Note
                 uv[3].x = .5f;
                 uv[3].y = 1;
             }
-            else if (isIllegal == flag && isSharpNote == flag)
+            else if (isIllegal && isSharpNote)
             {
                 uv[0].x = .75f;
                 uv[0].y = 0;
@@ -127,7 +126,7 @@ public class Note
                 uv[3].x = 1;
                 uv[3].y = 1;
             }
-            else if (!isIllegal && isSharpNote == flag)
+            else if (!isIllegal && isSharpNote)
             {
                 uv[0].x = .5f;
                 uv[0].y = 0;
@@ -150,7 +149,7 @@ public class Note
                 uv[3].y = 1;
             }
         }
-        else if (isSharpNote == flag)
+        else if (isSharpNote)
         {
             uv[0].x = .5f;
             uv[0].y = 0;
@@ -183,7 +182,6 @@ public class Note
     /// </summary>
     public virtual void updateHighlightColor(Color basecol, Color selcol, Color flagDelete, bool doTempSel)
     {
-        bool flag = true;
         if (noteIndicator != null)
         {
             // Notes without a top strip use the lite path, which shows sharp or plain only, with
@@ -206,7 +204,7 @@ public class Note
                 // when highlighting is on.
                 if (TouchManager.allowNonMusicBoxNotes == 0)
                 {
-                    if (isIllegal == flag && TouchManager.highlightIllegalNotes == 1)
+                    if (isIllegal && TouchManager.highlightIllegalNotes == 1)
                     {
                         uv[0].x = .25f;
                         uv[0].y = 0;
@@ -231,7 +229,7 @@ public class Note
                 }
                 else if (TouchManager.highlightIllegalNotes == 1)
                 {
-                    if (isIllegal == flag && !isSharpNote)
+                    if (isIllegal && !isSharpNote)
                     {
                         uv[0].x = .25f;
                         uv[0].y = 0;
@@ -242,7 +240,7 @@ public class Note
                         uv[3].x = .5f;
                         uv[3].y = 1;
                     }
-                    else if (isIllegal == flag && isSharpNote == flag)
+                    else if (isIllegal && isSharpNote)
                     {
                         uv[0].x = .75f;
                         uv[0].y = 0;
@@ -253,7 +251,7 @@ public class Note
                         uv[3].x = 1;
                         uv[3].y = 1;
                     }
-                    else if (!isIllegal && isSharpNote == flag)
+                    else if (!isIllegal && isSharpNote)
                     {
                         uv[0].x = .5f;
                         uv[0].y = 0;
@@ -276,7 +274,7 @@ public class Note
                         uv[3].y = 1;
                     }
                 }
-                else if (isSharpNote == flag)
+                else if (isSharpNote)
                 {
                     uv[0].x = .5f;
                     uv[0].y = 0;
@@ -378,7 +376,6 @@ public class Note
 
     public virtual void updateHighlightColorLite(Color basecol, Color selcol, Color flagDelete)
     {
-        bool flag = true;
         if (noteIndicator != null)
         {
             meshf = (MeshFilter)noteIndicator.GetComponent(typeof(MeshFilter));
@@ -386,7 +383,7 @@ public class Note
             Color[] colors = new Color[4];
             Vector2[] uv = mesh.uv;
             int i;
-            if (isSharpNote == flag)
+            if (isSharpNote)
             {
                 uv[0].x = .5f;
                 uv[0].y = 0;
