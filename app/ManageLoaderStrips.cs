@@ -503,9 +503,6 @@ public virtual void clearAllNotes()
 
 public virtual void buildDisplayNodesFromStrip( Strip strip, int index )
 {
-	// this is to emulate the half colon loop in processing:
-	bool valToTest = true;
-	
 	Transform last_go = null;
 	
 	// clear this strips noteArray out
@@ -553,7 +550,7 @@ public virtual void buildDisplayNodesFromStrip( Strip strip, int index )
 				ann.noteIndicator.position = newPos;
 			}
 			
-			if( audioManager.isSharp(ann.pitch, strip.stripSize) == valToTest ) {
+			if( audioManager.isSharp(ann.pitch, strip.stripSize) ) {
 				ann.isSharpNote = true;
 			} else{
 				ann.isSharpNote = false;
