@@ -91,10 +91,9 @@ public partial class TouchManager : MonoBehaviour
 			if ( timeLineTarget.position.x < TabletLayoutCamera.transform.position.x - tabletCamWidth )
 			{
 				audioManager.StartTimelineMove = true;
-				float x = TabletLayoutCamera.transform.position.x - tabletCamWidth + scrubOnScreenOffset;
+				float leftLimit = TabletLayoutCamera.transform.position.x - tabletCamWidth + scrubOnScreenOffset;
 				Vector3 pos = timeLineTarget.position;
-				float pos_1 = x;
-				pos.x = pos_1;
+				pos.x = leftLimit;
 				timeLineTarget.position = pos;
 			}
 			else
@@ -102,10 +101,9 @@ public partial class TouchManager : MonoBehaviour
 				if ( timeLineTarget.position.x > TabletLayoutCamera.transform.position.x + tabletCamWidth )
 				{
 					audioManager.StartTimelineMove = true;
-					float x0 = TabletLayoutCamera.transform.position.x + tabletCamWidth - scrubOnScreenOffset;
+					float rightLimit = TabletLayoutCamera.transform.position.x + tabletCamWidth - scrubOnScreenOffset;
 					Vector3 pos0 = timeLineTarget.position;
-					float pos_1 = x0;
-					pos0.x = pos_1;
+					pos0.x = rightLimit;
 					timeLineTarget.position = pos0;
 				}
 			}
@@ -117,10 +115,9 @@ public partial class TouchManager : MonoBehaviour
 			if ( timeLineTarget.position.x < PhoneLayoutCamera.transform.position.x - phoneCamWidth + scrubOnScreenOffset + 2 )
 			{
 				audioManager.StartTimelineMove = true;
-				float x1 = PhoneLayoutCamera.transform.position.x - phoneCamWidth + scrubOnScreenOffset + 2;
+				float leftLimit = PhoneLayoutCamera.transform.position.x - phoneCamWidth + scrubOnScreenOffset + 2;
 				Vector3 pos1 = timeLineTarget.position;
-				float pos_1 = x1;
-				pos1.x = pos_1;
+				pos1.x = leftLimit;
 				timeLineTarget.position = pos1;
 			}
 			else
@@ -128,10 +125,9 @@ public partial class TouchManager : MonoBehaviour
 				if ( timeLineTarget.position.x > PhoneLayoutCamera.transform.position.x + phoneCamWidth )
 				{
 					audioManager.StartTimelineMove = true;
-					float x2 = PhoneLayoutCamera.transform.position.x + phoneCamWidth - scrubOnScreenOffset;
+					float rightLimit = PhoneLayoutCamera.transform.position.x + phoneCamWidth - scrubOnScreenOffset;
 					Vector3 pos2 = timeLineTarget.position;
-					float pos_1 = x2;
-					pos2.x = pos_1;
+					pos2.x = rightLimit;
 					timeLineTarget.position = pos2;
 				}
 			}
@@ -139,30 +135,27 @@ public partial class TouchManager : MonoBehaviour
 		// After the screen-edge correction the playhead is always clamped to local x in [-1,
 		// stripMax], e.g. with stripMax 40 a value of 45 becomes 40.
 		audioManager.StartTimelineMove = true;
-		float x3 = Mathf.Clamp( timeLineTarget.localPosition.x, -1, audioManager.stripMax );
+		float clampedX = Mathf.Clamp( timeLineTarget.localPosition.x, -1, audioManager.stripMax );
 		Vector3 pos3 = timeLineTarget.localPosition;
-		float pos_2 = x3;
-		pos3.x = pos_2;
+		pos3.x = clampedX;
 		timeLineTarget.localPosition = pos3;
 		
 		if ( useSmalScreenLayout == 0 )
 		{
 			if ( zoomCamera.transform.position.x > extendButtonTrans.transform.position.x + zoomtabletCamWidth )
 			{
-				float x4 = extendButtonTrans.transform.position.x;
+				float extendButtonX = extendButtonTrans.transform.position.x;
 				Vector3 pos4 = zoomCamera.transform.position;
-				float pos_3 = x4;
-				pos4.x = pos_3;
+				pos4.x = extendButtonX;
 				zoomCamera.transform.position = pos4;
 			}
 			if ( myCamera.transform.position.x > extendButtonTrans.transform.position.x + tabletCamWidth )
 			{
 				// Shifts the strip by how far the camera overshoots the extend button, which pulls
 				// the view back so the extend button stays within the camera range.
-				float x5 = strip.transform.position.x + ( myCamera.transform.position.x - extendButtonTrans.transform.position.x );
+				float stripX = strip.transform.position.x + ( myCamera.transform.position.x - extendButtonTrans.transform.position.x );
 				Vector3 pos5 = strip.transform.position;
-				float pos_4 = x5;
-				pos5.x = pos_4;
+				pos5.x = stripX;
 				strip.transform.position = pos5;
 			}
 		}
@@ -170,10 +163,9 @@ public partial class TouchManager : MonoBehaviour
 		{
 			if ( myCamera.transform.position.x > extendButtonTrans.transform.position.x + phoneCamWidth )
 			{
-				float x6 = strip.transform.position.x + ( myCamera.transform.position.x - extendButtonTrans.transform.position.x );
+				float stripX = strip.transform.position.x + ( myCamera.transform.position.x - extendButtonTrans.transform.position.x );
 				Vector3 pos6 = strip.transform.position;
-				float pos_4 = x6;
-				pos6.x = pos_4;
+				pos6.x = stripX;
 				strip.transform.position = pos6;
 			}
 		}
@@ -475,10 +467,9 @@ public partial class TouchManager : MonoBehaviour
 			if ( Mathf.Abs( timeLineTarget.localPosition.x - endpositionresult ) < 0.2f || timeLineTarget.localPosition.x > endpositionresult )
 			{
 				audioManager.StartTimelineMove = true;
-				float x = startpositionresult;
+				float restartX = startpositionresult;
 				Vector3 pos = timeLineTarget.localPosition;
-				float pos_1 = x;
-				pos.x = pos_1;
+				pos.x = restartX;
 				timeLineTarget.localPosition = pos;
 			}
 		}
@@ -495,10 +486,9 @@ public partial class TouchManager : MonoBehaviour
 			}
 			else
 			{
-				float x0 = timeLineTarget.localPosition.x + Time.deltaTime * audioManager.currentStrip.beatsPerMinute * audioManager.xoffsetval;
+				float advancedX = timeLineTarget.localPosition.x + Time.deltaTime * audioManager.currentStrip.beatsPerMinute * audioManager.xoffsetval;
 				Vector3 pos0 = timeLineTarget.localPosition;
-				float pos_1 = x0;
-				pos0.x = pos_1;
+				pos0.x = advancedX;
 				timeLineTarget.localPosition = pos0;
 				endpositionresult = AudioManager.stripLength * audioManager.xoffsetval;
 				startpositionresult = Mathf.Clamp( startpositionresult, -0.01f, stripEndPosition );
@@ -528,10 +518,9 @@ public partial class TouchManager : MonoBehaviour
 							doTimelinePlay = false;
 							break;
 						}
-						float x1 = startpositionresult;
+						float loopStartX = startpositionresult;
 						Vector3 pos2 = timeLineTarget.localPosition;
-						float pos_2 = x1;
-						pos2.x = pos_2;
+						pos2.x = loopStartX;
 						timeLineTarget.localPosition = pos2;
 						// When recording, playback stops after the first wrap, so the file holds
 						// exactly one pass.
@@ -551,10 +540,9 @@ public partial class TouchManager : MonoBehaviour
 						doTimelinePlay = false;
 						break;
 					}
-					float x2 = endpositionresult;
+					float loopEndX = endpositionresult;
 					Vector3 pos3 = timeLineTarget.localPosition;
-					float pos_2 = x2;
-					pos3.x = pos_2;
+					pos3.x = loopEndX;
 					timeLineTarget.localPosition = pos3;
 					if ( isRecording )
 					{
@@ -566,15 +554,13 @@ public partial class TouchManager : MonoBehaviour
 				// centres the zoom camera on the playhead.
 				if ( UIFollowButton.isActive == true && !isPlaying )
 				{
-					float x3 = strip.position.x + ( myCamera.transform.position.x - timeLineTarget.position.x );
+					float stripX = strip.position.x + ( myCamera.transform.position.x - timeLineTarget.position.x );
 					Vector3 pos4 = strip.position;
-					float pos_3 = x3;
-					pos4.x = pos_3;
+					pos4.x = stripX;
 					strip.position = pos4;
-					float x4 = timeLineTarget.position.x;
+					float zoomX = timeLineTarget.position.x;
 					Vector3 pos5 = zoomCamera.transform.position;
-					float pos_4 = x4;
-					pos5.x = pos_4;
+					pos5.x = zoomX;
 					zoomCamera.transform.position = pos5;
 				}
 			}
@@ -617,18 +603,16 @@ public partial class TouchManager : MonoBehaviour
 				startpositionresult = -1;
 			if ( endpositionresult > stripEndPosition )
 				endpositionresult = stripEndPosition;
-			float x = timeLineTarget.localPosition.x + Time.deltaTime * bpm * audioManager.xoffsetval;
+			float advancedX = timeLineTarget.localPosition.x + Time.deltaTime * bpm * audioManager.xoffsetval;
 			Vector3 pos = timeLineTarget.localPosition;
-			float pos_1 = x;
-			pos.x = pos_1;
+			pos.x = advancedX;
 			timeLineTarget.localPosition = pos;
 			if ( timeLineTarget.localPosition.x > endpositionresult )
 			{
 				audioManager.StartTimelineMove = true;
-				float x0 = startpositionresult;
+				float loopStartX = startpositionresult;
 				Vector3 pos0 = timeLineTarget.localPosition;
-				float pos_2 = x0;
-				pos0.x = pos_2;
+				pos0.x = loopStartX;
 				timeLineTarget.localPosition = pos0;
 			}
 			if ( bpm < 0 )
@@ -636,10 +620,9 @@ public partial class TouchManager : MonoBehaviour
 				if ( timeLineTarget.localPosition.x < startpositionresult )
 				{
 					audioManager.StartTimelineMove = true;
-					float x1 = endpositionresult;
+					float loopEndX = endpositionresult;
 					Vector3 pos1 = timeLineTarget.localPosition;
-					float pos_3 = x1;
-					pos1.x = pos_3;
+					pos1.x = loopEndX;
 					timeLineTarget.localPosition = pos1;
 				}
 			}
@@ -657,35 +640,30 @@ public partial class TouchManager : MonoBehaviour
 	{
 		audioManager.ClearStrip( 0, doUndo );
 		audioManager.StartTimelineMove = true;
-		float x = -1;
+		float startX = -1;
 		Vector3 pos = timeLineTarget.localPosition;
-		float pos_1 = x;
-		pos.x = pos_1;
+		pos.x = startX;
 		timeLineTarget.localPosition = pos;
 		if ( useSmalScreenLayout == 1 )
 		{
-			float x0 = 14.46843f;
+			float stripStartX = 14.46843f;
 			Vector3 pos0 = strip.position;
-			float pos_2 = x0;
-			pos0.x = pos_2;
+			pos0.x = stripStartX;
 			strip.position = pos0;
-			float x1 = 0;
+			float zoomStartX = 0;
 			Vector3 pos1 = zoomCamera.transform.localPosition;
-			float pos_3 = x1;
-			pos1.x = pos_3;
+			pos1.x = zoomStartX;
 			zoomCamera.transform.localPosition = pos1;
 		}
 		else
 		{
-			float x0 = 3.756826f;
+			float stripStartX = 3.756826f;
 			Vector3 pos0 = strip.position;
-			float pos_2 = x0;
-			pos0.x = pos_2;
+			pos0.x = stripStartX;
 			strip.position = pos0;
-			float x1 = 0;
+			float zoomStartX = 0;
 			Vector3 pos1 = zoomCamera.transform.localPosition;
-			float pos_3 = x1;
-			pos1.x = pos_3;
+			pos1.x = zoomStartX;
 			zoomCamera.transform.localPosition = pos1;
 		}
 	}
@@ -694,28 +672,24 @@ public partial class TouchManager : MonoBehaviour
 	{
 		if ( useSmalScreenLayout == 1 )
 		{
-			float x = 14.46843f;
+			float stripStartX = 14.46843f;
 			Vector3 pos = strip.position;
-			float pos_1 = x;
-			pos.x = pos_1;
+			pos.x = stripStartX;
 			strip.position = pos;
-			float x0 = 0;
+			float zoomStartX = 0;
 			Vector3 pos0 = zoomCamera.transform.localPosition;
-			float pos_2 = x0;
-			pos0.x = pos_2;
+			pos0.x = zoomStartX;
 			zoomCamera.transform.localPosition = pos0;
 		}
 		else
 		{
-			float x = 3.756826f;
+			float stripStartX = 3.756826f;
 			Vector3 pos = strip.position;
-			float pos_1 = x;
-			pos.x = pos_1;
+			pos.x = stripStartX;
 			strip.position = pos;
-			float x0 = 0;
+			float zoomStartX = 0;
 			Vector3 pos0 = zoomCamera.transform.localPosition;
-			float pos_2 = x0;
-			pos0.x = pos_2;
+			pos0.x = zoomStartX;
 			zoomCamera.transform.localPosition = pos0;
 		}
 	}
