@@ -180,7 +180,7 @@ public partial class TouchManager : MonoBehaviour {
 	}
 	
 	public virtual void  setLayoutStripSize ( bool doClear  ,   bool isPreview  ){
-		 int oldSizeVar = 0;
+		 int copyIndex = 0;
 		// The old size is captured before the layout changes. clearOrConvertCurrentStrip needs it
 		// to convert notes from the previous layout.
 		int oldStrLength = (int)audioManager.currentStrip.stripLength;
@@ -207,17 +207,17 @@ public partial class TouchManager : MonoBehaviour {
 			audioManager.stripBlockCount = audioManager.currentStrip.stripLength;
 			audioManager.stripMax = audioManager.stripBlockCount * audioManager.xoffsetval;
 			
-			oldSizeVar = 0;
+			copyIndex = 0;
 			// These are copied element by element into new arrays. The shared per-size source
 			// arrays are never aliased.
 			audioManager.pitchNodesArray = new Transform[audioManager.pitchNodesArray15.Length];
 			foreach(Transform t in audioManager.pitchNodesArray15){
-				audioManager.pitchNodesArray[oldSizeVar] = audioManager.pitchNodesArray15[oldSizeVar];oldSizeVar++;
+				audioManager.pitchNodesArray[copyIndex] = audioManager.pitchNodesArray15[copyIndex];copyIndex++;
 			}
-			oldSizeVar = 0;
+			copyIndex = 0;
 			audioManager.aclips = new AudioClip[audioManager.aclips15.Length];
 			foreach(AudioClip ac in audioManager.aclips15){
-				audioManager.aclips[oldSizeVar] = audioManager.aclips15[oldSizeVar];oldSizeVar++;
+				audioManager.aclips[copyIndex] = audioManager.aclips15[copyIndex];copyIndex++;
 			}
 			
 			// Audio is restarted only after aclips holds the new size's clips.
@@ -262,15 +262,15 @@ public partial class TouchManager : MonoBehaviour {
 			audioManager.xoffsetval = increment20/1.5f;
 			audioManager.stripMax = audioManager.stripBlockCount * audioManager.xoffsetval;
 			
-			oldSizeVar = 0;
+			copyIndex = 0;
 			audioManager.pitchNodesArray = new Transform[audioManager.pitchNodesArray20.Length];
 			foreach(Transform t in audioManager.pitchNodesArray20){
-				audioManager.pitchNodesArray[oldSizeVar] = audioManager.pitchNodesArray20[oldSizeVar];oldSizeVar++;
+				audioManager.pitchNodesArray[copyIndex] = audioManager.pitchNodesArray20[copyIndex];copyIndex++;
 			}
-			oldSizeVar = 0;
+			copyIndex = 0;
 			audioManager.aclips = new AudioClip[audioManager.aclips20.Length];
 			foreach(AudioClip ac in audioManager.aclips20){
-				audioManager.aclips[oldSizeVar] = audioManager.aclips20[oldSizeVar];oldSizeVar++;
+				audioManager.aclips[copyIndex] = audioManager.aclips20[copyIndex];copyIndex++;
 			}
 			
 			StartCoroutine(audioManager.MakeAudioStart());
@@ -325,15 +325,15 @@ public partial class TouchManager : MonoBehaviour {
 			audioManager.xoffsetval = increment30/1.5f;
 			audioManager.stripMax = audioManager.stripBlockCount * audioManager.xoffsetval;
 			
-			oldSizeVar = 0;
+			copyIndex = 0;
 			audioManager.pitchNodesArray = new Transform[audioManager.pitchNodesArray30.Length];
 			foreach(Transform t in audioManager.pitchNodesArray30){
-				audioManager.pitchNodesArray[oldSizeVar] = audioManager.pitchNodesArray30[oldSizeVar];oldSizeVar++;
+				audioManager.pitchNodesArray[copyIndex] = audioManager.pitchNodesArray30[copyIndex];copyIndex++;
 			}
-			oldSizeVar = 0;
+			copyIndex = 0;
 			audioManager.aclips = new AudioClip[audioManager.aclips30.Length];
 			foreach(AudioClip ac in audioManager.aclips30){
-				audioManager.aclips[oldSizeVar] = audioManager.aclips30[oldSizeVar];oldSizeVar++;
+				audioManager.aclips[copyIndex] = audioManager.aclips30[copyIndex];copyIndex++;
 			}
 
 			StartCoroutine(audioManager.MakeAudioStart());
@@ -472,9 +472,9 @@ public partial class TouchManager : MonoBehaviour {
 			// This object is scaled a further 1.5 times after fitting, so it ends up wider than
 			// the target.
 			if(obj.name == "stripBorderSmallStripZoom"){
-				float varY = obj.localScale.x * 1.5f;
+				float widenedScaleX = obj.localScale.x * 1.5f;
 				Vector3 v3 = obj.localScale;
-				v3.x = varY;
+				v3.x = widenedScaleX;
 				obj.localScale = v3;
 			}
 		}
@@ -528,10 +528,10 @@ public partial class TouchManager : MonoBehaviour {
 	}
 	
 	public virtual float calcWorldUnit ( Camera cam  ){
-		Vector3 plusz = cam.ScreenToWorldPoint(new Vector3(0, 0, 10));
-		Vector3 minusz = cam.ScreenToWorldPoint(new Vector3(1, 1, 10));
+		Vector3 originPoint = cam.ScreenToWorldPoint(new Vector3(0, 0, 10));
+		Vector3 onePixelPoint = cam.ScreenToWorldPoint(new Vector3(1, 1, 10));
 		// Two points one pixel apart at a depth of 10 give the world width of one pixel.
-		worldUnit = Mathf.Abs(minusz.x - plusz.x);
+		worldUnit = Mathf.Abs(onePixelPoint.x - originPoint.x);
 		// A negative screenRatio means it is unset, so it is filled once, from the first camera
 		// measured.
 		if(screenRatio < 0) screenRatio = Screen.width * worldUnit;
