@@ -24,10 +24,10 @@ public partial class TouchManager : MonoBehaviour {
 			{
 				extraNode = (Transform) Instantiate(ThirtyNotePrefab, ThirtyExtrasHolder.position, ThirtyExtrasHolder.rotation);
 				extraNode.parent = ThirtyExtrasHolder;
-				float xp = extraNode.localPosition.x + (increment20 * (float) extraNodes30.Count);
-				var cLP = new Vector3(extraNode.localPosition.x, extraNode.localPosition.y, extraNode.localPosition.z);
-				cLP.x = xp;
-				extraNode.localPosition = cLP;
+				float cellX = extraNode.localPosition.x + (increment20 * extraNodes30.Count);
+				var cellPos = new Vector3(extraNode.localPosition.x, extraNode.localPosition.y, extraNode.localPosition.z);
+				cellPos.x = cellX;
+				extraNode.localPosition = cellPos;
 				extraNodes30.Add(extraNode);
 			}		
 			// The vertical dividers come at three quarters of the section count; the loop compares
@@ -42,18 +42,18 @@ public partial class TouchManager : MonoBehaviour {
 				extraNode.gameObject.layer = mainOnly;
 				// Dividers are spaced 4/3 of increment20 apart, and the count is read after Add,
 				// so the first divider already sits one full spacing along.
-				float xpa = extraNode.localPosition.x + (increment20*1.3333334f * (float) extraVerticals30_main.Count);
-				var cLP = new Vector3(extraNode.localPosition.x, extraNode.localPosition.y, extraNode.localPosition.z);
-				cLP.x = xpa;
-				extraNode.localPosition = cLP;
+				float mainLineX = extraNode.localPosition.x + (increment20*1.3333334f * extraVerticals30_main.Count);
+				var mainLinePos = new Vector3(extraNode.localPosition.x, extraNode.localPosition.y, extraNode.localPosition.z);
+				mainLinePos.x = mainLineX;
+				extraNode.localPosition = mainLinePos;
 	
 				extraNode = (Transform) Instantiate(verticalPrefab, verticalPrefabRotationMatcher30.position, verticalPrefabRotationMatcher30.rotation);
 				extraVerticals30_zoom.Add(extraNode);
 				extraNode.parent = verts_30_zoom_parent;
-				float xpb = extraNode.localPosition.x + (increment20*1.3333334f * (float) extraVerticals30_zoom.Count);
-				var cLPa = new Vector3(extraNode.localPosition.x, extraNode.localPosition.y, extraNode.localPosition.z);
-				cLPa.x = xpb;
-				extraNode.localPosition = cLPa;
+				float zoomLineX = extraNode.localPosition.x + (increment20*1.3333334f * extraVerticals30_zoom.Count);
+				var zoomLinePos = new Vector3(extraNode.localPosition.x, extraNode.localPosition.y, extraNode.localPosition.z);
+				zoomLinePos.x = zoomLineX;
+				extraNode.localPosition = zoomLinePos;
 				extraNode.gameObject.layer = zoomCam;
 				
 			}		

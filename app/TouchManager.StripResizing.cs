@@ -363,10 +363,10 @@ public partial class TouchManager : MonoBehaviour
                     extraNode.parent = FifteenExtrasHolder;
                     // Count is read before Add, so the first extra cell stays at the holder's
                     // origin and each later one is shifted by one more increment15.
-                    float _xpos =  extraNode.localPosition.x+increment15*extraNodes15.Count;
-                Vector3 _pos = extraNode.localPosition;
-                        _pos.x = _xpos;
-                    extraNode.localPosition =  _pos;
+                    float cellX =  extraNode.localPosition.x+increment15*extraNodes15.Count;
+                Vector3 cellPos = extraNode.localPosition;
+                        cellPos.x = cellX;
+                    extraNode.localPosition =  cellPos;
                 extraNodes15.Add(extraNode);
             }
             // One vertical line per two cells. The loop runs while j < amount*0.5, so amount 3
@@ -381,19 +381,19 @@ public partial class TouchManager : MonoBehaviour
 
                 // Count is read after Add, so the first new line sits at 2*increment15, one line
                 // per pair of cells.
-                float _xpos1 =  extraNode.localPosition.x+increment15*2*extraVerticals15_main.Count;
-                Vector3 _pos1 = extraNode.localPosition;
-                _pos1.x = _xpos1;
-                extraNode.localPosition =  _pos1;
+                float mainLineX =  extraNode.localPosition.x+increment15*2*extraVerticals15_main.Count;
+                Vector3 mainLinePos = extraNode.localPosition;
+                mainLinePos.x = mainLineX;
+                extraNode.localPosition =  mainLinePos;
 
                 extraNode = (Transform)Object.Instantiate(verticalPrefab,verticalPrefabRotationMatcher15.position,verticalPrefabRotationMatcher15.rotation);
                 extraVerticals15_zoom.Add(extraNode);
                 extraNode.parent = verts_15_zoom_parent;
 
-                float _xpos2 =  extraNode.localPosition.x+increment15*2*extraVerticals15_zoom.Count;
-                Vector3 _pos2 = extraNode.localPosition;
-                _pos2.x = _xpos2;
-                extraNode.localPosition =  _pos2;
+                float zoomLineX =  extraNode.localPosition.x+increment15*2*extraVerticals15_zoom.Count;
+                Vector3 zoomLinePos = extraNode.localPosition;
+                zoomLinePos.x = zoomLineX;
+                extraNode.localPosition =  zoomLinePos;
                 extraNode.gameObject.layer = zoomCam;
             }
         }
@@ -440,10 +440,10 @@ public partial class TouchManager : MonoBehaviour
                 extraNode = (Transform)Object.Instantiate(TwentyNotePrefab,TwentyExtrasHolder.position,TwentyExtrasHolder.rotation);
                     extraNode.parent = TwentyExtrasHolder;
 
-                    float _xpos =  extraNode.localPosition.x+increment20*extraNodes20.Count;
-                Vector3 _pos = extraNode.localPosition;
-                        _pos.x = _xpos;
-                    extraNode.localPosition =  _pos;
+                    float cellX =  extraNode.localPosition.x+increment20*extraNodes20.Count;
+                Vector3 cellPos = extraNode.localPosition;
+                        cellPos.x = cellX;
+                    extraNode.localPosition =  cellPos;
                 extraNodes20.Add(extraNode);
 
             }
@@ -458,19 +458,19 @@ public partial class TouchManager : MonoBehaviour
 
                 // Count is read after Add, so the first new line sits at 4/3 of increment20 and
                 // the next at 8/3, matching the 0.75 lines per cell above.
-                float _xpos1 =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_main.Count;
-                Vector3 _pos1 = extraNode.localPosition;
-                _pos1.x = _xpos1;
-                extraNode.localPosition =  _pos1;
+                float mainLineX =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_main.Count;
+                Vector3 mainLinePos = extraNode.localPosition;
+                mainLinePos.x = mainLineX;
+                extraNode.localPosition =  mainLinePos;
 
                 extraNode = (Transform)Object.Instantiate(verticalPrefab,verticalPrefabRotationMatcher20.position,verticalPrefabRotationMatcher20.rotation);
                 extraVerticals20_zoom.Add(extraNode);
                 extraNode.parent = verts_20_zoom_parent;
 
-                float _xpos2 =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_zoom.Count;
-                Vector3 _pos2 = extraNode.localPosition;
-                _pos2.x = _xpos2;
-                extraNode.localPosition =  _pos2;
+                float zoomLineX =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_zoom.Count;
+                Vector3 zoomLinePos = extraNode.localPosition;
+                zoomLinePos.x = zoomLineX;
+                extraNode.localPosition =  zoomLinePos;
                 extraNode.gameObject.layer = zoomCam;
             }
         }
