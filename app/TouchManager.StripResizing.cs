@@ -13,9 +13,9 @@ public partial class TouchManager : MonoBehaviour
             {
                 // Width is computed per camera because the main and zoom views have different
                 // scales, and a line should look equally thin in both.
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     // The 15 size uses a shorter line height than the 20 and 30 sizes, which share
@@ -27,9 +27,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in verts_15_zoom_parent)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 7.100007f;
@@ -38,9 +38,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals15_main)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 7.100007f;
@@ -49,9 +49,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals15_zoom)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 7.100007f;
@@ -62,9 +62,9 @@ public partial class TouchManager : MonoBehaviour
         else if (which == 20) {
             foreach(Transform child in verts_20_main_parent)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -73,9 +73,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in verts_20_zoom_parent)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                     child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -84,9 +84,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals20_main)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -95,9 +95,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals20_zoom)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -108,9 +108,9 @@ public partial class TouchManager : MonoBehaviour
         else if (which == 30) {
             foreach(Transform child in verts_30_main_parent)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -119,9 +119,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in verts_30_zoom_parent)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -130,9 +130,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals30_main)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -141,9 +141,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals30_zoom)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
