@@ -248,9 +248,9 @@ public partial class TouchManager : MonoBehaviour {
 	/// <summary>
 	/// A linear scan; each element of doneArray is treated as an int when compared.
 	/// </summary>
-	public virtual bool contains( Array doneArray , int mnct ){
+	public virtual bool contains( Array doneArray , int wantedNote ){
 		foreach ( int containNote in doneArray ){
-			if(containNote == mnct){
+			if(containNote == wantedNote){
 				return true;
 			}			
 		}
@@ -318,28 +318,28 @@ public partial class TouchManager : MonoBehaviour {
 	{
 		string name = null;
 		var strList = new System.Collections.Generic.List<string>();
-		var qInfoList = new System.Collections.Generic.List<FileInfo>();
+		var fileInfoList = new System.Collections.Generic.List<FileInfo>();
 		
 		foreach(FileInfo F in list)
 		{
 			strList.Add(F.Name);
-			qInfoList.Add(F);
+			fileInfoList.Add(F);
 		}
 		
 		strList.Sort(CompareStrings);
 		for (int i = 0; i < strList.Count; i++)
 		{
-			for (int j =0; j < qInfoList.Count; j++)
+			for (int j =0; j < fileInfoList.Count; j++)
 			{
 				name = strList[i];
-				if (name ==qInfoList[j].Name)
+				if (name ==fileInfoList[j].Name)
 				{
-					list[i]=qInfoList[j];
+					list[i]=fileInfoList[j];
 					break;
 				}
 			}
 		}
-		qInfoList.Clear();
+		fileInfoList.Clear();
 		strList.Clear();
 	}
 	
@@ -684,9 +684,9 @@ public partial class TouchManager : MonoBehaviour {
 	public virtual float getScreenEdgeOffset( Camera myCam  )
 	{
 		float camZOffset = myCam.transform.position.y;
-		float ltmpx = myCam.transform.InverseTransformPoint(myCam.ViewportToWorldPoint(new Vector3(0,0,camZOffset))).x;
-		float rtmpx = myCam.transform.InverseTransformPoint(myCam.ViewportToWorldPoint(new Vector3(1,1,camZOffset))).x;
-		return (rtmpx - ltmpx)/2;
+		float leftX = myCam.transform.InverseTransformPoint(myCam.ViewportToWorldPoint(new Vector3(0,0,camZOffset))).x;
+		float rightX = myCam.transform.InverseTransformPoint(myCam.ViewportToWorldPoint(new Vector3(1,1,camZOffset))).x;
+		return (rightX - leftX)/2;
 	}
 	public virtual void doMagnifyingCode(){
 	}
