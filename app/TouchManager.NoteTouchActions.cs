@@ -122,10 +122,10 @@ public partial class TouchManager : MonoBehaviour
 		{
 			// Waits up to DualTouchDelay; a second finger in that time cancels the tap, and a
 			// release ends the wait early.
-			float x = 0f;
-			while (x < DualTouchDelay)
+			float heldTime = 0f;
+			while (heldTime < DualTouchDelay)
 			{
-				x += Time.deltaTime;
+				heldTime += Time.deltaTime;
 				if (numTouches == 0)
 				{
 					break;
@@ -170,10 +170,10 @@ public partial class TouchManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator doInputStuff(Vector3 imousePos, Note movedNote)
 	{
-		float x = 0f;
-		while (x < DualTouchDelay)
+		float heldTime = 0f;
+		while (heldTime < DualTouchDelay)
 		{
-			x += Time.deltaTime;
+			heldTime += Time.deltaTime;
 			// A release during the delay counts as a tap. Ctrl or Shift toggles the note's
 			// selection; with neither, the note becomes the only selection.
 			if (numTouches == 0 && movedNote != null)
@@ -304,10 +304,10 @@ public partial class TouchManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator doDeleteStuff(Note deleteNote)
 	{
-		float x = 0f;
-		while (x < DualTouchDelay)
+		float heldTime = 0f;
+		while (heldTime < DualTouchDelay)
 		{
-			x += Time.deltaTime;
+			heldTime += Time.deltaTime;
 			if (numTouches == 0)
 			{
 				break;
@@ -351,10 +351,10 @@ public partial class TouchManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator doSetStuff(Note activeNote)
 	{
-		float x = 0f;
-		while (x < DualTouchDelay)
+		float heldTime = 0f;
+		while (heldTime < DualTouchDelay)
 		{
-			x += Time.deltaTime;
+			heldTime += Time.deltaTime;
 			if (numTouches == 0)
 			{
 				break;
@@ -391,10 +391,10 @@ public partial class TouchManager : MonoBehaviour
 
 	private IEnumerator doRippleStuff(Vector3 startTouchPos, Vector3 endTouchPos)
 	{
-		float x = 0f;
-		while (x < DualTouchDelay)
+		float heldTime = 0f;
+		while (heldTime < DualTouchDelay)
 		{
-			x += Time.deltaTime;
+			heldTime += Time.deltaTime;
 			if (numTouches == 0)
 			{
 				break;
