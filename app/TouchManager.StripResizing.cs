@@ -408,14 +408,14 @@ public partial class TouchManager : MonoBehaviour
                 }
                 extraNodes15.RemoveRange(extraNodes15.Count + amount, -amount);
 
-                int x;
+                int lineIndex;
                 // With amount -4 and 6 lines this starts at index 4 and destroys 2 lines, matching
                 // the count passed to RemoveRange below.
-                for(x = (int)(extraVerticals15_main.Count + amount*0.5f); x < extraVerticals15_main.Count; x++) {
-                    Object.Destroy(extraVerticals15_main[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals15_main.Count + amount*0.5f); lineIndex < extraVerticals15_main.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals15_main[lineIndex].gameObject,0);
                 }
-                for(x = (int)(extraVerticals15_zoom.Count + amount*0.5f); x < extraVerticals15_zoom.Count; x++) {
-                    Object.Destroy(extraVerticals15_zoom[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals15_zoom.Count + amount*0.5f); lineIndex < extraVerticals15_zoom.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals15_zoom[lineIndex].gameObject,0);
                 }
 
                 extraVerticals15_main.RemoveRange((int)(extraVerticals15_main.Count + amount*0.5f), Mathf.CeilToInt(-amount*0.5f));
@@ -485,14 +485,14 @@ public partial class TouchManager : MonoBehaviour
                 }
                 extraNodes20.RemoveRange(extraNodes20.Count + amount, -amount);
 
-                int x;
+                int lineIndex;
                 // Starts at Count minus 0.75 per removed cell. With 20 lines and amount -4 this is
                 // index 17, so the last 3 lines are destroyed.
-                for(x = (int)(extraVerticals20_main.Count + amount*0.75f); x < extraVerticals20_main.Count; x++) {
-                    Object.Destroy(extraVerticals20_main[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals20_main.Count + amount*0.75f); lineIndex < extraVerticals20_main.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals20_main[lineIndex].gameObject,0);
                 }
-                for(x = (int)(extraVerticals20_zoom.Count + amount*0.75f); x < extraVerticals20_zoom.Count; x++) {
-                    Object.Destroy(extraVerticals20_zoom[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals20_zoom.Count + amount*0.75f); lineIndex < extraVerticals20_zoom.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals20_zoom[lineIndex].gameObject,0);
                 }
 
                 // Destroy is deferred to the end of the frame, so the objects are still reachable
