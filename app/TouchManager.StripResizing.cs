@@ -13,9 +13,9 @@ public partial class TouchManager : MonoBehaviour
             {
                 // Width is computed per camera because the main and zoom views have different
                 // scales, and a line should look equally thin in both.
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     // The 15 size uses a shorter line height than the 20 and 30 sizes, which share
@@ -27,9 +27,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in verts_15_zoom_parent)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 7.100007f;
@@ -38,9 +38,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals15_main)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 7.100007f;
@@ -49,9 +49,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals15_zoom)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 7.100007f;
@@ -62,9 +62,9 @@ public partial class TouchManager : MonoBehaviour
         else if (which == 20) {
             foreach(Transform child in verts_20_main_parent)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -73,9 +73,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in verts_20_zoom_parent)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                     child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -84,9 +84,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals20_main)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -95,9 +95,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals20_zoom)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -108,9 +108,9 @@ public partial class TouchManager : MonoBehaviour
         else if (which == 30) {
             foreach(Transform child in verts_30_main_parent)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -119,9 +119,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in verts_30_zoom_parent)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -130,9 +130,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals30_main)
             {
-                float thewidth3 = pixelsWidth(2,myCamera);
+                float lineWidth = pixelsWidth(2,myCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -141,9 +141,9 @@ public partial class TouchManager : MonoBehaviour
             }
             foreach(Transform child in extraVerticals30_zoom)
             {
-                float thewidth3 = pixelsWidth(2,zoomCamera);
+                float lineWidth = pixelsWidth(2,zoomCamera);
                 Vector3 temp = child.localScale;
-                    temp.x = thewidth3;
+                    temp.x = lineWidth;
                 child.localScale = temp;
                 temp = child.localScale;
                     const float mainHeight = 8.640004f;
@@ -363,10 +363,10 @@ public partial class TouchManager : MonoBehaviour
                     extraNode.parent = FifteenExtrasHolder;
                     // Count is read before Add, so the first extra cell stays at the holder's
                     // origin and each later one is shifted by one more increment15.
-                    float _xpos =  extraNode.localPosition.x+increment15*extraNodes15.Count;
-                Vector3 _pos = extraNode.localPosition;
-                        _pos.x = _xpos;
-                    extraNode.localPosition =  _pos;
+                    float cellX =  extraNode.localPosition.x+increment15*extraNodes15.Count;
+                Vector3 cellPos = extraNode.localPosition;
+                        cellPos.x = cellX;
+                    extraNode.localPosition =  cellPos;
                 extraNodes15.Add(extraNode);
             }
             // One vertical line per two cells. The loop runs while j < amount*0.5, so amount 3
@@ -381,19 +381,19 @@ public partial class TouchManager : MonoBehaviour
 
                 // Count is read after Add, so the first new line sits at 2*increment15, one line
                 // per pair of cells.
-                float _xpos1 =  extraNode.localPosition.x+increment15*2*extraVerticals15_main.Count;
-                Vector3 _pos1 = extraNode.localPosition;
-                _pos1.x = _xpos1;
-                extraNode.localPosition =  _pos1;
+                float mainLineX =  extraNode.localPosition.x+increment15*2*extraVerticals15_main.Count;
+                Vector3 mainLinePos = extraNode.localPosition;
+                mainLinePos.x = mainLineX;
+                extraNode.localPosition =  mainLinePos;
 
                 extraNode = (Transform)Object.Instantiate(verticalPrefab,verticalPrefabRotationMatcher15.position,verticalPrefabRotationMatcher15.rotation);
                 extraVerticals15_zoom.Add(extraNode);
                 extraNode.parent = verts_15_zoom_parent;
 
-                float _xpos2 =  extraNode.localPosition.x+increment15*2*extraVerticals15_zoom.Count;
-                Vector3 _pos2 = extraNode.localPosition;
-                _pos2.x = _xpos2;
-                extraNode.localPosition =  _pos2;
+                float zoomLineX =  extraNode.localPosition.x+increment15*2*extraVerticals15_zoom.Count;
+                Vector3 zoomLinePos = extraNode.localPosition;
+                zoomLinePos.x = zoomLineX;
+                extraNode.localPosition =  zoomLinePos;
                 extraNode.gameObject.layer = zoomCam;
             }
         }
@@ -408,14 +408,14 @@ public partial class TouchManager : MonoBehaviour
                 }
                 extraNodes15.RemoveRange(extraNodes15.Count + amount, -amount);
 
-                int x;
+                int lineIndex;
                 // With amount -4 and 6 lines this starts at index 4 and destroys 2 lines, matching
                 // the count passed to RemoveRange below.
-                for(x = (int)(extraVerticals15_main.Count + amount*0.5f); x < extraVerticals15_main.Count; x++) {
-                    Object.Destroy(extraVerticals15_main[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals15_main.Count + amount*0.5f); lineIndex < extraVerticals15_main.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals15_main[lineIndex].gameObject,0);
                 }
-                for(x = (int)(extraVerticals15_zoom.Count + amount*0.5f); x < extraVerticals15_zoom.Count; x++) {
-                    Object.Destroy(extraVerticals15_zoom[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals15_zoom.Count + amount*0.5f); lineIndex < extraVerticals15_zoom.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals15_zoom[lineIndex].gameObject,0);
                 }
 
                 extraVerticals15_main.RemoveRange((int)(extraVerticals15_main.Count + amount*0.5f), Mathf.CeilToInt(-amount*0.5f));
@@ -440,10 +440,10 @@ public partial class TouchManager : MonoBehaviour
                 extraNode = (Transform)Object.Instantiate(TwentyNotePrefab,TwentyExtrasHolder.position,TwentyExtrasHolder.rotation);
                     extraNode.parent = TwentyExtrasHolder;
 
-                    float _xpos =  extraNode.localPosition.x+increment20*extraNodes20.Count;
-                Vector3 _pos = extraNode.localPosition;
-                        _pos.x = _xpos;
-                    extraNode.localPosition =  _pos;
+                    float cellX =  extraNode.localPosition.x+increment20*extraNodes20.Count;
+                Vector3 cellPos = extraNode.localPosition;
+                        cellPos.x = cellX;
+                    extraNode.localPosition =  cellPos;
                 extraNodes20.Add(extraNode);
 
             }
@@ -458,19 +458,19 @@ public partial class TouchManager : MonoBehaviour
 
                 // Count is read after Add, so the first new line sits at 4/3 of increment20 and
                 // the next at 8/3, matching the 0.75 lines per cell above.
-                float _xpos1 =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_main.Count;
-                Vector3 _pos1 = extraNode.localPosition;
-                _pos1.x = _xpos1;
-                extraNode.localPosition =  _pos1;
+                float mainLineX =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_main.Count;
+                Vector3 mainLinePos = extraNode.localPosition;
+                mainLinePos.x = mainLineX;
+                extraNode.localPosition =  mainLinePos;
 
                 extraNode = (Transform)Object.Instantiate(verticalPrefab,verticalPrefabRotationMatcher20.position,verticalPrefabRotationMatcher20.rotation);
                 extraVerticals20_zoom.Add(extraNode);
                 extraNode.parent = verts_20_zoom_parent;
 
-                float _xpos2 =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_zoom.Count;
-                Vector3 _pos2 = extraNode.localPosition;
-                _pos2.x = _xpos2;
-                extraNode.localPosition =  _pos2;
+                float zoomLineX =  extraNode.localPosition.x+increment20*(4f/3f)*extraVerticals20_zoom.Count;
+                Vector3 zoomLinePos = extraNode.localPosition;
+                zoomLinePos.x = zoomLineX;
+                extraNode.localPosition =  zoomLinePos;
                 extraNode.gameObject.layer = zoomCam;
             }
         }
@@ -485,14 +485,14 @@ public partial class TouchManager : MonoBehaviour
                 }
                 extraNodes20.RemoveRange(extraNodes20.Count + amount, -amount);
 
-                int x;
+                int lineIndex;
                 // Starts at Count minus 0.75 per removed cell. With 20 lines and amount -4 this is
                 // index 17, so the last 3 lines are destroyed.
-                for(x = (int)(extraVerticals20_main.Count + amount*0.75f); x < extraVerticals20_main.Count; x++) {
-                    Object.Destroy(extraVerticals20_main[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals20_main.Count + amount*0.75f); lineIndex < extraVerticals20_main.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals20_main[lineIndex].gameObject,0);
                 }
-                for(x = (int)(extraVerticals20_zoom.Count + amount*0.75f); x < extraVerticals20_zoom.Count; x++) {
-                    Object.Destroy(extraVerticals20_zoom[x].gameObject,0);
+                for(lineIndex = (int)(extraVerticals20_zoom.Count + amount*0.75f); lineIndex < extraVerticals20_zoom.Count; lineIndex++) {
+                    Object.Destroy(extraVerticals20_zoom[lineIndex].gameObject,0);
                 }
 
                 // Destroy is deferred to the end of the frame, so the objects are still reachable
