@@ -168,10 +168,10 @@ public partial class AudioManager:MonoBehaviour{
     //held by the note adds on the main thread and by OnAudioFilterRead on the audio thread
     readonly object currentlyPlayingLock=new object();
     public virtual void  clearRedoDeletes(){
-        bool ret=true;
+        bool isTrue=true;
         foreach(undoObject uo in redoStack){ 
             foreach(Note n in uo.notes){
-                if(n.isDeleted==ret){
+                if(n.isDeleted==isTrue){
                     currentStrip.deleteNote(n);   
                   }  
             }
@@ -277,7 +277,7 @@ public partial class AudioManager:MonoBehaviour{
     /// redo stack. An empty stack is a no-op.
     /// </summary>
     public virtual void myUndo(){
-        bool agi=true;
+        bool isTrue=true;
         if(undoStack.Count==0)return;
         undoObject tuo=undoStack[undoStack.Count-1];
         undoStack.RemoveAt(undoStack.Count-1);
@@ -307,7 +307,7 @@ public partial class AudioManager:MonoBehaviour{
         // skip the rebuild.
         if(tuo.notes.Count>0)UpdateNotesByData(currentStrip);
         //fixes problem of deleted note indicators not showing up
-        if(touchManager.pianoCamera.enabled==agi){
+        if(touchManager.pianoCamera.enabled==isTrue){
             tempcopyArray=getSelected();
             if(tempcopyArray.Count>0){
                 touchManager.pianoManager.activateOneKey(tempcopyArray[0].pitch);
@@ -320,7 +320,7 @@ public partial class AudioManager:MonoBehaviour{
     /// onto undoStack without passing through limitUndo.
     /// </summary>
     public virtual void myRedo(){
-        bool agi=true;
+        bool isTrue=true;
         if(redoStack.Count==0)return;
         undoObject tuo=redoStack[redoStack.Count-1];
         redoStack.RemoveAt(redoStack.Count-1);
@@ -346,7 +346,7 @@ public partial class AudioManager:MonoBehaviour{
         }        
         if(tuo.notes.Count>0)UpdateNotesByData(currentStrip);
         //fixes problem of deleted note indicators not showing up
-        if(touchManager.pianoCamera.enabled==agi){
+        if(touchManager.pianoCamera.enabled==isTrue){
         tempcopyArray=getSelected();
             if(tempcopyArray.Count>0){
                 touchManager.pianoManager.activateOneKey(tempcopyArray[0].pitch);
@@ -395,16 +395,16 @@ public partial class AudioManager:MonoBehaviour{
                         // The marker width follows the camera's right extent and the screen aspect
                         // ratio, so markers keep the same apparent width on any display. The 15 size
                         // is also shrunk to three quarters.
-                        float lx=(touchManager.stripCamScript.right/52.7789f*(Screen.height*1.0f/Screen.width))*1.2f;
-                        Vector3 vt=indicatorHolder.localScale;
-                        vt.x=lx;
-                        indicatorHolder.localScale=vt;
+                        float markerWidth=(touchManager.stripCamScript.right/52.7789f*(Screen.height*1.0f/Screen.width))*1.2f;
+                        Vector3 markerScale=indicatorHolder.localScale;
+                        markerScale.x=markerWidth;
+                        indicatorHolder.localScale=markerScale;
                         indicatorHolder.localScale=indicatorHolder.localScale*0.75f;
                     }else{
-                        float z=(touchManager.stripCamScript.right/52.7789f*(Screen.height*1.0f/Screen.width))*1.2f;
-                        Vector3 zt=indicatorHolder.localScale;
-                        zt.x=z;
-                        indicatorHolder.localScale=zt;
+                        float markerWidth=(touchManager.stripCamScript.right/52.7789f*(Screen.height*1.0f/Screen.width))*1.2f;
+                        Vector3 markerScale=indicatorHolder.localScale;
+                        markerScale.x=markerWidth;
+                        indicatorHolder.localScale=markerScale;
                     }
                 }
             }else{
