@@ -8,7 +8,7 @@ public partial class AudioManager : MonoBehaviour
 		
 		
 		tempcopyArray=getSelected();
-		Transform testTransform=null;
+		Transform pitchNode=null;
 		
 		Color whiteColor=touchManager.whiteTimeline.color;
 		whiteColor.a=.1f;
@@ -62,19 +62,19 @@ public partial class AudioManager : MonoBehaviour
 					int aPitch=pitchIndex;
 					aPitch=sharpTranslate(aPitch,TouchManager.currentStripSize); // do the sharp note check
 					aPitch=Mathf.Clamp(aPitch,0,pitchNodesArray.Length-1);
-					testTransform=pitchNodesArray[aPitch];
-					float tempfloat=testTransform.position.z;
+					pitchNode=pitchNodesArray[aPitch];
+					float tempfloat=pitchNode.position.z;
 					Vector3 tempvector=tempcopy.noteIndicator.localPosition;
 					tempvector.z=tempfloat;
 					tempcopy.noteIndicator.localPosition=tempvector;
 					
-					int tempnode=0;
-					float temptimerange=0;
-					temptimerange=tempcopy.noteIndicator.localPosition.x / xoffsetval;
-					tempnode=pitchIndex;
+					int newPitch=0;
+					float noteTime=0;
+					noteTime=tempcopy.noteIndicator.localPosition.x / xoffsetval;
+					newPitch=pitchIndex;
 					tempcopy.isSelected=true;
 					tempcopy.flagForDelete=false;
-					float test=testTransform.position.z;
+					float test=pitchNode.position.z;
 					Vector3 tempvector2=tempcopy.noteIndicator.position;
 					tempvector2.z=test;
 					tempcopy.noteIndicator.position=tempvector2;
@@ -87,23 +87,23 @@ public partial class AudioManager : MonoBehaviour
 					// throttles audio during drags.
 					if (j==0){
 						if (TouchManager.playAllNotesOnCreateTap==1){ //everything plays its sounds
-							if ((tempnode != tempcopy.temppitch)  && ((Time.time-lastMovePlayNoteAsDragTime)>.05f)){
-								tempArray=currentStrip.getNotesBetweenTimes(temptimerange-touchManager.pianoManager.pianoDisplayTimeRange,temptimerange+touchManager.pianoManager.pianoDisplayTimeRange);
-								foreach (var noteCut in tempArray){
-									if (noteCut==tempcopy) continue;
-									addNoteToPlayByPitch(noteCut.pitch);
+							if ((newPitch != tempcopy.temppitch)  && ((Time.time-lastMovePlayNoteAsDragTime)>.05f)){
+								tempArray=currentStrip.getNotesBetweenTimes(noteTime-touchManager.pianoManager.pianoDisplayTimeRange,noteTime+touchManager.pianoManager.pianoDisplayTimeRange);
+								foreach (var nearbyNote in tempArray){
+									if (nearbyNote==tempcopy) continue;
+									addNoteToPlayByPitch(nearbyNote.pitch);
 								}
-								addNoteToPlayByPitch(tempnode);
+								addNoteToPlayByPitch(newPitch);
 								
-								tempcopy.temptime=temptimerange;
+								tempcopy.temptime=noteTime;
 								lastMovePlayNoteAsDragTime=Time.time;
 							}
 						}
 						else{ //just plays current note
-							if ((tempnode != tempcopy.temppitch) && ((Time.time-lastMovePlayNoteAsDragTime)>.05f)){
-								addNoteToPlayByPitch(tempnode);
+							if ((newPitch != tempcopy.temppitch) && ((Time.time-lastMovePlayNoteAsDragTime)>.05f)){
+								addNoteToPlayByPitch(newPitch);
 								
-								tempcopy.temptime=temptimerange;
+								tempcopy.temptime=noteTime;
 								lastMovePlayNoteAsDragTime=Time.time;
 								
 							}
@@ -111,17 +111,17 @@ public partial class AudioManager : MonoBehaviour
 						
 						// Remembering the pitch here means the next call at the same key plays
 						// nothing.
-						tempcopy.temppitch=tempnode;
+						tempcopy.temppitch=newPitch;
 					}
 					
 					if (TouchManager.highlightIllegalNotes==1){
-						setNoteIllegal(tempcopy,tempcopy.noteIndicator.localPosition.x / xoffsetval,tempnode);
+						setNoteIllegal(tempcopy,tempcopy.noteIndicator.localPosition.x / xoffsetval,newPitch);
 					}
 					
 					
 					tempcopy.updateHighlightColor(noteIndicatorColor,noteHighlightColor,warningDeleteColor,false);
 					if (TouchManager.allowNonMusicBoxNotes==1){
-						if (isSharp(tempnode,TouchManager.currentStripSize)==true){
+						if (isSharp(newPitch,TouchManager.currentStripSize)==true){
 							tempcopy.setTempSharpDisplay(true);
 						}
 						else{
@@ -158,8 +158,8 @@ public partial class AudioManager : MonoBehaviour
 			int aPitch=note.pitch;
 			aPitch=sharpTranslate(aPitch,TouchManager.currentStripSize);// do the sharp note check
 			aPitch=Mathf.Clamp(aPitch,0,pitchNodesArray.Length-1);
-			testTransform=pitchNodesArray[aPitch];
-			notePos.z = testTransform.position.z;
+			pitchNode=pitchNodesArray[aPitch];
+			notePos.z = pitchNode.position.z;
 			// World x is rebuilt from the holder origin plus time times xoffsetval, so the
 			// indicator lands on the snapped time rather than the raw touch.
 			notePos.x = NoteIndicatorHolder.position.x + note.time * xoffsetval;
@@ -200,8 +200,8 @@ public partial class AudioManager : MonoBehaviour
 			}
 			else{
 				tempArray=currentStrip.getNotesBetweenTimes(note.time-touchManager.pianoManager.pianoDisplayTimeRange,note.time+touchManager.pianoManager.pianoDisplayTimeRange);
-				foreach (var noteCut in tempArray){
-					addNoteToPlayByPitch(noteCut.pitch);
+				foreach (var nearbyNote in tempArray){
+					addNoteToPlayByPitch(nearbyNote.pitch);
 				}
 			}
 			
@@ -250,8 +250,8 @@ public partial class AudioManager : MonoBehaviour
 					// Only notes within 0.01 of the note's time sound, which is effectively the
 					// chord at that exact time.
 					tempArray=currentStrip.getNotesBetweenTimes(note.time-.01f,note.time+.01f);
-					foreach (var noteCut in tempArray){
-						addNoteToPlayByPitch(noteCut.pitch);
+					foreach (var nearbyNote in tempArray){
+						addNoteToPlayByPitch(nearbyNote.pitch);
 					}
 				}
 				
@@ -274,9 +274,9 @@ public partial class AudioManager : MonoBehaviour
 		aPitch=sharpTranslate(aPitch,TouchManager.currentStripSize);// do the sharp note check
 		aPitch=Mathf.Clamp(aPitch,0,pitchNodesArray.Length-1);
 		
-		Transform testTransform=pitchNodesArray[aPitch];
+		Transform pitchNode=pitchNodesArray[aPitch];
 		
-		notePos.z = testTransform.position.z;
+		notePos.z = pitchNode.position.z;
 		
 		notePos.x = NoteIndicatorHolder.position.x + note.time * xoffsetval;
 		
@@ -320,8 +320,8 @@ public partial class AudioManager : MonoBehaviour
 		}
 		else{
 				tempArray=currentStrip.getNotesBetweenTimes(note.time-.01f,note.time+.01f);
-				foreach (var noteCut in tempArray){
-					addNoteToPlayByPitch(noteCut.pitch);
+				foreach (var nearbyNote in tempArray){
+					addNoteToPlayByPitch(nearbyNote.pitch);
 				}
 		}
 		
@@ -391,32 +391,32 @@ public partial class AudioManager : MonoBehaviour
 	
 	/// <summary>
 	/// Times come from x and pitches from z. The loop finds the first pitch row at or above the
-	/// lower z (tempi) and the last below the upper z (tempj); notes outside that row range are
+	/// lower z (lowestRow) and the last below the upper z (highestRow); notes outside that row range are
 	/// left unchanged.
 	/// </summary>
 	public virtual List<Note> SelectNotesByRect(Vector3 startTouchPos, Vector3 touchPos){
-		List<Note> tempTime=currentStrip.getNotesBetweenTimes(startTouchPos.x/xoffsetval,touchPos.x/xoffsetval);
-		float temp1=Mathf.Min(startTouchPos.z,touchPos.z);
-		float temp2=Mathf.Max(startTouchPos.z,touchPos.z);
-		int tempi=0;
-		int tempj=pitchNodesArray.Length-1;
+		List<Note> notesInRange=currentStrip.getNotesBetweenTimes(startTouchPos.x/xoffsetval,touchPos.x/xoffsetval);
+		float lowerZ=Mathf.Min(startTouchPos.z,touchPos.z);
+		float upperZ=Mathf.Max(startTouchPos.z,touchPos.z);
+		int lowestRow=0;
+		int highestRow=pitchNodesArray.Length-1;
 		for (int i=0;i<pitchNodesArray.Length;i++){
 			
 			Vector3 noteIndicatorPos=NoteIndicatorHolder.InverseTransformPoint(pitchNodesArray[i].position);
 			
 			
-			if (noteIndicatorPos.z>=temp1){
+			if (noteIndicatorPos.z>=lowerZ){
 				
 			}
 			else{
-				tempi=i+1;
+				lowestRow=i+1;
 			}
 			
-			if (noteIndicatorPos.z>=temp2){
+			if (noteIndicatorPos.z>=upperZ){
 				
 			}
 			else{
-				tempj=i;
+				highestRow=i;
 			}
 		}	
 		
@@ -446,9 +446,9 @@ public partial class AudioManager : MonoBehaviour
 		
 		
 		
-		foreach (var note in tempTime){
+		foreach (var note in notesInRange){
 			
-			if ((note.pitch<tempi) || (note.pitch>tempj)){
+			if ((note.pitch<lowestRow) || (note.pitch>highestRow)){
 				if ((note.isSelectedTemp==true) && (note.isSelected==false)){
 					note.updateHighlightColor(noteIndicatorColor,noteHighlightColor,warningDeleteColor,false);
 				}
@@ -466,23 +466,23 @@ public partial class AudioManager : MonoBehaviour
 				
 			}
 		}
-		return tempTime;
+		return notesInRange;
 	}
 	
 	public virtual List<Note> SelectNotesByTimeRange(Vector3 startTouchPos, Vector3 touchPos){       //timeRange select
-		List<Note> tempTime=currentStrip.getNotesBetweenTimes(startTouchPos.x/xoffsetval,touchPos.x/xoffsetval);
-		foreach (var note in tempTime){
+		List<Note> notesInRange=currentStrip.getNotesBetweenTimes(startTouchPos.x/xoffsetval,touchPos.x/xoffsetval);
+		foreach (var note in notesInRange){
 			note.isSelected=true;
 			note.updateHighlightColor(noteIndicatorColor,noteHighlightColor,warningDeleteColor,false);
 		}
-		return tempTime;
+		return notesInRange;
 	}
 	
 	public virtual List<Note> RippleEdit(Vector3 startTouchPos, Vector3 touchPos, int whichStrip){
 		saveFlagDirty=true;
-		Vector3 starTimeLocalPositionVector=NoteIndicatorHolder.InverseTransformPoint(startTouchPos);
-		Vector3 startLocalPositionVector=NoteIndicatorHolder.InverseTransformPoint(touchPos);
-		float startTime=starTimeLocalPositionVector.x/xoffsetval;
+		Vector3 startLocalPos=NoteIndicatorHolder.InverseTransformPoint(startTouchPos);
+		Vector3 touchLocalPos=NoteIndicatorHolder.InverseTransformPoint(touchPos);
+		float startTime=startLocalPos.x/xoffsetval;
 		
 		// The 0.1 margin makes sure a note sitting right at the start time is included in the
 		// shift.
@@ -490,7 +490,7 @@ public partial class AudioManager : MonoBehaviour
 		
 		// The shift is the difference of the two snapped times, so ripple steps stay on the grid.
 		// Example: with snapDivider 4, times 1.1 and 2.6 snap to 1.0 and 2.5, a shift of 1.5.
-		float subtractTime=Snap((startLocalPositionVector.x/xoffsetval))-Snap((starTimeLocalPositionVector.x/xoffsetval));
+		float subtractTime=Snap((touchLocalPos.x/xoffsetval))-Snap((startLocalPos.x/xoffsetval));
 		
 		foreach (var note in tempnotes){
 			Vector3 indicatorPos=note.noteIndicator.localPosition;
