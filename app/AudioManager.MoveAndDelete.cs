@@ -9,7 +9,7 @@ public partial class AudioManager : MonoBehaviour
 	/// </summary>
 	public virtual void MoveNotes( List<Note> notes,  Vector3 startTouchPos,  Vector3 touchPos)
 	{
-		var isFirst = true;
+		var isTrue = true;
 		saveFlagDirty = true;
 		isMovingNote = true;
 		var localStartTouchPos = NoteIndicatorHolder.InverseTransformPoint(startTouchPos);
@@ -106,7 +106,7 @@ public partial class AudioManager : MonoBehaviour
 					lastMovePlayNoteAsDragTime = Time.time;
 				}
 				n.temppitch = closestPitchie;
-				if (touchManager.pianoCamera.enabled == isFirst)
+				if (touchManager.pianoCamera.enabled == isTrue)
 				{
 					touchManager.pianoManager.activateOneKey(closestPitchie);
 				}
@@ -114,7 +114,7 @@ public partial class AudioManager : MonoBehaviour
 			n.updateHighlightColor(noteIndicatorColor, noteHighlightColor, warningDeleteColor, false);
 			if (TouchManager.allowNonMusicBoxNotes == 1)
 			{
-				if (isSharp(closestPitchie, TouchManager.currentStripSize) == isFirst)
+				if (isSharp(closestPitchie, TouchManager.currentStripSize) == isTrue)
 				{
 					n.setTempSharpDisplay(true);
 				}
@@ -144,7 +144,7 @@ public partial class AudioManager : MonoBehaviour
 
 	public virtual void MoveNotesByIncrement( List<Note> notes,  int pitchoffset,  int posoffset)
 	{
-		var isFirst = true;
+		var isTrue = true;
 		saveFlagDirty = true;
 		isMovingNote = true;
 		var clickPosition1 = Vector3.zero;
@@ -238,7 +238,7 @@ public partial class AudioManager : MonoBehaviour
 					lastMovePlayNoteAsDragTime = Time.time;
 				}
 				n.temppitch = closestPitchie;
-				if (touchManager.pianoCamera.enabled == isFirst)
+				if (touchManager.pianoCamera.enabled == isTrue)
 				{
 					touchManager.pianoManager.activateOneKey(closestPitchie);
 				}
@@ -246,7 +246,7 @@ public partial class AudioManager : MonoBehaviour
 			n.updateHighlightColor(noteIndicatorColor, noteHighlightColor, warningDeleteColor, false);
 			if (TouchManager.allowNonMusicBoxNotes == 1)
 			{
-				if (isSharp(closestPitchie, TouchManager.currentStripSize) == isFirst)
+				if (isSharp(closestPitchie, TouchManager.currentStripSize) == isTrue)
 				{
 					n.setTempSharpDisplay(true);
 				}
@@ -265,14 +265,14 @@ public partial class AudioManager : MonoBehaviour
 
 	public virtual Note GetDeleteObject(Vector3 touchPos)
 	{
-		var isFirst = true;
+		var isTrue = true;
 		float maxDist = 100000;
 		var elem = 0;
 		var k = 0;
 		foreach (Note n in currentStrip.noteArray)
 		{
 			// Deleted notes still advance k, keeping elem a valid index into noteArray.
-			if (n.isDeleted == isFirst)
+			if (n.isDeleted == isTrue)
 			{
 				k++;
 				continue;
@@ -313,31 +313,31 @@ public partial class AudioManager : MonoBehaviour
 		}
 		// Logs the squared distance found, for tuning deleteDist.
 		print(maxDist);
-		var output01 = new List<Note>();
+		var deletedNotes = new List<Note>();
 		if (maxDist < deleteDist)
 		{
-			output01.Add(currentStrips[whichStrip].deleteFlag(elem));
+			deletedNotes.Add(currentStrips[whichStrip].deleteFlag(elem));
 		}
-		return output01;
+		return deletedNotes;
 	}
 
 	public virtual List<Note> DeleteNote( Note note,  int whichStrip)
 	{
-		var opNotes = new List<Note>();
+		var deletedNotes = new List<Note>();
 		currentStrips[whichStrip].deleteFlag(note);
-		opNotes.Add(note);
-		return opNotes;
+		deletedNotes.Add(note);
+		return deletedNotes;
 	}
 
 	public virtual Note GetClosestNote( Vector3 touchPos,  int whichStrip)
 	{
-		var isFirst = true;
+		var isTrue = true;
 		float maxDist = 100000;
 		var elem = 0;
 		var k = 0;
 		foreach (Note n in currentStrips[whichStrip].noteArray)
 		{
-			if (n.isDeleted == isFirst)
+			if (n.isDeleted == isTrue)
 			{
 				k++;
 				continue;
@@ -363,7 +363,7 @@ public partial class AudioManager : MonoBehaviour
 	/// </summary>
 	public virtual int getClosestPitch( Vector3 notePos)
 	{
-		var isFirst = true;
+		var isTrue = true;
 		float minDist = 10000;
 		var pitch = 0;
 		var i = 0;
@@ -372,7 +372,7 @@ public partial class AudioManager : MonoBehaviour
 		{
 			if (useBlackNotes == 0)
 			{
-				if ((isSharp(i, TouchManager.currentStripSize)) == isFirst)
+				if ((isSharp(i, TouchManager.currentStripSize)) == isTrue)
 				{
 					i++;
 					continue;
@@ -402,11 +402,11 @@ public partial class AudioManager : MonoBehaviour
 				clearSelNotes.Add(n);
 			}
 		}
-		foreach (Note n3 in clearSelNotes)
+		foreach (Note selectedNote in clearSelNotes)
 		{
-			n3.isSelected = false;
-			n3.isSelectedTemp = false;
-			n3.updateHighlightColor(noteIndicatorColor, noteHighlightColor, warningDeleteColor, false);
+			selectedNote.isSelected = false;
+			selectedNote.isSelectedTemp = false;
+			selectedNote.updateHighlightColor(noteIndicatorColor, noteHighlightColor, warningDeleteColor, false);
 		}
 		// -1 turns off the piano key shown for the selection.
 		touchManager.pianoManager.activateOneKey(-1);
@@ -423,11 +423,11 @@ public partial class AudioManager : MonoBehaviour
 				clearSelNotes.Add(n);
 			}
 		}
-		foreach (Note n3 in clearSelNotes)
+		foreach (Note selectedNote in clearSelNotes)
 		{
-			n3.isSelected = false;
-			n3.isSelectedTemp = false;
-			n3.updateHighlightColor(noteIndicatorColor, noteHighlightColor, warningDeleteColor, false);
+			selectedNote.isSelected = false;
+			selectedNote.isSelectedTemp = false;
+			selectedNote.updateHighlightColor(noteIndicatorColor, noteHighlightColor, warningDeleteColor, false);
 		}
 		touchManager.pianoManager.activateOneKey(-1);
 		clearSelNotes.Clear();
@@ -435,15 +435,15 @@ public partial class AudioManager : MonoBehaviour
 
 	public virtual List<Note> getSelected()
 	{
-		var isFirst = true;
+		var isTrue = true;
 		var returnList = new List<Note>();
 		foreach (Note n in currentStrip.noteArray)
 		{
-			if (n.isDeleted == isFirst)
+			if (n.isDeleted == isTrue)
 			{
 				continue;
 			}
-			if (n.isSelected == isFirst)
+			if (n.isSelected == isTrue)
 			{
 				returnList.Add(n);
 			}
@@ -457,10 +457,10 @@ public partial class AudioManager : MonoBehaviour
 	/// </summary>
 	public virtual void BakeNoteTimes()
 	{
-		var isFirst = true;
+		var isTrue = true;
 		foreach (Note n in currentStrip.noteArray)
 		{
-			if (n.isDeleted == isFirst)
+			if (n.isDeleted == isTrue)
 			{
 				continue;
 			}
@@ -481,7 +481,7 @@ public partial class AudioManager : MonoBehaviour
 			else
 			{
 				n.pitch = getClosestPitch(localPosition);
-				if (n.isSharpNote == isFirst)
+				if (n.isSharpNote == isTrue)
 				{
 					// getClosestPitch returns a natural slot; a sharp note sits one above it.
 					n.pitch = n.pitch + 1;
@@ -590,21 +590,21 @@ public partial class AudioManager : MonoBehaviour
 
 	public virtual void UpdateNotesByPosition( Strip strip)
 	{
-		var isFirst = true;
+		var isTrue = true;
 		// Skipped during a move so indicators in motion do not overwrite stored pitches.
-		if (MoveIsActive == isFirst)
+		if (MoveIsActive == isTrue)
 		{
 			return;
 		}
 		foreach (Note n in strip.noteArray)
 		{
-			if (n.isDeleted == isFirst)
+			if (n.isDeleted == isTrue)
 			{
 				continue;
 			}
 			var localPosition = n.noteIndicator.localPosition;
 			n.pitch = getClosestPitch(localPosition);
-			if (n.isSharpNote == isFirst)
+			if (n.isSharpNote == isTrue)
 			{
 				n.pitch = n.pitch + 1;
 			}
@@ -613,8 +613,8 @@ public partial class AudioManager : MonoBehaviour
 
 	public virtual void UpdateNotesByPositionConvert( Strip strip)
 	{
-		var isFirst = true;
-		if (MoveIsActive == isFirst)
+		var isTrue = true;
+		if (MoveIsActive == isTrue)
 		{
 			return;
 		}
