@@ -144,16 +144,16 @@ public partial class AudioManager : MonoBehaviour
 		while(true){
 			// Time is derived from the playhead's local x divided by the per-unit spacing. For
 			// example, x=12 with xoffsetval=4 gives time 3.
-			float testTime = timeLine.localPosition.x / xoffsetval; // not exact
+			float playheadTime = timeLine.localPosition.x / xoffsetval; // not exact
 			
-			progressionValue = testTime;
+			progressionValue = playheadTime;
 			
             
 			// Notes are looked up only when the playhead has moved, so a still playhead does not
 			// retrigger notes every frame.
-			if(lastTestTime != testTime){
-				Strip currentStripTest = currentStrips[activeStripIndex];
-                List<Note> testArray = currentStripTest.getDeltaNotes(testTime);
+			if(lastTestTime != playheadTime){
+				Strip activeStrip = currentStrips[activeStripIndex];
+                List<Note> crossedNotes = activeStrip.getDeltaNotes(playheadTime);
                 
                 
 				// The first frame after a programmatic timeline jump is skipped, so the notes
@@ -169,8 +169,8 @@ public partial class AudioManager : MonoBehaviour
                     else if ((TouchManager.playwhilescrubbing == 0) && (touchManager.MoveTimeline == true)) {
                         //nothing
                     }
-                    else if (testArray.Count > 0) {
-                        foreach (Note note  in testArray) {
+                    else if (crossedNotes.Count > 0) {
+                        foreach (Note note  in crossedNotes) {
 							// In creator mode the pitch plays as stored. Otherwise the pitch is
 							// mapped through noSharps for the current strip size.
 							if(TouchManager.allowNonMusicBoxNotes == 1){ //creator mode
@@ -193,7 +193,7 @@ public partial class AudioManager : MonoBehaviour
 			
 			}
 			
-			lastTestTime = testTime;
+			lastTestTime = playheadTime;
 			yield return null;
 		}
 		
@@ -631,9 +631,9 @@ public partial class AudioManager : MonoBehaviour
         //a=1  //active
         //i=0 //is illegal flag
 
-        string filename2 = filePath + filename + ".mbc";
+        string savePath = filePath + filename + ".mbc";
         // The .mbc extension is appended, so callers pass the name without it.
-        return File.Exists(filename2);
+        return File.Exists(savePath);
     }
 
 
@@ -752,7 +752,7 @@ public partial class AudioManager : MonoBehaviour
 	
 	public void SplatPaint (Texture2D texTarg, Texture2D tex, Vector2 pos) {
 
-			bool OverrideFinishState = false;
+			bool updateMipmaps = false;
 			
 			Color[] pixels = tex.GetPixels();
 			int posX = (int)pos.x;
@@ -765,7 +765,7 @@ public partial class AudioManager : MonoBehaviour
 				}
 			}
 			
-			texTarg.Apply(OverrideFinishState);
+			texTarg.Apply(updateMipmaps);
 	}
 	
 	public void writePNGBase() {
