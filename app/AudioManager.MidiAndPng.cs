@@ -10,7 +10,7 @@ public partial class AudioManager : MonoBehaviour {
 	/// creating the folder when needed, and opens that folder afterwards.
 	/// </summary>
 	public virtual bool SaveMIDI (string filename)   {
-		bool skip = true;
+		bool isTrue = true;
 		var whichStrip = TouchManager.currentStripSize;
 		var filePath = "";
 		// Mac Store builds write to the Music folder; other builds use the Personal folder.
@@ -48,7 +48,7 @@ public partial class AudioManager : MonoBehaviour {
 
 		foreach (Note tempNote in currentStrip.noteArray){
 			// Only notes that are neither deleted nor inactive are exported.
-			if (tempNote.isDeleted == skip) continue;
+			if (tempNote.isDeleted == isTrue) continue;
 			if (tempNote.isActive == false) continue;
 
 			float timeTemp = tempNote.time;
@@ -57,16 +57,16 @@ public partial class AudioManager : MonoBehaviour {
 			int noteIndex = 0;
 			// The note pitch indexes the table for the current strip size, so it must stay below
 			// that table's length.
-			int notePitch = (int)(notesArray[tempNote.pitch]);
+			int notePitch = notesArray[tempNote.pitch];
 			
 			// The note start in seconds is the strip time scaled by factorMidi and divided by the
 			// strip tempo, plus a 0.1 lead-in; e.g. time 10 at 120 bpm gives 0.1 + 10*2/120, about
 			// 0.267.
-			float noteStart = 0.1f + timeTemp * factorMidi / (float)(currentStrip.beatsPerMinute);
-			float noteDutation = 2.0f;
+			float noteStart = 0.1f + timeTemp * factorMidi / currentStrip.beatsPerMinute;
+			float noteDuration = 2.0f;
 			int noteVelocity = 100;
 			
-			MyMIDI.addNote(track, noteIndex, notePitch, noteStart, noteDutation, noteVelocity);
+			MyMIDI.addNote(track, noteIndex, notePitch, noteStart, noteDuration, noteVelocity);
 			
 		}
 		
@@ -89,7 +89,7 @@ public partial class AudioManager : MonoBehaviour {
 	/// creation from the same bytes.
 	/// </summary>
 	public virtual IEnumerator  SavePNG (string filename)   {
-		bool skip = true;
+		bool isTrue = true;
 		var whichStrip = TouchManager.currentStripSize;
 		var filePath = "";
 		if (touchManager.isMacStore) filePath = Environment.GetFolderPath(System.Environment.SpecialFolder.MyMusic) + "/MusicBoxComposer/";
@@ -165,8 +165,8 @@ public partial class AudioManager : MonoBehaviour {
 
 		int stripIndexFromBottom = 0;
 		bool areAnyIllegal = false;
-		float clampNumber = 26.001f;
-		if (whichStrip > 15) clampNumber = 46.5001f;
+		float stripSpan = 26.001f;
+		if (whichStrip > 15) stripSpan = 46.5001f;
 
 		int grey = 180;
 		int black = 0;
@@ -185,7 +185,7 @@ public partial class AudioManager : MonoBehaviour {
 		int heightoffset = 0;
 		int num = 0;
 		int units = 0;
-		int temp = 0;
+		int tens = 0;
 		int hunds = 0;
 		if (whichStrip == 15) {
 			for (sval = 0; sval < numStripsRequired; ++sval) {
@@ -217,7 +217,7 @@ public partial class AudioManager : MonoBehaviour {
 					// Numbers rise by one per black line, and numincrement carries the count on to
 					// the next strip; the glyph for digit d starts at x = 7*d in the strip number
 					// texture, and each glyph is 7 by 13 pixels.
-					num = (int)(((float)(hv/4)) + numincrement);
+					num = hv/4 + numincrement;
 					heightoffset = 22;
 					if (num < 10) {
 						for (pval = 0; pval < 7; pval++) {
@@ -230,10 +230,10 @@ public partial class AudioManager : MonoBehaviour {
 						}
 					} else if (num < 100) {
 						units = num % 10;
-						temp = (num - units)/10;
+						tens = (num - units)/10;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*temp,nval).r*255);
+								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
 							}
 						}
 						for (pval = 0; pval < 7; pval++) {
@@ -243,7 +243,7 @@ public partial class AudioManager : MonoBehaviour {
 						}
 					} else if (num < 1000) {
 						units = num % 10;
-						temp = ((num - units)/10) % 10;
+						tens = ((num - units)/10) % 10;
 						hunds = num / 100;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
@@ -252,7 +252,7 @@ public partial class AudioManager : MonoBehaviour {
 						}
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*temp,nval).r*255);
+								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
 							}
 						}
 						for (pval = 0; pval < 7; pval++) {
@@ -310,7 +310,7 @@ public partial class AudioManager : MonoBehaviour {
 				}
 				for (hv = 0; hv < 94; hv++) {
 					if (hv%4==0) {//draw stripnumbers
-					num = (int)(((float)(hv/4)) + numincrement);
+					num = hv/4 + numincrement;
 					heightoffset = 22;
 					if (num < 10) {
 						for (pval = 0; pval < 7; pval++) {
@@ -320,10 +320,10 @@ public partial class AudioManager : MonoBehaviour {
 						}
 					} else if (num < 100) {
 						units = num % 10;
-						temp = (num - units)/10;
+						tens = (num - units)/10;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*temp,nval).r*255);
+								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
 							}
 						}
 						for (pval = 0; pval < 7; pval++) {
@@ -333,7 +333,7 @@ public partial class AudioManager : MonoBehaviour {
 						}
 					} else if (num < 1000) {
 						units = num % 10;
-						temp = ((num - units)/10) % 10;
+						tens = ((num - units)/10) % 10;
 						hunds = num / 100;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
@@ -342,7 +342,7 @@ public partial class AudioManager : MonoBehaviour {
 						}
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*temp,nval).r*255);
+								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
 							}
 						}
 						for (pval = 0; pval < 7; pval++) {
@@ -381,7 +381,7 @@ public partial class AudioManager : MonoBehaviour {
 				}
 				for (hv = 0; hv < 94; hv++) {
 					if (hv%4==0) {//draw stripnumbers
-					num = (int)(((float)(hv/4)) + numincrement);
+					num = hv/4 + numincrement;
 					heightoffset = 22;
 					if (num < 10) {
 						for (pval = 0; pval < 7; pval++) {
@@ -391,10 +391,10 @@ public partial class AudioManager : MonoBehaviour {
 						}
 					} else if (num < 100) {
 						units = num % 10;
-						temp = (num - units)/10;
+						tens = (num - units)/10;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*temp,nval).r*255);
+								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
 							}
 						}
 						for (pval = 0; pval < 7; pval++) {
@@ -404,7 +404,7 @@ public partial class AudioManager : MonoBehaviour {
 						}
 					} else if (num < 1000) {
 						units = num % 10;
-						temp = ((num - units)/10) % 10;
+						tens = ((num - units)/10) % 10;
 						hunds = num / 100;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
@@ -413,7 +413,7 @@ public partial class AudioManager : MonoBehaviour {
 						}
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*temp,nval).r*255);
+								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
 							}
 						}
 						for (pval = 0; pval < 7; pval++) {
@@ -430,7 +430,7 @@ public partial class AudioManager : MonoBehaviour {
 
 		float noteTimeOffsetFloat = 0;
 		foreach (Note note in currentStrip.noteArray) {
-			if (note.isDeleted == skip) continue;
+			if (note.isDeleted == isTrue) continue;
 			if (note.isActive == false) continue;
 			float notetime = note.time;
 			if (whichStrip != 15 ) {
@@ -443,7 +443,7 @@ public partial class AudioManager : MonoBehaviour {
 
 			// Notes past the last drawn strip or past the strip length are skipped, so no hole is
 			// drawn outside the pixel buffer.
-			if (notetime > clampNumber*numStripsRequired+0.001f) continue;
+			if (notetime > stripSpan*numStripsRequired+0.001f) continue;
 			if (notetime > currentStrip.stripLength+0.001f) continue;
 			
 			notePos.y = pngNote(note.pitch, whichStrip) + Bottom;
@@ -458,8 +458,8 @@ public partial class AudioManager : MonoBehaviour {
 			if (whichStrip == 15) notePos.x = (notetime-Mathf.FloorToInt(notetime / 26.0001f)*26)*timeIncrement+Start;
 			else notePos.x = (notetime-Mathf.FloorToInt(notetime / 46.5001f)*46.500f)*timeIncrement+Start;
 			
-			if (note.isIllegal == skip) areAnyIllegal = true;
-			if (note.isSharpNote == skip) areAnyIllegal = true;
+			if (note.isIllegal == isTrue) areAnyIllegal = true;
+			if (note.isSharpNote == isTrue) areAnyIllegal = true;
 
 			for (int x = 0; x < circleTex.width; x++) {
 				for (int y = 0; y < circleTex.height; y++) {
