@@ -42,18 +42,18 @@ public partial class AudioManager : MonoBehaviour
         }
 
          int TEX_WIDTH = 2868;
-         int TEX_HEIGHT = 220;
-         int stripWidth = 2716;
-         int linesXpos = 39;
-         int linesXend = 208;
+         int gridLeft = 220;
+         int gridRight = 2716;
+         int gridBottom = 39;
+         int gridTop = 208;
          int SINGLE_STRIP_HEIGHT = 248;
          int TEX_FULLHEIGHT = SINGLE_STRIP_HEIGHT*stripsInThisJPG;
-         float incval = 25.0f;
-         int idz = (int)((linesXend - linesXpos)/incval);
+         float pitchCount = 25.0f;
+         int pitchIncrement = (int)((gridTop - gridBottom)/pitchCount);
          // This is the number of pixels per time unit. For size 15 it is (2716 - 220) / 26 = 96,
          // and for sizes 20 and 30 it is (4684 - 220) / 46.5 = 96. Both sizes therefore share the
          // 48 px pin-line spacing used below.
-         int di = (int)((stripWidth-TEX_HEIGHT)/26);
+         int timeIncrement = (int)((gridRight-gridLeft)/26);
          
 		Vector2 circleMidPoint = new Vector2();
         if (currentStripSize == 20)
@@ -61,24 +61,24 @@ public partial class AudioManager : MonoBehaviour
             TEX_WIDTH = 4762;
             SINGLE_STRIP_HEIGHT = 423;
             TEX_FULLHEIGHT = SINGLE_STRIP_HEIGHT*stripsInThisJPG;
-            stripWidth = 4_684;
-            linesXpos = 37;
-            linesXend = 385;
-            incval = 34f;
-            idz = (int)((linesXend - linesXpos)/incval);
-            di = (int)((stripWidth - TEX_HEIGHT) / 46.5f);
+            gridRight = 4_684;
+            gridBottom = 37;
+            gridTop = 385;
+            pitchCount = 34f;
+            pitchIncrement = (int)((gridTop - gridBottom)/pitchCount);
+            timeIncrement = (int)((gridRight - gridLeft) / 46.5f);
         }
         else if (currentStripSize == 30)
         {
             TEX_WIDTH = 4762;
             SINGLE_STRIP_HEIGHT = 423;
             TEX_FULLHEIGHT = SINGLE_STRIP_HEIGHT*stripsInThisJPG;
-            stripWidth = 4_684;
-            linesXpos = 37;
-            linesXend = 385;
-            incval = 29f;
-            idz = (int)((linesXend - linesXpos)/incval);
-            di = (int)((stripWidth - TEX_HEIGHT) / 46.5f);
+            gridRight = 4_684;
+            gridBottom = 37;
+            gridTop = 385;
+            pitchCount = 29f;
+            pitchIncrement = (int)((gridTop - gridBottom)/pitchCount);
+            timeIncrement = (int)((gridRight - gridLeft) / 46.5f);
         }
 
         // One int per pixel, holding a gray level from 0 to 255. At the largest size this is 4762
@@ -91,7 +91,7 @@ public partial class AudioManager : MonoBehaviour
         }
 
 		int stripRow = 0;
-        bool isMarked = false;
+        bool anyIllegal = false;
         // These spans must match the ones used for stripRow and circleMidPoint.x below, or notes
         // land in the wrong band.
         float stripSpan = 26.0001f;
@@ -484,7 +484,7 @@ public partial class AudioManager : MonoBehaviour
                 }
         }
 
-        float yOffsetCorrection = 0;
+        float timeOffset = 0;
         foreach (Note thisnote in currentStrip.noteArray)
         {
             if (thisnote.isDeleted)
@@ -500,8 +500,8 @@ public partial class AudioManager : MonoBehaviour
             {
                 // For the wider strips, each whole 46 units of elapsed time shifts the note by
                 // half a time unit. A note at time 50 is placed at 50.5.
-                yOffsetCorrection = 0.5f * Mathf.FloorToInt(thisnote.time / 46.0001f); // We need to either subtract 13 more for every 26 at 15 note size, or half a pixel
-                notetime = notetime + yOffsetCorrection;
+                timeOffset = 0.5f * Mathf.FloorToInt(thisnote.time / 46.0001f); // We need to either subtract 13 more for every 26 at 15 note size, or half a pixel
+                notetime = notetime + timeOffset;
             }
 
             // Notes past the last drawn strip or past the strip length are skipped. Without this
@@ -510,20 +510,20 @@ public partial class AudioManager : MonoBehaviour
             {
                 // The y position is the pitch row from pngNote plus the top guide line, then
                 // offset by the note's band.
-                circleMidPoint.y = pngNote(thisnote.pitch, currentStripSize)+linesXpos;
+                circleMidPoint.y = pngNote(thisnote.pitch, currentStripSize)+gridBottom;
                 if (currentStripSize == 15)
                     stripRow = stripsInThisJPG - Mathf.FloorToInt(notetime / 26.0001f) - 1;
                 else
                     stripRow = stripsInThisJPG - Mathf.FloorToInt(notetime / 46.5001f) - 1;
                 circleMidPoint.y += stripRow * SINGLE_STRIP_HEIGHT;
                 if (currentStripSize == 15)
-                    circleMidPoint.x = (float)((notetime - Mathf.FloorToInt(notetime / (26.0001f)) * (26)) * di + TEX_HEIGHT);
+                    circleMidPoint.x = (notetime - Mathf.FloorToInt(notetime / (26.0001f)) * (26)) * timeIncrement + gridLeft;
                 else
-                    circleMidPoint.x = (float)((notetime - Mathf.FloorToInt(notetime / (46.5001f)) * (46.5f)) * di + TEX_HEIGHT);
+                    circleMidPoint.x = (notetime - Mathf.FloorToInt(notetime / (46.5001f)) * (46.5f)) * timeIncrement + gridLeft;
                 if (thisnote.isIllegal)
-                    isMarked = true;
+                    anyIllegal = true;
                 if (thisnote.isSharpNote)
-                    isMarked = true;
+                    anyIllegal = true;
 
                 for (int i = 0; i < circleTex.width; i++) {
                     for (int j = 0; j < circleTex.height; j++) {
@@ -541,9 +541,9 @@ public partial class AudioManager : MonoBehaviour
                     // strip. Time 26 at size 15 floors to strip 0, lands at x = 2716, and is
                     // stamped again with circleTexHole at x = 220 one band up. Band 0 is the last
                     // strip, so it has nothing above it, hence stripRow > 0.
-                    if (circleMidPoint.x>25.99f*di+TEX_HEIGHT && stripRow > 0)
+                    if (circleMidPoint.x>25.99f*timeIncrement+gridLeft && stripRow > 0)
                     {
-                        circleMidPoint.x = TEX_HEIGHT;
+                        circleMidPoint.x = gridLeft;
                         circleMidPoint.y -= SINGLE_STRIP_HEIGHT;
                         for (int i = 0; i < circleTex.width; i++)
                         {
@@ -555,9 +555,9 @@ public partial class AudioManager : MonoBehaviour
                             }
                         }
                     }
-                } else if (circleMidPoint.x > 45.999f * di + TEX_HEIGHT && stripRow > 0)
+                } else if (circleMidPoint.x > 45.999f * timeIncrement + gridLeft && stripRow > 0)
                 {
-                    circleMidPoint.x = TEX_HEIGHT;
+                    circleMidPoint.x = gridLeft;
                     circleMidPoint.y -= SINGLE_STRIP_HEIGHT;
                     for (int i = 0; i < circleTex.width; i++)
                     {
@@ -572,20 +572,20 @@ public partial class AudioManager : MonoBehaviour
             }
         }
 
-        JPGEncoder e = null;
+        JPGEncoder encoder = null;
 
         // The 80 is the JPEG quality. The comment on blackpin warns that compression artefacts
         // near the pins show up when that value is raised.
-        e = new JPGEncoder (values, TEX_WIDTH, TEX_FULLHEIGHT, 80f);
+        encoder = new JPGEncoder (values, TEX_WIDTH, TEX_FULLHEIGHT, 80f);
         string originalText = touchManager.statusText.text;
         byte [] bytes= null;
         // This yields once per frame until encoding completes so the status text can show the
         // percentage. The suffix is appended to the text that was there when encoding started.
-        while (!e.isDone) {
-            touchManager.statusText.text = originalText + " - " + e.percentDone + "%";
+        while (!encoder.isDone) {
+            touchManager.statusText.text = originalText + " - " + encoder.percentDone + "%";
             yield return null;
         }
-        bytes = e.GetBytes ();
+        bytes = encoder.GetBytes ();
 
         // The file is written before the PDF step starts, because imagepath below points at it.
         System.IO.File.WriteAllBytes (path, bytes);
@@ -609,7 +609,7 @@ public partial class AudioManager : MonoBehaviour
         // be reclaimed right away.
         values = null;
         bytes = null;
-        e = null;
+        encoder = null;
         yield return null;
         System.GC.Collect();
     }
@@ -621,9 +621,9 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public IEnumerator LoadStripFromURL(string inputURL)
     {
-        string[] test = inputURL.Split(new char[] { '?' });
-        if (test.Length > 1) {
-            string gottenKey = test[1];
+        string[] urlParts = inputURL.Split(new char[] { '?' });
+        if (urlParts.Length > 1) {
+            string gottenKey = urlParts[1];
 
             touchManager.lastUniqueKeyLoaded = gottenKey;
 
