@@ -14,25 +14,25 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void SaveStripToFile(string filename, bool isForUpload)
     {
-        bool result = true;
-        string text = string.Empty;
+        bool isTrue = true;
+        string folder = string.Empty;
         // Mac store builds keep files in the app's persistent data folder. Other builds use a
         // "MusicBoxComposer" folder under the user's documents.
         if (touchManager.isMacStore)
         {
-            text = Application.persistentDataPath + "/";
+            folder = Application.persistentDataPath + "/";
         }
         else
         {
-            text = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+            folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
         }
-        if (!Directory.Exists(text))
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(text);
+            Directory.CreateDirectory(folder);
         }
-        string str = text + filename;
+        string path = folder + filename;
         // Creates the file or overwrites an existing one; closed on leaving, after an exception too.
-        using StreamWriter streamWriter = new StreamWriter(str);
+        using StreamWriter streamWriter = new StreamWriter(path);
         // Written first so that a reload sees version 1.0 before any pitch line and skips the old
         // pitch remap.
         streamWriter.WriteLine("FileVersion=1.0");
@@ -49,21 +49,21 @@ public partial class AudioManager : MonoBehaviour
         streamWriter.WriteLine("stripSize=" + currentStrip.stripSize);
         streamWriter.WriteLine("stripLength=" + currentStrip.stripLength);
         // Deleted notes are left out of both the count and the note list.
-        int num = 0;
+        int noteCount = 0;
 
         foreach (Note item in currentStrip.noteArray)
         {
             if (!item.isDeleted)
             {
-                num++;
+                noteCount++;
             }
         }
-        streamWriter.WriteLine("NoteCount=" + num);
-        int num2 = 0;
+        streamWriter.WriteLine("NoteCount=" + noteCount);
+        int notesWritten = 0;
 
-        foreach (Note item2 in currentStrip.noteArray)
+        foreach (Note note in currentStrip.noteArray)
         {
-            if (item2.isDeleted == result)
+            if (note.isDeleted == isTrue)
             {
                 continue;
             }
@@ -71,18 +71,18 @@ public partial class AudioManager : MonoBehaviour
             // uploaded strip only uses playable pitches. Local saves keep the raw pitch.
             if (isForUpload && TouchManager.allowNonMusicBoxNotes == 0)
             {
-                streamWriter.WriteLine("p=" + noSharps(item2.pitch, TouchManager.currentStripSize));
+                streamWriter.WriteLine("p=" + noSharps(note.pitch, TouchManager.currentStripSize));
             }
             else
             {
-                streamWriter.WriteLine("p=" + item2.pitch);
+                streamWriter.WriteLine("p=" + note.pitch);
             }
             // Four decimals, for example 1.5 is written as "1.5000".
-            streamWriter.WriteLine("t=" + item2.time.ToString("0.0000"));
-            streamWriter.WriteLine("v=" + item2.volume);
+            streamWriter.WriteLine("t=" + note.time.ToString("0.0000"));
+            streamWriter.WriteLine("v=" + note.volume);
             // The selection state is always saved as unselected.
             streamWriter.WriteLine("s=0");
-            if (item2.isActive == result)
+            if (note.isActive == isTrue)
             {
                 streamWriter.WriteLine("a=1");
             }
@@ -90,7 +90,7 @@ public partial class AudioManager : MonoBehaviour
             {
                 streamWriter.WriteLine("a=0");
             }
-            if (item2.isIllegal == result)
+            if (note.isIllegal == isTrue)
             {
                 streamWriter.WriteLine("i=1");
             }
@@ -98,7 +98,7 @@ public partial class AudioManager : MonoBehaviour
             {
                 streamWriter.WriteLine("i=0");
             }
-            num2++;
+            notesWritten++;
         }
         streamWriter.Close();
         // Marks the strip as saved only if every write above succeeded. An exception leaves the
@@ -214,31 +214,31 @@ public partial class AudioManager : MonoBehaviour
         // note and the length defaults below are skipped.
         try
         {
-            int num = 0;
+            int lineIndex = 0;
             Note note = null;
-            int num2 = 0;
-            float num3 = 0f;
-            string[] array = fileInTextArray;
-            int num4 = array.Length;
-            for (; num < num4; num++)
+            int notesRead = 0;
+            float fileVersion = 0f;
+            string[] lines = fileInTextArray;
+            int lineCount = lines.Length;
+            for (; lineIndex < lineCount; lineIndex++)
             {
                 // Only the text between the first and second '=' is read, so any value containing
                 // '=' is cut short.
-                string[] array2 = array[num].Split(new char[1] { '=' });
+                string[] array2 = lines[lineIndex].Split(new char[1] { '=' });
                 if (array2[0] == "pitch" || array2[0] == "p")
                 {
-                    if (num2 > 0)
+                    if (notesRead > 0)
                     {
                         strip.addNote(note);
                     }
                     note = new Note();
-                    num2++;
+                    notesRead++;
                     note.pitch = int.Parse(array2[1]);
                     // Text with no version line, or a version below 1, is in the older pitch
                     // numbering. Pitches 1 to 14 are remapped onto the wider range, for example 3
                     // becomes 5 and 14 becomes 24, while other values stay as they are. The
                     // version line must come before the first pitch line to take effect.
-                    if (!(num3 >= 1f))
+                    if (!(fileVersion >= 1f))
                     {
                         if (note.pitch == 1)
                         {
@@ -302,7 +302,7 @@ public partial class AudioManager : MonoBehaviour
                 // not by the file loader.
                 if (array2[0] == "FileVersion" || array2[0] == "FVersion")
                 {
-                    num3 = float.Parse(array2[1]);
+                    fileVersion = float.Parse(array2[1]);
                 }
                 if (array2[0] == "DoLoopPublish")
                 {
@@ -437,20 +437,20 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void DeleteFile(string filename)
     {
-        string text = string.Empty;
+        string folder = string.Empty;
         if (touchManager.isMacStore)
         {
-            text = Application.persistentDataPath + "/";
+            folder = Application.persistentDataPath + "/";
         }
         else
         {
-            text = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+            folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
         }
-        if (!Directory.Exists(text))
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(text);
+            Directory.CreateDirectory(folder);
         }
-        File.Delete(text + filename + ".mbc");
+        File.Delete(folder + filename + ".mbc");
     }
 
     /// <summary>
@@ -460,21 +460,21 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void LoadStripFromFile(string filename, int whichStrip)
     {
-        bool result = true;
-        string text = string.Empty;
+        bool isTrue = true;
+        string folder = string.Empty;
         if (touchManager.isMacStore)
         {
-            text = Application.persistentDataPath + "/";
+            folder = Application.persistentDataPath + "/";
         }
         else
         {
-            text = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+            folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
         }
-        if (!Directory.Exists(text))
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(text);
+            Directory.CreateDirectory(folder);
         }
-        string path = text + filename + ".mbc";
+        string path = folder + filename + ".mbc";
         Strip strip = null;
         if (whichStrip == -1)
         {
@@ -492,32 +492,32 @@ public partial class AudioManager : MonoBehaviour
         strip.contact = string.Empty;
         strip.info = string.Empty;
         strip.stripLength = 0;
-        bool num = File.Exists(path);
+        bool fileExists = File.Exists(path);
         strip.beatsPerMinute = 1f;
-        if (num == result)
+        if (fileExists == isTrue)
         {
             clearStripNow(strip);
             try
             {
                 // The reader is closed when the try block is left, after an exception too.
                 using StreamReader streamReader = new StreamReader(path);
-                string text2 = streamReader.ReadLine();
+                string line = streamReader.ReadLine();
                 Note note = null;
-                int num2 = 0;
-                float num3 = 0f;
-                while (text2 != null)
+                int notesRead = 0;
+                float fileVersion = 0f;
+                while (line != null)
                 {
-                    string[] array = text2.Split(new char[1] { '=' });
+                    string[] array = line.Split(new char[1] { '=' });
                     if (array[0] == "pitch" || array[0] == "p")
                     {
-                        if (num2 > 0)
+                        if (notesRead > 0)
                         {
                             strip.addNote(note);
                         }
                         note = new Note();
-                        num2++;
+                        notesRead++;
                         note.pitch = int.Parse(array[1]);
-                        if (!(num3 >= 1f))
+                        if (!(fileVersion >= 1f))
                         {
                             if (note.pitch == 1)
                             {
@@ -581,7 +581,7 @@ public partial class AudioManager : MonoBehaviour
                     // "Speed" or "TexInd" loads with the defaults.
                     if (array[0] == "FileVersion")
                     {
-                        num3 = float.Parse(array[1]);
+                        fileVersion = float.Parse(array[1]);
                     }
                     if (array[0] == "DoLoopPublish")
                     {
@@ -669,7 +669,7 @@ public partial class AudioManager : MonoBehaviour
                     {
                         strip.info = WWW.UnEscapeURL(array[1]);
                     }
-                    text2 = streamReader.ReadLine();
+                    line = streamReader.ReadLine();
                 }
                 // Commits the final note, which no later pitch line will flush.
                 if (note != null)
