@@ -963,7 +963,7 @@ public partial class AudioManager : MonoBehaviour
         [Serializable]
         internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
         {
-            internal float transform;
+            internal float playheadTime;
 
             internal Strip currentStrip;
 
@@ -980,7 +980,7 @@ public partial class AudioManager : MonoBehaviour
 
             public override bool MoveNext()
             {
-                bool result = true;
+                bool isTrue = true;
                 if (_state == 1)
                 {
                     return false;
@@ -990,25 +990,25 @@ public partial class AudioManager : MonoBehaviour
                 if (_state != 2)
                 {
                     // Progress is the timeline's x position in units of xoffsetval.
-                    transform = self_.timeLine.localPosition.x / self_.xoffsetval;
-                    AudioManager.progressionValue = transform;
+                    playheadTime = self_.timeLine.localPosition.x / self_.xoffsetval;
+                    AudioManager.progressionValue = playheadTime;
                 }
-                transform = self_.timeLine.localPosition.x / self_.xoffsetval;
-                AudioManager.progressionValue = transform;
+                playheadTime = self_.timeLine.localPosition.x / self_.xoffsetval;
+                AudioManager.progressionValue = playheadTime;
                 // Nothing plays while the timeline is still, so a paused playhead does not
                 // retrigger notes.
-                if (self_.lastTestTime != transform)
+                if (self_.lastTestTime != playheadTime)
                 {
                     currentStrip = self_.currentStrips[AudioManager.activeStripIndex];
-                    notesForNow = currentStrip.getDeltaNotes(transform);
+                    notesForNow = currentStrip.getDeltaNotes(playheadTime);
                     // The first change after a timeline move starts is skipped and clears the
                     // flag. This avoids playing notes the jump passed over.
                     if (!self_.StartTimelineMove)
                     {
                         // Playback is suppressed while scrolling in mini-strip mode, or while
                         // scrubbing, if the matching setting is 0.
-                        if (!(TouchManager.playwhilescrolling == 0 && self_.touchManager.miniStripMode == result)
-                            && !(TouchManager.playwhilescrubbing == 0 && self_.touchManager.MoveTimeline == result)
+                        if (!(TouchManager.playwhilescrolling == 0 && self_.touchManager.miniStripMode == isTrue)
+                            && !(TouchManager.playwhilescrubbing == 0 && self_.touchManager.MoveTimeline == isTrue)
                             && notesForNow.Count > 0)
                         {
                             foreach (Note item in notesForNow)
@@ -1038,7 +1038,7 @@ public partial class AudioManager : MonoBehaviour
                         self_.StartTimelineMove = false;
                     }
                 }
-                self_.lastTestTime = transform;
+                self_.lastTestTime = playheadTime;
                 // Yields every frame and never ends on its own.
                 return YieldDefault(2);
             }
@@ -1100,7 +1100,7 @@ public partial class AudioManager : MonoBehaviour
         [Serializable]
         internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
         {
-            internal string uploadTitleName;
+            internal string originalName;
 
             internal string filePath;
 
@@ -1170,12 +1170,12 @@ public partial class AudioManager : MonoBehaviour
                 }
                 self_.lastUniqueKey = string.Empty;
                 self_.uploadResult = string.Empty;
-                uploadTitleName = self_.currentStrip.name;
+                originalName = self_.currentStrip.name;
                 // The strip is saved under the upload title, then its own name is restored, so the
                 // local strip name does not change.
                 self_.currentStrip.name = uploadTitle;
                 self_.SaveStripToFile("UploadTempFile.bytes", true);
-                self_.currentStrip.name = uploadTitleName;
+                self_.currentStrip.name = originalName;
                 filePath = string.Empty;
                 if (self_.touchManager.isMacStore)
                 {
@@ -1245,13 +1245,13 @@ public partial class AudioManager : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed partial class FilenameGenerator : Boo.Lang.GenericGenerator<object>
+    internal sealed partial class SavePngGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal string filename;
 
         internal AudioManager self_;
 
-        public FilenameGenerator(string filename, AudioManager self_)
+        public SavePngGenerator(string filename, AudioManager self_)
         {
             this.filename = filename;
             this.self_ = self_;
