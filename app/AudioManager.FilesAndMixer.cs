@@ -115,51 +115,51 @@ public partial class AudioManager : MonoBehaviour
         TextMesh testMeshComponent,
         float allowedWidth)
     {
-        UnityScript.Lang.Array array;
-        string[] array2;
-        string text;
-        string text2;
-        string text3;
+        UnityScript.Lang.Array lines;
+        string[] splitWords;
+        string line;
+        string candidateLine;
+        string storedLine;
         string result;
         if (!string.IsNullOrEmpty(inputString))
         {
-            array = new UnityScript.Lang.Array();
+            lines = new UnityScript.Lang.Array();
             // Splits on single spaces only. Consecutive spaces produce empty words, which each add
             // a space.
-            array2 = inputString.Split(new char[1] { ' ' });
-            text = string.Empty;
-            text2 = string.Empty;
-            int num = 0;
-            string[] array3 = array2;
-            int num2 = array3.Length;
-            for (; num < num2; num++)
+            splitWords = inputString.Split(new char[1] { ' ' });
+            line = string.Empty;
+            candidateLine = string.Empty;
+            int wordIndex = 0;
+            string[] words = splitWords;
+            int wordCount = words.Length;
+            for (; wordIndex < wordCount; wordIndex++)
             {
-                text2 = text + array3[num];
-                testMeshComponent.text = text2;
+                candidateLine = line + words[wordIndex];
+                testMeshComponent.text = candidateLine;
                 // When adding the word makes the line too wide, the line so far is stored and the
                 // word starts a new one. A single word wider than allowedWidth still gets a line
                 // of its own. If the first word overflows, an empty first line is stored.
                 if (testMeshComponent.renderer.bounds.size.x > allowedWidth)
                 {
-                    array.Add(text);
-                    text = array3[num] + " ";
+                    lines.Add(line);
+                    line = words[wordIndex] + " ";
                 }
                 else
                 {
                     // Lines keep a trailing space, because every word is followed by one.
-                    text = text + array3[num] + " ";
+                    line = line + words[wordIndex] + " ";
                 }
             }
-            array.Add(text);
-            text = string.Empty;
+            lines.Add(line);
+            line = string.Empty;
 
-            foreach (object item in array)
+            foreach (object item in lines)
             {
-                text3 = (string)item;
+                storedLine = (string)item;
                 // Every line, the last included, ends with "\n".
-                text = text + text3 + "\n";
+                line = line + storedLine + "\n";
             }
-            result = text;
+            result = line;
         }
         else
         {
@@ -745,8 +745,8 @@ public partial class AudioManager : MonoBehaviour
             // buffer and then end.
             if (currentlyPlayingNotes.Count > playNoteLimit)
             {
-                int num = currentlyPlayingNotes.Count - playNoteLimit;
-                for (int i = 0; i < num; i++)
+                int excess = currentlyPlayingNotes.Count - playNoteLimit;
+                for (int i = 0; i < excess; i++)
                 {
                     currentlyPlayingRemoveFlag[i] = 1;
                 }
@@ -763,8 +763,8 @@ public partial class AudioManager : MonoBehaviour
             currentlyPlayingRemoveFlag.Add(0);
             if (currentlyPlayingNotes.Count > playNoteLimit)
             {
-                int num = currentlyPlayingNotes.Count - playNoteLimit;
-                for (int i = 0; i < num; i++)
+                int excess = currentlyPlayingNotes.Count - playNoteLimit;
+                for (int i = 0; i < excess; i++)
                 {
                     currentlyPlayingRemoveFlag[i] = 1;
                 }
@@ -778,17 +778,17 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void cleanupFinishedNotes()
     {
-        int num = 0;
-        num = currentlyPlayingNotes.Count - 1;
-        while (num > -1)
+        int i = 0;
+        i = currentlyPlayingNotes.Count - 1;
+        while (i > -1)
         {
-            if (currentlyPlayingNotes[num] == -1)
+            if (currentlyPlayingNotes[i] == -1)
             {
-                currentlyPlayingNotes.RemoveAt(num);
-                currentlyPlayingNotesIncr.RemoveAt(num);
-                currentlyPlayingRemoveFlag.RemoveAt(num);
+                currentlyPlayingNotes.RemoveAt(i);
+                currentlyPlayingNotesIncr.RemoveAt(i);
+                currentlyPlayingRemoveFlag.RemoveAt(i);
             }
-            num--;
+            i--;
         }
     }
 
@@ -832,10 +832,10 @@ public partial class AudioManager : MonoBehaviour
                 // The read position advances by clip rate over output rate per frame. For example, a
                 // 22050 Hz clip at 44100 Hz output advances 0.5 samples per frame.
                 incrFloat = soundHolders[currentlyPlayingNotes[i]].frequency / srf;
-                int num;
+                int sample;
                 if (soundHolders[currentlyPlayingNotes[i]].doInterp)
                 {
-                    for (num = 0; num < dataLength; num += 2)
+                    for (sample = 0; sample < dataLength; sample += 2)
                     {
                         // Guards against a voice being removed from the lists while this loop runs.
                         if (i <= currentlyPlayingNotesIncr.Count - 1)
@@ -845,7 +845,7 @@ public partial class AudioManager : MonoBehaviour
                             {
                                 // A flagged voice is scaled by its position in the buffer and starts
                                 // at full volume at the first frame.
-                                volume = 1f - num / dataLengthDiv;
+                                volume = 1f - sample / dataLengthDiv;
                             }
                             else
                             {
@@ -857,22 +857,22 @@ public partial class AudioManager : MonoBehaviour
                             {
                                 currentlyPlayingNotes[i] = -1;
                             }
-                            else if (num + 1 < dataLength)
+                            else if (sample + 1 < dataLength)
                             {
-                                data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSampleInterp(currentlyPlayingNotesIncr[i], incrFloat, num));
-                                data[num + 1] = data[num];
+                                data[sample] = mixAudio(data[sample], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSampleInterp(currentlyPlayingNotesIncr[i], incrFloat, sample));
+                                data[sample + 1] = data[sample];
                             }
                         }
                     }
                 }
                 else
                 {
-                    for (num = 0; num < dataLength; num += 2)
+                    for (sample = 0; sample < dataLength; sample += 2)
                     {
                         currentlyPlayingNotesIncr[i] += incrFloat;
                         if (currentlyPlayingRemoveFlag[i] == 1)
                         {
-                            volume = 1f - num / dataLengthDiv;
+                            volume = 1f - sample / dataLengthDiv;
                         }
                         else
                         {
@@ -882,10 +882,10 @@ public partial class AudioManager : MonoBehaviour
                         {
                             currentlyPlayingNotes[i] = -1;
                         }
-                        else if (num + 1 < dataLength)
+                        else if (sample + 1 < dataLength)
                         {
-                            data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSample(currentlyPlayingNotesIncr[i], incrFloat, num));
-                            data[num + 1] = data[num];
+                            data[sample] = mixAudio(data[sample], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSample(currentlyPlayingNotesIncr[i], incrFloat, sample));
+                            data[sample + 1] = data[sample];
                         }
                     }
                 }
