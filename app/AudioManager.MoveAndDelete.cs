@@ -23,7 +23,7 @@ public partial class AudioManager : MonoBehaviour
 		foreach (Note n in notes)
 		{
 			var playPitch = sharpTranslate(n.pitch, TouchManager.currentStripSize);
-			playPitch = (int)Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
+			playPitch = Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
 			var thisPitchNode = pitchNodesArray[playPitch];
 			var tempPos = new Vector3(NoteIndicatorHolder.position.x + n.time * xoffsetval, 0.1f, thisPitchNode.position.z);
 			tempPos = NoteIndicatorHolder.InverseTransformPoint(tempPos);
@@ -62,9 +62,9 @@ public partial class AudioManager : MonoBehaviour
 				// preview sound and the piano key.
 				closestPitchie = n.pitch + relativePitchOffset;
 			}
-			closestPitchie = (int)Mathf.Clamp(closestPitchie, 0, pitchNodesArray.Length - 1);
+			closestPitchie = Mathf.Clamp(closestPitchie, 0, pitchNodesArray.Length - 1);
 			playPitch = sharpTranslate(closestPitchie, TouchManager.currentStripSize);
-			playPitch = (int)Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
+			playPitch = Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
 			thisPitchNode = pitchNodesArray[playPitch];
 			n.isSelected = true;
 			n.flagForDelete = false;
@@ -161,7 +161,7 @@ public partial class AudioManager : MonoBehaviour
 		foreach (Note n in notes)
 		{
 			var playPitch = sharpTranslate(n.pitch, TouchManager.currentStripSize);
-			playPitch = (int)Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
+			playPitch = Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
 			var thisPitchNode = pitchNodesArray[playPitch];
 			var tempPos = new Vector3(NoteIndicatorHolder.position.x + n.time * xoffsetval, 0.1f, thisPitchNode.position.z);
 			tempPos = NoteIndicatorHolder.InverseTransformPoint(tempPos);
@@ -202,7 +202,7 @@ public partial class AudioManager : MonoBehaviour
 				closestPitchie = sharpTranslate(closestPitchie, TouchManager.currentStripSize);
 			}
 			playPitch = sharpTranslate(closestPitchie, TouchManager.currentStripSize);
-			playPitch = (int)Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
+			playPitch = Mathf.Clamp(playPitch, 0, pitchNodesArray.Length - 1);
 			thisPitchNode = pitchNodesArray[playPitch];
 			n.isSelected = true;
 			n.flagForDelete = false;
@@ -354,7 +354,7 @@ public partial class AudioManager : MonoBehaviour
 		{
 			return null;
 		}
-		return currentStrips[whichStrip].noteArray[elem] as Note;
+		return currentStrips[whichStrip].noteArray[elem];
 	}
 
 	/// <summary>
