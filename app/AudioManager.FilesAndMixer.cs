@@ -14,25 +14,25 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void SaveStripToFile(string filename, bool isForUpload)
     {
-        bool result = true;
-        string text = string.Empty;
+        bool isTrue = true;
+        string folder = string.Empty;
         // Mac store builds keep files in the app's persistent data folder. Other builds use a
         // "MusicBoxComposer" folder under the user's documents.
         if (touchManager.isMacStore)
         {
-            text = Application.persistentDataPath + "/";
+            folder = Application.persistentDataPath + "/";
         }
         else
         {
-            text = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+            folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
         }
-        if (!Directory.Exists(text))
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(text);
+            Directory.CreateDirectory(folder);
         }
-        string str = text + filename;
+        string path = folder + filename;
         // Creates the file or overwrites an existing one; closed on leaving, after an exception too.
-        using StreamWriter streamWriter = new StreamWriter(str);
+        using StreamWriter streamWriter = new StreamWriter(path);
         // Written first so that a reload sees version 1.0 before any pitch line and skips the old
         // pitch remap.
         streamWriter.WriteLine("FileVersion=1.0");
@@ -49,21 +49,21 @@ public partial class AudioManager : MonoBehaviour
         streamWriter.WriteLine("stripSize=" + currentStrip.stripSize);
         streamWriter.WriteLine("stripLength=" + currentStrip.stripLength);
         // Deleted notes are left out of both the count and the note list.
-        int num = 0;
+        int noteCount = 0;
 
         foreach (Note item in currentStrip.noteArray)
         {
             if (!item.isDeleted)
             {
-                num++;
+                noteCount++;
             }
         }
-        streamWriter.WriteLine("NoteCount=" + num);
-        int num2 = 0;
+        streamWriter.WriteLine("NoteCount=" + noteCount);
+        int notesWritten = 0;
 
-        foreach (Note item2 in currentStrip.noteArray)
+        foreach (Note note in currentStrip.noteArray)
         {
-            if (item2.isDeleted == result)
+            if (note.isDeleted == isTrue)
             {
                 continue;
             }
@@ -71,18 +71,18 @@ public partial class AudioManager : MonoBehaviour
             // uploaded strip only uses playable pitches. Local saves keep the raw pitch.
             if (isForUpload && TouchManager.allowNonMusicBoxNotes == 0)
             {
-                streamWriter.WriteLine("p=" + noSharps(item2.pitch, TouchManager.currentStripSize));
+                streamWriter.WriteLine("p=" + noSharps(note.pitch, TouchManager.currentStripSize));
             }
             else
             {
-                streamWriter.WriteLine("p=" + item2.pitch);
+                streamWriter.WriteLine("p=" + note.pitch);
             }
             // Four decimals, for example 1.5 is written as "1.5000".
-            streamWriter.WriteLine("t=" + item2.time.ToString("0.0000"));
-            streamWriter.WriteLine("v=" + item2.volume);
+            streamWriter.WriteLine("t=" + note.time.ToString("0.0000"));
+            streamWriter.WriteLine("v=" + note.volume);
             // The selection state is always saved as unselected.
             streamWriter.WriteLine("s=0");
-            if (item2.isActive == result)
+            if (note.isActive == isTrue)
             {
                 streamWriter.WriteLine("a=1");
             }
@@ -90,7 +90,7 @@ public partial class AudioManager : MonoBehaviour
             {
                 streamWriter.WriteLine("a=0");
             }
-            if (item2.isIllegal == result)
+            if (note.isIllegal == isTrue)
             {
                 streamWriter.WriteLine("i=1");
             }
@@ -98,7 +98,7 @@ public partial class AudioManager : MonoBehaviour
             {
                 streamWriter.WriteLine("i=0");
             }
-            num2++;
+            notesWritten++;
         }
         streamWriter.Close();
         // Marks the strip as saved only if every write above succeeded. An exception leaves the
@@ -115,51 +115,51 @@ public partial class AudioManager : MonoBehaviour
         TextMesh testMeshComponent,
         float allowedWidth)
     {
-        UnityScript.Lang.Array array;
-        string[] array2;
-        string text;
-        string text2;
-        string text3;
+        UnityScript.Lang.Array lines;
+        string[] splitWords;
+        string line;
+        string candidateLine;
+        string storedLine;
         string result;
         if (!string.IsNullOrEmpty(inputString))
         {
-            array = new UnityScript.Lang.Array();
+            lines = new UnityScript.Lang.Array();
             // Splits on single spaces only. Consecutive spaces produce empty words, which each add
             // a space.
-            array2 = inputString.Split(new char[1] { ' ' });
-            text = string.Empty;
-            text2 = string.Empty;
-            int num = 0;
-            string[] array3 = array2;
-            int num2 = array3.Length;
-            for (; num < num2; num++)
+            splitWords = inputString.Split(new char[1] { ' ' });
+            line = string.Empty;
+            candidateLine = string.Empty;
+            int wordIndex = 0;
+            string[] words = splitWords;
+            int wordCount = words.Length;
+            for (; wordIndex < wordCount; wordIndex++)
             {
-                text2 = text + array3[num];
-                testMeshComponent.text = text2;
+                candidateLine = line + words[wordIndex];
+                testMeshComponent.text = candidateLine;
                 // When adding the word makes the line too wide, the line so far is stored and the
                 // word starts a new one. A single word wider than allowedWidth still gets a line
                 // of its own. If the first word overflows, an empty first line is stored.
                 if (testMeshComponent.renderer.bounds.size.x > allowedWidth)
                 {
-                    array.Add(text);
-                    text = array3[num] + " ";
+                    lines.Add(line);
+                    line = words[wordIndex] + " ";
                 }
                 else
                 {
                     // Lines keep a trailing space, because every word is followed by one.
-                    text = text + array3[num] + " ";
+                    line = line + words[wordIndex] + " ";
                 }
             }
-            array.Add(text);
-            text = string.Empty;
+            lines.Add(line);
+            line = string.Empty;
 
-            foreach (object item in array)
+            foreach (object item in lines)
             {
-                text3 = (string)item;
+                storedLine = (string)item;
                 // Every line, the last included, ends with "\n".
-                text = text + text3 + "\n";
+                line = line + storedLine + "\n";
             }
-            result = text;
+            result = line;
         }
         else
         {
@@ -214,31 +214,31 @@ public partial class AudioManager : MonoBehaviour
         // note and the length defaults below are skipped.
         try
         {
-            int num = 0;
+            int lineIndex = 0;
             Note note = null;
-            int num2 = 0;
-            float num3 = 0f;
-            string[] array = fileInTextArray;
-            int num4 = array.Length;
-            for (; num < num4; num++)
+            int notesRead = 0;
+            float fileVersion = 0f;
+            string[] lines = fileInTextArray;
+            int lineCount = lines.Length;
+            for (; lineIndex < lineCount; lineIndex++)
             {
                 // Only the text between the first and second '=' is read, so any value containing
                 // '=' is cut short.
-                string[] array2 = array[num].Split(new char[1] { '=' });
+                string[] array2 = lines[lineIndex].Split(new char[1] { '=' });
                 if (array2[0] == "pitch" || array2[0] == "p")
                 {
-                    if (num2 > 0)
+                    if (notesRead > 0)
                     {
                         strip.addNote(note);
                     }
                     note = new Note();
-                    num2++;
+                    notesRead++;
                     note.pitch = int.Parse(array2[1]);
                     // Text with no version line, or a version below 1, is in the older pitch
                     // numbering. Pitches 1 to 14 are remapped onto the wider range, for example 3
                     // becomes 5 and 14 becomes 24, while other values stay as they are. The
                     // version line must come before the first pitch line to take effect.
-                    if (!(num3 >= 1f))
+                    if (!(fileVersion >= 1f))
                     {
                         if (note.pitch == 1)
                         {
@@ -302,7 +302,7 @@ public partial class AudioManager : MonoBehaviour
                 // not by the file loader.
                 if (array2[0] == "FileVersion" || array2[0] == "FVersion")
                 {
-                    num3 = float.Parse(array2[1]);
+                    fileVersion = float.Parse(array2[1]);
                 }
                 if (array2[0] == "DoLoopPublish")
                 {
@@ -437,20 +437,20 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void DeleteFile(string filename)
     {
-        string text = string.Empty;
+        string folder = string.Empty;
         if (touchManager.isMacStore)
         {
-            text = Application.persistentDataPath + "/";
+            folder = Application.persistentDataPath + "/";
         }
         else
         {
-            text = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+            folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
         }
-        if (!Directory.Exists(text))
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(text);
+            Directory.CreateDirectory(folder);
         }
-        File.Delete(text + filename + ".mbc");
+        File.Delete(folder + filename + ".mbc");
     }
 
     /// <summary>
@@ -460,21 +460,21 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void LoadStripFromFile(string filename, int whichStrip)
     {
-        bool result = true;
-        string text = string.Empty;
+        bool isTrue = true;
+        string folder = string.Empty;
         if (touchManager.isMacStore)
         {
-            text = Application.persistentDataPath + "/";
+            folder = Application.persistentDataPath + "/";
         }
         else
         {
-            text = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+            folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
         }
-        if (!Directory.Exists(text))
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(text);
+            Directory.CreateDirectory(folder);
         }
-        string path = text + filename + ".mbc";
+        string path = folder + filename + ".mbc";
         Strip strip = null;
         if (whichStrip == -1)
         {
@@ -492,32 +492,32 @@ public partial class AudioManager : MonoBehaviour
         strip.contact = string.Empty;
         strip.info = string.Empty;
         strip.stripLength = 0;
-        bool num = File.Exists(path);
+        bool fileExists = File.Exists(path);
         strip.beatsPerMinute = 1f;
-        if (num == result)
+        if (fileExists == isTrue)
         {
             clearStripNow(strip);
             try
             {
                 // The reader is closed when the try block is left, after an exception too.
                 using StreamReader streamReader = new StreamReader(path);
-                string text2 = streamReader.ReadLine();
+                string line = streamReader.ReadLine();
                 Note note = null;
-                int num2 = 0;
-                float num3 = 0f;
-                while (text2 != null)
+                int notesRead = 0;
+                float fileVersion = 0f;
+                while (line != null)
                 {
-                    string[] array = text2.Split(new char[1] { '=' });
+                    string[] array = line.Split(new char[1] { '=' });
                     if (array[0] == "pitch" || array[0] == "p")
                     {
-                        if (num2 > 0)
+                        if (notesRead > 0)
                         {
                             strip.addNote(note);
                         }
                         note = new Note();
-                        num2++;
+                        notesRead++;
                         note.pitch = int.Parse(array[1]);
-                        if (!(num3 >= 1f))
+                        if (!(fileVersion >= 1f))
                         {
                             if (note.pitch == 1)
                             {
@@ -581,7 +581,7 @@ public partial class AudioManager : MonoBehaviour
                     // "Speed" or "TexInd" loads with the defaults.
                     if (array[0] == "FileVersion")
                     {
-                        num3 = float.Parse(array[1]);
+                        fileVersion = float.Parse(array[1]);
                     }
                     if (array[0] == "DoLoopPublish")
                     {
@@ -669,7 +669,7 @@ public partial class AudioManager : MonoBehaviour
                     {
                         strip.info = WWW.UnEscapeURL(array[1]);
                     }
-                    text2 = streamReader.ReadLine();
+                    line = streamReader.ReadLine();
                 }
                 // Commits the final note, which no later pitch line will flush.
                 if (note != null)
@@ -745,8 +745,8 @@ public partial class AudioManager : MonoBehaviour
             // buffer and then end.
             if (currentlyPlayingNotes.Count > playNoteLimit)
             {
-                int num = currentlyPlayingNotes.Count - playNoteLimit;
-                for (int i = 0; i < num; i++)
+                int excess = currentlyPlayingNotes.Count - playNoteLimit;
+                for (int i = 0; i < excess; i++)
                 {
                     currentlyPlayingRemoveFlag[i] = 1;
                 }
@@ -763,8 +763,8 @@ public partial class AudioManager : MonoBehaviour
             currentlyPlayingRemoveFlag.Add(0);
             if (currentlyPlayingNotes.Count > playNoteLimit)
             {
-                int num = currentlyPlayingNotes.Count - playNoteLimit;
-                for (int i = 0; i < num; i++)
+                int excess = currentlyPlayingNotes.Count - playNoteLimit;
+                for (int i = 0; i < excess; i++)
                 {
                     currentlyPlayingRemoveFlag[i] = 1;
                 }
@@ -778,17 +778,17 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void cleanupFinishedNotes()
     {
-        int num = 0;
-        num = currentlyPlayingNotes.Count - 1;
-        while (num > -1)
+        int i = 0;
+        i = currentlyPlayingNotes.Count - 1;
+        while (i > -1)
         {
-            if (currentlyPlayingNotes[num] == -1)
+            if (currentlyPlayingNotes[i] == -1)
             {
-                currentlyPlayingNotes.RemoveAt(num);
-                currentlyPlayingNotesIncr.RemoveAt(num);
-                currentlyPlayingRemoveFlag.RemoveAt(num);
+                currentlyPlayingNotes.RemoveAt(i);
+                currentlyPlayingNotesIncr.RemoveAt(i);
+                currentlyPlayingRemoveFlag.RemoveAt(i);
             }
-            num--;
+            i--;
         }
     }
 
@@ -832,10 +832,10 @@ public partial class AudioManager : MonoBehaviour
                 // The read position advances by clip rate over output rate per frame. For example, a
                 // 22050 Hz clip at 44100 Hz output advances 0.5 samples per frame.
                 incrFloat = soundHolders[currentlyPlayingNotes[i]].frequency / srf;
-                int num;
+                int sample;
                 if (soundHolders[currentlyPlayingNotes[i]].doInterp)
                 {
-                    for (num = 0; num < dataLength; num += 2)
+                    for (sample = 0; sample < dataLength; sample += 2)
                     {
                         // Guards against a voice being removed from the lists while this loop runs.
                         if (i <= currentlyPlayingNotesIncr.Count - 1)
@@ -845,7 +845,7 @@ public partial class AudioManager : MonoBehaviour
                             {
                                 // A flagged voice is scaled by its position in the buffer and starts
                                 // at full volume at the first frame.
-                                volume = 1f - num / dataLengthDiv;
+                                volume = 1f - sample / dataLengthDiv;
                             }
                             else
                             {
@@ -857,22 +857,22 @@ public partial class AudioManager : MonoBehaviour
                             {
                                 currentlyPlayingNotes[i] = -1;
                             }
-                            else if (num + 1 < dataLength)
+                            else if (sample + 1 < dataLength)
                             {
-                                data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSampleInterp(currentlyPlayingNotesIncr[i], incrFloat, num));
-                                data[num + 1] = data[num];
+                                data[sample] = mixAudio(data[sample], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSampleInterp(currentlyPlayingNotesIncr[i], incrFloat, sample));
+                                data[sample + 1] = data[sample];
                             }
                         }
                     }
                 }
                 else
                 {
-                    for (num = 0; num < dataLength; num += 2)
+                    for (sample = 0; sample < dataLength; sample += 2)
                     {
                         currentlyPlayingNotesIncr[i] += incrFloat;
                         if (currentlyPlayingRemoveFlag[i] == 1)
                         {
-                            volume = 1f - num / dataLengthDiv;
+                            volume = 1f - sample / dataLengthDiv;
                         }
                         else
                         {
@@ -882,10 +882,10 @@ public partial class AudioManager : MonoBehaviour
                         {
                             currentlyPlayingNotes[i] = -1;
                         }
-                        else if (num + 1 < dataLength)
+                        else if (sample + 1 < dataLength)
                         {
-                            data[num] = mixAudio(data[num], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSample(currentlyPlayingNotesIncr[i], incrFloat, num));
-                            data[num + 1] = data[num];
+                            data[sample] = mixAudio(data[sample], volume * soundHolders[currentlyPlayingNotes[i]].getLeftSample(currentlyPlayingNotesIncr[i], incrFloat, sample));
+                            data[sample + 1] = data[sample];
                         }
                     }
                 }
@@ -963,7 +963,7 @@ public partial class AudioManager : MonoBehaviour
         [Serializable]
         internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
         {
-            internal float transform;
+            internal float playheadTime;
 
             internal Strip currentStrip;
 
@@ -980,7 +980,7 @@ public partial class AudioManager : MonoBehaviour
 
             public override bool MoveNext()
             {
-                bool result = true;
+                bool isTrue = true;
                 if (_state == 1)
                 {
                     return false;
@@ -990,25 +990,25 @@ public partial class AudioManager : MonoBehaviour
                 if (_state != 2)
                 {
                     // Progress is the timeline's x position in units of xoffsetval.
-                    transform = self_.timeLine.localPosition.x / self_.xoffsetval;
-                    AudioManager.progressionValue = transform;
+                    playheadTime = self_.timeLine.localPosition.x / self_.xoffsetval;
+                    AudioManager.progressionValue = playheadTime;
                 }
-                transform = self_.timeLine.localPosition.x / self_.xoffsetval;
-                AudioManager.progressionValue = transform;
+                playheadTime = self_.timeLine.localPosition.x / self_.xoffsetval;
+                AudioManager.progressionValue = playheadTime;
                 // Nothing plays while the timeline is still, so a paused playhead does not
                 // retrigger notes.
-                if (self_.lastTestTime != transform)
+                if (self_.lastTestTime != playheadTime)
                 {
                     currentStrip = self_.currentStrips[AudioManager.activeStripIndex];
-                    notesForNow = currentStrip.getDeltaNotes(transform);
+                    notesForNow = currentStrip.getDeltaNotes(playheadTime);
                     // The first change after a timeline move starts is skipped and clears the
                     // flag. This avoids playing notes the jump passed over.
                     if (!self_.StartTimelineMove)
                     {
                         // Playback is suppressed while scrolling in mini-strip mode, or while
                         // scrubbing, if the matching setting is 0.
-                        if (!(TouchManager.playwhilescrolling == 0 && self_.touchManager.miniStripMode == result)
-                            && !(TouchManager.playwhilescrubbing == 0 && self_.touchManager.MoveTimeline == result)
+                        if (!(TouchManager.playwhilescrolling == 0 && self_.touchManager.miniStripMode == isTrue)
+                            && !(TouchManager.playwhilescrubbing == 0 && self_.touchManager.MoveTimeline == isTrue)
                             && notesForNow.Count > 0)
                         {
                             foreach (Note item in notesForNow)
@@ -1038,7 +1038,7 @@ public partial class AudioManager : MonoBehaviour
                         self_.StartTimelineMove = false;
                     }
                 }
-                self_.lastTestTime = transform;
+                self_.lastTestTime = playheadTime;
                 // Yields every frame and never ends on its own.
                 return YieldDefault(2);
             }
@@ -1100,7 +1100,7 @@ public partial class AudioManager : MonoBehaviour
         [Serializable]
         internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
         {
-            internal string uploadTitleName;
+            internal string originalName;
 
             internal string filePath;
 
@@ -1170,12 +1170,12 @@ public partial class AudioManager : MonoBehaviour
                 }
                 self_.lastUniqueKey = string.Empty;
                 self_.uploadResult = string.Empty;
-                uploadTitleName = self_.currentStrip.name;
+                originalName = self_.currentStrip.name;
                 // The strip is saved under the upload title, then its own name is restored, so the
                 // local strip name does not change.
                 self_.currentStrip.name = uploadTitle;
                 self_.SaveStripToFile("UploadTempFile.bytes", true);
-                self_.currentStrip.name = uploadTitleName;
+                self_.currentStrip.name = originalName;
                 filePath = string.Empty;
                 if (self_.touchManager.isMacStore)
                 {
@@ -1245,13 +1245,13 @@ public partial class AudioManager : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed partial class FilenameGenerator : Boo.Lang.GenericGenerator<object>
+    internal sealed partial class SavePngGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal string filename;
 
         internal AudioManager self_;
 
-        public FilenameGenerator(string filename, AudioManager self_)
+        public SavePngGenerator(string filename, AudioManager self_)
         {
             this.filename = filename;
             this.self_ = self_;
