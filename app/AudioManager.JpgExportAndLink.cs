@@ -165,9 +165,9 @@ public partial class AudioManager : MonoBehaviour
                                 // linenumbers + 13. The label rows use band (stripsInThisJPG - s -
                                 // 1), because the first strip is drawn in the bottom band, the
                                 // same way stripRow places notes.
-                                int num = i / 4 + linenumbers;
+                                int lineNumber = i / 4 + linenumbers;
                                 int posindex = 22;
-                                if (num < 10)
+                                if (lineNumber < 10)
                                 {
                                     for (int j = 0; j < 7; j++)
                                     {
@@ -177,55 +177,55 @@ public partial class AudioManager : MonoBehaviour
                                             // stripnumbers, so digit n starts at x = 7*n. Numbers
                                             // of 1000 or more fall through every branch and get no
                                             // label.
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * lineNumber), k).r) * 255));
                                         }
                                     }
                                 }
-                                else if (num < 100)
+                                else if (lineNumber < 100)
                                 {
-                                    int num2 = num % 10;
-                                    int num1 = (num - num2) / 10;
+                                    int units = lineNumber % 10;
+                                    int tens = (lineNumber - units) / 10;
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num1), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * tens), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num2), k).r) * 255));
+                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * units), k).r) * 255));
                                         }
                                     }
                                 }
-                                else if (num < 1000)
+                                else if (lineNumber < 1000)
                                 {
-                                    // For 123 this gives num3 = 3, num2 = 2 and num1 = 1, drawn
+                                    // For 123 this gives hunds = 1, tens = 2 and units = 3, drawn
                                     // left to right at offsets 0, 7 and 14.
-                                    int num3 = num % 10;
-                                    int num2 = (num - num3) / 10 % 10;
-                                    int num1 = (num - num2 * 10 - num3) / 100;
+                                    int units = lineNumber % 10;
+                                    int tens = (lineNumber - units) / 10 % 10;
+                                    int hunds = (lineNumber - tens * 10 - units) / 100;
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num1), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * hunds), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num2), k).r) * 255));
+                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * tens), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 14) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num3), k).r) * 255));
+                                            values[(222 + 48 * i + 14) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * units), k).r) * 255));
                                         }
                                     }
                                 }
@@ -306,62 +306,62 @@ public partial class AudioManager : MonoBehaviour
                             {
                                 // Lines 0 to 93 carry labels linenumbers to linenumbers + 23. The
                                 // += 23 below repeats the boundary number on the next strip.
-                                int num = i / 4 + linenumbers;
+                                int lineNumber = i / 4 + linenumbers;
                                 int posindex = 22;
-                                if (num < 10)
+                                if (lineNumber < 10)
                                 {
 
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * lineNumber), k).r) * 255));
                                         }
                                     }
                                 }
-                                else if (num < 100)
+                                else if (lineNumber < 100)
                                 {
-                                    int num2 = num % 10;
-                                    int num1 = (num - num2) / 10;
+                                    int units = lineNumber % 10;
+                                    int tens = (lineNumber - units) / 10;
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num1), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * tens), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num2), k).r) * 255));
+                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * units), k).r) * 255));
                                         }
                                     }
                                 }
-                                else if (num < 1000)
+                                else if (lineNumber < 1000)
                                 {
-                                    int num3 = num % 10;
-                                    int num2 = (num - num3) / 10 % 10;
-                                    int num1 = (num - num2 * 10 - num3) / 100;
+                                    int units = lineNumber % 10;
+                                    int tens = (lineNumber - units) / 10 % 10;
+                                    int hunds = (lineNumber - tens * 10 - units) / 100;
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num1), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * hunds), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num2), k).r) * 255));
+                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * tens), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 14) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 *  num3), k).r) * 255));
+                                            values[(222 + 48 * i + 14) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 *  units), k).r) * 255));
                                         }
                                     }
                                 }
@@ -419,61 +419,61 @@ public partial class AudioManager : MonoBehaviour
                         {
                             if (i % 4 == 0)
                             {
-                                int num = i / 4 + linenumbers;
+                                int lineNumber = i / 4 + linenumbers;
                                 int posindex = 22;
-                                if (num < 10)
+                                if (lineNumber < 10)
                                 {
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * lineNumber), k).r) * 255));
                                         }
                                     }
                                 }
-                                else if (num < 100)
+                                else if (lineNumber < 100)
                                 {
-                                    int num2 = num % 10;
-                                    int num1 = (num - num2) / 10;
+                                    int units = lineNumber % 10;
+                                    int tens = (lineNumber - units) / 10;
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num1), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * tens), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num2), k).r) * 255));
+                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * units), k).r) * 255));
                                         }
                                     }
                                 }
-                                else if (num < 1000)
+                                else if (lineNumber < 1000)
                                 {
-                                    int num3 = num % 10;
-                                    int num2 = (num - num3) / 10 % 10;
-                                    int num1 = (num - num2 * 10 - num3) / 100;
+                                    int units = lineNumber % 10;
+                                    int tens = (lineNumber - units) / 10 % 10;
+                                    int hunds = (lineNumber - tens * 10 - units) / 100;
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num1), k).r) * 255));
+                                            values[(222 + 48 * i) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * hunds), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num2), k).r) * 255));
+                                            values[(222 + 48 * i + 7) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * tens), k).r) * 255));
                                         }
                                     }
                                     for (int j = 0; j < 7; j++)
                                     {
                                         for (int k = 0; k < 13; k++)
                                         {
-                                            values[(222 + 48 * i + 14) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * num3), k).r) * 255));
+                                            values[(222 + 48 * i + 14) + (posindex + k) * TEX_WIDTH + j + ((stripsInThisJPG - s - 1) * SINGLE_STRIP_HEIGHT * TEX_WIDTH)] = (int)(((float)(stripnumbers.GetPixel((j + 7 * units), k).r) * 255));
                                         }
                                     }
                                 }

@@ -183,7 +183,7 @@ public partial class AudioManager : MonoBehaviour {
 		}
 		int numincrement = 1;
 		int heightoffset = 0;
-		int num = 0;
+		int lineNumber = 0;
 		int units = 0;
 		int tens = 0;
 		int hunds = 0;
@@ -217,20 +217,20 @@ public partial class AudioManager : MonoBehaviour {
 					// Numbers rise by one per black line, and numincrement carries the count on to
 					// the next strip; the glyph for digit d starts at x = 7*d in the strip number
 					// texture, and each glyph is 7 by 13 pixels.
-					num = hv/4 + numincrement;
+					lineNumber = hv/4 + numincrement;
 					heightoffset = 22;
-					if (num < 10) {
+					if (lineNumber < 10) {
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
 								// Strip numbers are placed from the top band down, the reverse of
 								// the loop order, so numbering follows the order the strips are
 								// read.
-								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*num,nval).r*255);
+								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*lineNumber,nval).r*255);
 							}
 						}
-					} else if (num < 100) {
-						units = num % 10;
-						tens = (num - units)/10;
+					} else if (lineNumber < 100) {
+						units = lineNumber % 10;
+						tens = (lineNumber - units)/10;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
 								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
@@ -241,10 +241,10 @@ public partial class AudioManager : MonoBehaviour {
 								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*units,nval).r*255);
 							}
 						}
-					} else if (num < 1000) {
-						units = num % 10;
-						tens = ((num - units)/10) % 10;
-						hunds = num / 100;
+					} else if (lineNumber < 1000) {
+						units = lineNumber % 10;
+						tens = ((lineNumber - units)/10) % 10;
+						hunds = lineNumber / 100;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
 								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*hunds,nval).r*255);
@@ -310,17 +310,17 @@ public partial class AudioManager : MonoBehaviour {
 				}
 				for (hv = 0; hv < 94; hv++) {
 					if (hv%4==0) {//draw stripnumbers
-					num = hv/4 + numincrement;
+					lineNumber = hv/4 + numincrement;
 					heightoffset = 22;
-					if (num < 10) {
+					if (lineNumber < 10) {
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*num,nval).r*255);
+								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*lineNumber,nval).r*255);
 							}
 						}
-					} else if (num < 100) {
-						units = num % 10;
-						tens = (num - units)/10;
+					} else if (lineNumber < 100) {
+						units = lineNumber % 10;
+						tens = (lineNumber - units)/10;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
 								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
@@ -331,10 +331,10 @@ public partial class AudioManager : MonoBehaviour {
 								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*units,nval).r*255);
 							}
 						}
-					} else if (num < 1000) {
-						units = num % 10;
-						tens = ((num - units)/10) % 10;
-						hunds = num / 100;
+					} else if (lineNumber < 1000) {
+						units = lineNumber % 10;
+						tens = ((lineNumber - units)/10) % 10;
+						hunds = lineNumber / 100;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
 								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*hunds,nval).r*255);
@@ -381,17 +381,17 @@ public partial class AudioManager : MonoBehaviour {
 				}
 				for (hv = 0; hv < 94; hv++) {
 					if (hv%4==0) {//draw stripnumbers
-					num = hv/4 + numincrement;
+					lineNumber = hv/4 + numincrement;
 					heightoffset = 22;
-					if (num < 10) {
+					if (lineNumber < 10) {
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
-								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*num,nval).r*255);
+								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*lineNumber,nval).r*255);
 							}
 						}
-					} else if (num < 100) {
-						units = num % 10;
-						tens = (num - units)/10;
+					} else if (lineNumber < 100) {
+						units = lineNumber % 10;
+						tens = (lineNumber - units)/10;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
 								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*tens,nval).r*255);
@@ -402,10 +402,10 @@ public partial class AudioManager : MonoBehaviour {
 								pixels[222 + 48*hv + 7 + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*units,nval).r*255);
 							}
 						}
-					} else if (num < 1000) {
-						units = num % 10;
-						tens = ((num - units)/10) % 10;
-						hunds = num / 100;
+					} else if (lineNumber < 1000) {
+						units = lineNumber % 10;
+						tens = ((lineNumber - units)/10) % 10;
+						hunds = lineNumber / 100;
 						for (pval = 0; pval < 7; pval++) {
 							for (nval = 0; nval < 13; nval++) {
 								pixels[222 + 48*hv + (heightoffset+nval)*texWidth + pval + (numStripsRequired - sval - 1)*stripHeight*texWidth] = (int)(stripnumbers.GetPixel(pval + 7*hunds,nval).r*255);

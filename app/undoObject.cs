@@ -53,22 +53,22 @@ public class undoObject
     /// </summary>
     public virtual void doUndo()
     {
-        int num = 0;
-        foreach (object item2 in notes)
+        int index = 0;
+        foreach (object item in notes)
         {
-            Note note = (Note)item2;
-            if (notes_start.Count > num)
+            Note note = (Note)item;
+            if (notes_start.Count > index)
             {
-                note.time = notes_start[num].time;
+                note.time = notes_start[index].time;
                 // temptime is reset to match, and the delete flag cleared, so no drag or pending
                 // delete survives the undo.
                 note.temptime = note.time;
-                note.pitch = notes_start[num].pitch;
-                note.isSelected = notes_start[num].isSelected;
-                note.isSelectedTemp = notes_start[num].isSelectedTemp;
-                note.isActive = notes_start[num].isActive;
-                note.isDeleted = notes_start[num].isDeleted;
-                note.isSharpNote = notes_start[num].isSharpNote;
+                note.pitch = notes_start[index].pitch;
+                note.isSelected = notes_start[index].isSelected;
+                note.isSelectedTemp = notes_start[index].isSelectedTemp;
+                note.isActive = notes_start[index].isActive;
+                note.isDeleted = notes_start[index].isDeleted;
+                note.isSharpNote = notes_start[index].isSharpNote;
                 note.flagForDelete = false;
             }
             else
@@ -76,7 +76,7 @@ public class undoObject
                 Debug.Log("Undo count is not right, something wrong");
             }
 
-            num++;
+            index++;
         }
     }
 
@@ -85,20 +85,20 @@ public class undoObject
     /// </summary>
     public virtual void doRedo()
     {
-        int num = 0;
-        foreach (object item2 in notes)
+        int index = 0;
+        foreach (object item in notes)
         {
-            Note note = (Note)item2;
-            if (notes_end.Count > num)
+            Note note = (Note)item;
+            if (notes_end.Count > index)
             {
-                note.time = notes_end[num].time;
+                note.time = notes_end[index].time;
                 note.temptime = note.time;
-                note.pitch = notes_end[num].pitch;
-                note.isSelected = notes_end[num].isSelected;
-                note.isSelectedTemp = notes_end[num].isSelectedTemp;
-                note.isActive = notes_end[num].isActive;
-                note.isDeleted = notes_end[num].isDeleted;
-                note.isSharpNote = notes_end[num].isSharpNote;
+                note.pitch = notes_end[index].pitch;
+                note.isSelected = notes_end[index].isSelected;
+                note.isSelectedTemp = notes_end[index].isSelectedTemp;
+                note.isActive = notes_end[index].isActive;
+                note.isDeleted = notes_end[index].isDeleted;
+                note.isSharpNote = notes_end[index].isSharpNote;
                 note.flagForDelete = false;
             }
             else
@@ -106,7 +106,7 @@ public class undoObject
                 Debug.Log("Redo count is not right, something wrong");
             }
 
-            num++;
+            index++;
         }
     }
 }
