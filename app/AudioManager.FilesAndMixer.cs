@@ -224,8 +224,8 @@ public partial class AudioManager : MonoBehaviour
             {
                 // Only the text between the first and second '=' is read, so any value containing
                 // '=' is cut short.
-                string[] array2 = lines[lineIndex].Split(new char[1] { '=' });
-                if (array2[0] == "pitch" || array2[0] == "p")
+                string[] keyValue = lines[lineIndex].Split(new char[1] { '=' });
+                if (keyValue[0] == "pitch" || keyValue[0] == "p")
                 {
                     if (notesRead > 0)
                     {
@@ -233,7 +233,7 @@ public partial class AudioManager : MonoBehaviour
                     }
                     note = new Note();
                     notesRead++;
-                    note.pitch = int.Parse(array2[1]);
+                    note.pitch = int.Parse(keyValue[1]);
                     // Text with no version line, or a version below 1, is in the older pitch
                     // numbering. Pitches 1 to 14 are remapped onto the wider range, for example 3
                     // becomes 5 and 14 becomes 24, while other values stay as they are. The
@@ -300,53 +300,53 @@ public partial class AudioManager : MonoBehaviour
                 }
                 // "FVersion", "Speed" and "TexInd" are short aliases accepted only by this loader,
                 // not by the file loader.
-                if (array2[0] == "FileVersion" || array2[0] == "FVersion")
+                if (keyValue[0] == "FileVersion" || keyValue[0] == "FVersion")
                 {
-                    fileVersion = float.Parse(array2[1]);
+                    fileVersion = float.Parse(keyValue[1]);
                 }
-                if (array2[0] == "DoLoopPublish")
+                if (keyValue[0] == "DoLoopPublish")
                 {
-                    strip.doLoopPublish = int.Parse(array2[1]);
+                    strip.doLoopPublish = int.Parse(keyValue[1]);
                 }
-                if (array2[0] == "AllowEditingPublish")
+                if (keyValue[0] == "AllowEditingPublish")
                 {
-                    strip.allowEditingPublish = int.Parse(array2[1]);
+                    strip.allowEditingPublish = int.Parse(keyValue[1]);
                 }
-                if (array2[0] == "AutoPlayPublish")
+                if (keyValue[0] == "AutoPlayPublish")
                 {
-                    strip.autoPlayPublish = int.Parse(array2[1]);
+                    strip.autoPlayPublish = int.Parse(keyValue[1]);
                 }
-                if (array2[0] == "PlaybackSpeed" || array2[0] == "Speed")
+                if (keyValue[0] == "PlaybackSpeed" || keyValue[0] == "Speed")
                 {
-                    strip.beatsPerMinute = float.Parse(array2[1]);
+                    strip.beatsPerMinute = float.Parse(keyValue[1]);
                 }
-                if (array2[0] == "noteTextureIndex" || array2[0] == "TexInd")
+                if (keyValue[0] == "noteTextureIndex" || keyValue[0] == "TexInd")
                 {
-                    strip.noteTextureIndex = int.Parse(array2[1]);
+                    strip.noteTextureIndex = int.Parse(keyValue[1]);
                 }
-                if (array2[0] == "stripSize")
+                if (keyValue[0] == "stripSize")
                 {
-                    strip.stripSize = int.Parse(array2[1]);
+                    strip.stripSize = int.Parse(keyValue[1]);
                 }
-                if (array2[0] == "stripLength")
+                if (keyValue[0] == "stripLength")
                 {
-                    strip.stripLength = float.Parse(array2[1]);
+                    strip.stripLength = float.Parse(keyValue[1]);
                 }
-                if (array2[0] == "time" || array2[0] == "t")
+                if (keyValue[0] == "time" || keyValue[0] == "t")
                 {
                     // A time or flag line before any pitch line has no note to write to and
                     // throws, which ends the parse.
-                    note.time = float.Parse(array2[1]);
+                    note.time = float.Parse(keyValue[1]);
                     // temptime starts equal to time.
                     note.temptime = note.time;
                 }
-                if (array2[0] == "volume" || array2[0] == "v")
+                if (keyValue[0] == "volume" || keyValue[0] == "v")
                 {
-                    note.volume = float.Parse(array2[1]);
+                    note.volume = float.Parse(keyValue[1]);
                 }
-                if (array2[0] == "isSelected" || array2[0] == "s")
+                if (keyValue[0] == "isSelected" || keyValue[0] == "s")
                 {
-                    if (array2[1] == "1")
+                    if (keyValue[1] == "1")
                     {
                         note.isSelected = true;
                     }
@@ -355,9 +355,9 @@ public partial class AudioManager : MonoBehaviour
                         note.isSelected = false;
                     }
                 }
-                if (array2[0] == "isIllegal" || array2[0] == "i")
+                if (keyValue[0] == "isIllegal" || keyValue[0] == "i")
                 {
-                    if (array2[1] == "1")
+                    if (keyValue[1] == "1")
                     {
                         note.isIllegal = true;
                     }
@@ -366,9 +366,9 @@ public partial class AudioManager : MonoBehaviour
                         note.isIllegal = false;
                     }
                 }
-                if (array2[0] == "isActive" || array2[0] == "a")
+                if (keyValue[0] == "isActive" || keyValue[0] == "a")
                 {
-                    if (array2[1] == "1")
+                    if (keyValue[1] == "1")
                     {
                         note.isActive = true;
                     }
@@ -377,23 +377,23 @@ public partial class AudioManager : MonoBehaviour
                         note.isActive = false;
                     }
                 }
-                if (array2[0] == "StripName")
+                if (keyValue[0] == "StripName")
                 {
-                    strip.name = array2[1];
+                    strip.name = keyValue[1];
                 }
-                if (array2[0] == "StripAuthor" || array2[0] == "StripCredits")
+                if (keyValue[0] == "StripAuthor" || keyValue[0] == "StripCredits")
                 {
-                    strip.credits = array2[1];
+                    strip.credits = keyValue[1];
                 }
-                if (array2[0] == "StripContact")
+                if (keyValue[0] == "StripContact")
                 {
-                    strip.contact = array2[1];
+                    strip.contact = keyValue[1];
                 }
-                if (array2[0] == "StripInfo")
+                if (keyValue[0] == "StripInfo")
                 {
                     // Info is stored URL-escaped by the saver so that '=' and line breaks inside
                     // it survive the line format.
-                    strip.info = WWW.UnEscapeURL(array2[1]);
+                    strip.info = WWW.UnEscapeURL(keyValue[1]);
                 }
             }
             TouchManager.currentStripSize = strip.stripSize;
@@ -507,8 +507,8 @@ public partial class AudioManager : MonoBehaviour
                 float fileVersion = 0f;
                 while (line != null)
                 {
-                    string[] array = line.Split(new char[1] { '=' });
-                    if (array[0] == "pitch" || array[0] == "p")
+                    string[] keyValue = line.Split(new char[1] { '=' });
+                    if (keyValue[0] == "pitch" || keyValue[0] == "p")
                     {
                         if (notesRead > 0)
                         {
@@ -516,7 +516,7 @@ public partial class AudioManager : MonoBehaviour
                         }
                         note = new Note();
                         notesRead++;
-                        note.pitch = int.Parse(array[1]);
+                        note.pitch = int.Parse(keyValue[1]);
                         if (!(fileVersion >= 1f))
                         {
                             if (note.pitch == 1)
@@ -579,50 +579,50 @@ public partial class AudioManager : MonoBehaviour
                     }
                     // Only the long key names are recognised here. Text that uses "FVersion",
                     // "Speed" or "TexInd" loads with the defaults.
-                    if (array[0] == "FileVersion")
+                    if (keyValue[0] == "FileVersion")
                     {
-                        fileVersion = float.Parse(array[1]);
+                        fileVersion = float.Parse(keyValue[1]);
                     }
-                    if (array[0] == "DoLoopPublish")
+                    if (keyValue[0] == "DoLoopPublish")
                     {
-                        strip.doLoopPublish = int.Parse(array[1]);
+                        strip.doLoopPublish = int.Parse(keyValue[1]);
                     }
-                    if (array[0] == "AllowEditingPublish")
+                    if (keyValue[0] == "AllowEditingPublish")
                     {
-                        strip.allowEditingPublish = int.Parse(array[1]);
+                        strip.allowEditingPublish = int.Parse(keyValue[1]);
                     }
-                    if (array[0] == "AutoPlayPublish")
+                    if (keyValue[0] == "AutoPlayPublish")
                     {
-                        strip.autoPlayPublish = int.Parse(array[1]);
+                        strip.autoPlayPublish = int.Parse(keyValue[1]);
                     }
-                    if (array[0] == "PlaybackSpeed")
+                    if (keyValue[0] == "PlaybackSpeed")
                     {
-                        strip.beatsPerMinute = float.Parse(array[1]);
+                        strip.beatsPerMinute = float.Parse(keyValue[1]);
                     }
-                    if (array[0] == "noteTextureIndex")
+                    if (keyValue[0] == "noteTextureIndex")
                     {
-                        strip.noteTextureIndex = int.Parse(array[1]);
+                        strip.noteTextureIndex = int.Parse(keyValue[1]);
                     }
-                    if (array[0] == "stripSize")
+                    if (keyValue[0] == "stripSize")
                     {
-                        strip.stripSize = int.Parse(array[1]);
+                        strip.stripSize = int.Parse(keyValue[1]);
                     }
-                    if (array[0] == "stripLength")
+                    if (keyValue[0] == "stripLength")
                     {
-                        strip.stripLength = float.Parse(array[1]);
+                        strip.stripLength = float.Parse(keyValue[1]);
                     }
-                    if (array[0] == "time" || array[0] == "t")
+                    if (keyValue[0] == "time" || keyValue[0] == "t")
                     {
-                        note.time = float.Parse(array[1]);
+                        note.time = float.Parse(keyValue[1]);
                         note.temptime = note.time;
                     }
-                    if (array[0] == "volume" || array[0] == "v")
+                    if (keyValue[0] == "volume" || keyValue[0] == "v")
                     {
-                        note.volume = float.Parse(array[1]);
+                        note.volume = float.Parse(keyValue[1]);
                     }
-                    if (array[0] == "isSelected" || array[0] == "s")
+                    if (keyValue[0] == "isSelected" || keyValue[0] == "s")
                     {
-                        if (array[1] == "1")
+                        if (keyValue[1] == "1")
                         {
                             note.isSelected = true;
                         }
@@ -631,9 +631,9 @@ public partial class AudioManager : MonoBehaviour
                             note.isSelected = false;
                         }
                     }
-                    if (array[0] == "isIllegal" || array[0] == "i")
+                    if (keyValue[0] == "isIllegal" || keyValue[0] == "i")
                     {
-                        if (array[1] == "1")
+                        if (keyValue[1] == "1")
                         {
                             note.isIllegal = true;
                         }
@@ -642,9 +642,9 @@ public partial class AudioManager : MonoBehaviour
                             note.isIllegal = false;
                         }
                     }
-                    if (array[0] == "isActive" || array[0] == "a")
+                    if (keyValue[0] == "isActive" || keyValue[0] == "a")
                     {
-                        if (array[1] == "1")
+                        if (keyValue[1] == "1")
                         {
                             note.isActive = true;
                         }
@@ -653,21 +653,21 @@ public partial class AudioManager : MonoBehaviour
                             note.isActive = false;
                         }
                     }
-                    if (array[0] == "StripName")
+                    if (keyValue[0] == "StripName")
                     {
-                        strip.name = array[1];
+                        strip.name = keyValue[1];
                     }
-                    if (array[0] == "StripAuthor" || array[0] == "StripCredits")
+                    if (keyValue[0] == "StripAuthor" || keyValue[0] == "StripCredits")
                     {
-                        strip.credits = array[1];
+                        strip.credits = keyValue[1];
                     }
-                    if (array[0] == "StripContact")
+                    if (keyValue[0] == "StripContact")
                     {
-                        strip.contact = array[1];
+                        strip.contact = keyValue[1];
                     }
-                    if (array[0] == "StripInfo")
+                    if (keyValue[0] == "StripInfo")
                     {
-                        strip.info = WWW.UnEscapeURL(array[1]);
+                        strip.info = WWW.UnEscapeURL(keyValue[1]);
                     }
                     line = streamReader.ReadLine();
                 }
